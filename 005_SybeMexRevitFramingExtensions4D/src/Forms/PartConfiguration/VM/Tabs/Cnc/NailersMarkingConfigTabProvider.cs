@@ -1,0 +1,41 @@
+using SybeMex.Revit.FramingExtensions4D.Classes.CNC.ExportConfig;
+using SybeMex.Revit.FramingExtensions4D.Classes.Utils;
+
+namespace SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM.Tabs.Cnc
+{
+    public class NailersMarkingConfigTabProvider : MouseMoveChangeImageTabBase
+    {
+        #region Creation and Load
+
+        public NailersMarkingConfigTabProvider()
+        {
+            base.TAG = "NailersMarkingConfigTab";
+
+            // The caption falls back to "Position Marking" when the localization key returns
+            // nothing.
+            base.DisplayName = FramingLocalizationUtils.GetString("globalCaptionNailersMarking","Position Marking");
+
+            BaseImagePath = "pack://application:,,,/SybeMex.Revit.FramingExtensions4D;component" + @"\Forms\PartConfiguration\Resources\Images\Tabs\CNC\";
+
+            // This tab has its own NailersMarking image set.
+            BaseImageName = "NailersMarking_Tab";
+
+            // Must follow the path and name assignments above.
+            SetDefaultImages();
+        }
+
+        #endregion
+
+        #region Common methods
+        /// <summary>
+        /// Has an empty body, so calling it leaves the images unchanged.
+        /// </summary>
+        public  void RefreshTabImages(AdvancedConfigVM settings)
+        {
+        }
+
+        #endregion
+
+    }
+
+}
