@@ -32,37 +32,40 @@ namespace SybeMex.ElementExtentions.StorageClasses.CNC.DataClasses
     public CncCommand Command
     {
       get => this.command;
-      set => this.command = value;
+      set { this.command = value; OnPropertyChanged(); }
     }
 
     private string commandCode = "";
     public string CommandCode
     {
       get => this.commandCode;
-      set => this.commandCode = value;
+      set { this.commandCode = value; OnPropertyChanged(); }
     }
 
     private double dimensionFromStartEnd = 0.0;
     public double DimensionFromStartEnd
     {
       get => this.dimensionFromStartEnd;
-      set => this.dimensionFromStartEnd = value;
+      set { this.dimensionFromStartEnd = value; OnPropertyChanged(); }
     }
 
     private double commandTolerance = 0.0;
     public double CommandTolerance
     {
       get => this.commandTolerance;
-      set => this.commandTolerance = value;
+      set { this.commandTolerance = value; OnPropertyChanged(); }
     }
 
     private double commandLength = 0.0;
     public double CommandLength
     {
       get => this.commandLength;
-      set => this.commandLength = value;
+      set { this.commandLength = value; OnPropertyChanged(); }
     }
 
     public event PropertyChangedEventHandler PropertyChanged;
+
+    private void OnPropertyChanged([CallerMemberName] string propertyName = null) =>
+      PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
   }
 }

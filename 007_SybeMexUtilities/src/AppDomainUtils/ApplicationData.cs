@@ -288,7 +288,7 @@ namespace SybeMex.Utilities.AppDomainUtils
             // Folder is used as an absolute base; no AppData prefix is added.
             string pth = Folder;
 
-            if (!System.IO.Directory.Exists(pth))
+            if (!System.IO.Directory.Exists(System.IO.Path.GetDirectoryName(pth + "\\" + FileName)))
             {
                 // Segments of FileName before its last one are treated as subfolders. "a\b\c.xml"
                 // creates Folder\a and then Folder\a\b.
@@ -333,7 +333,7 @@ namespace SybeMex.Utilities.AppDomainUtils
                             do
                             {
                                 //add number at end
-                                String sFile2 = System.IO.Path.GetFileNameWithoutExtension(FileName) + iFileNumber.ToString() + System.IO.Path.GetExtension(FileName);
+                                String sFile2 = System.IO.Path.ChangeExtension(FileName, null) + iFileNumber.ToString() + System.IO.Path.GetExtension(FileName);
                                 res = System.IO.Path.Combine(pth, sFile2);
                                 iFileNumber++;
                             }
@@ -346,7 +346,7 @@ namespace SybeMex.Utilities.AppDomainUtils
                         do
                         {
                             //add number at end
-                            String sFile2 = System.IO.Path.GetFileNameWithoutExtension(FileName) + iFileNumber1.ToString() + System.IO.Path.GetExtension(FileName);
+                            String sFile2 = System.IO.Path.ChangeExtension(FileName, null) + iFileNumber1.ToString() + System.IO.Path.GetExtension(FileName);
                             res = System.IO.Path.Combine(pth, sFile2);
                             iFileNumber1++;
                         }
@@ -736,8 +736,8 @@ namespace SybeMex.Utilities.AppDomainUtils
         }
 
         /// <summary>
-        /// Any exception, including a missing folder or a malformed file, returns null. Callers
-        /// cannot tell a bad file from an absent one.
+        /// With catchExceptions, any exception, including a missing folder or a malformed file,
+        /// returns null; without it, the exception reaches the caller.
         /// </summary>
         public static Object DeserializeXml(Type oSerializationClass, String sFileName, Boolean catchExceptions)
         {
@@ -753,7 +753,7 @@ namespace SybeMex.Utilities.AppDomainUtils
                     return null;
                 }
             }
-            catch (Exception) 
+            catch (Exception) when (catchExceptions)
             {
                 return null;
             }

@@ -193,7 +193,7 @@ namespace SybeMex.Utilities.AppDomainUtils
             try
             {
                 var url = GetHelpUrl();
-                if(url != null) 
+                if(!String.IsNullOrWhiteSpace(url)) 
                 {
                     Ac.Gui.Controls.HttpLinkLauncher.OpenLink(url);
                 }

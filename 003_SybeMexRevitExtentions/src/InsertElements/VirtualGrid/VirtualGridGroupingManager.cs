@@ -1,16 +1,12 @@
-using SybeMex.Revit.TempData;
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using Autodesk.Revit.DB.Analysis;
 using SybeMex.Revit.Extentions;
 using SybeMex.Revit.Extentions.InsertElements;
-using SybeMex.Revit.Extentions.GetElements;
-using SybeMex.Constants;
 using SybeMex.Utilities;
 using SybeMex.Revit.Extentions.InsertElements.Grouping;
 using SybeMex.Revit.Extentions.InsertElements.VirtualGrid.Grouping;
-using SybeMex.Revit.TempData.VirtualGrid;
 
 namespace SybeMex.Revit.Extentions.InsertElements.VirtualGrid
 {

@@ -1,0 +1,9 @@
+namespace SybeMex.GeometryAnalyzer.GeometryParsers.CutParsing.CutTypes
+{
+    /// <summary>
+    /// One cut found on a parsed element.
+    /// </summary>
+    public interface ICut
+    {
+    }
+}

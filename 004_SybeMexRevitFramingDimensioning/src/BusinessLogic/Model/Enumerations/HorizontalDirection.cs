@@ -1,0 +1,8 @@
+namespace SybeMex.Revit.FramingDimensioning.BusinessLogic.Model.Enumerations
+{
+    public enum HorizontalDirection
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,11 @@
+namespace SybeMex.Revit.FramingDimensioning.BusinessLogic.Model.Enumerations
+{
+    /// <summary>
+    /// The side of the measured element that its dimensions go to.
+    /// </summary>
+    public enum MeasureSide
+    {
+        Left,
+        Right
+    }
+}

@@ -1,0 +1,46 @@
+// Stand-in for the maker's shared libraries Ac.Mui, Ac.Gui, Ac.Products and Ac.ProgressBar:
+// only the members the add-in calls, doing their work without the maker's code.
+using System;
+using System.Collections.Generic;
+
+namespace Ac.Mui
+{
+    public static class Localization
+    {
+        /// <summary>There are no translation tables: answers the default text, else the key.</summary>
+        public static string GetString(string key, string defaultValue = null) =>
+            string.IsNullOrEmpty(defaultValue) ? key : defaultValue;
+    }
+}
+
+namespace Ac.Products
+{
+    public class ComponentParameter
+    {
+        public string Key { get; set; }
+        public string Value { get; set; }
+    }
+
+    public class Component
+    {
+        public List<ComponentParameter> Parameters { get; set; } = new List<ComponentParameter>();
+    }
+}
+
+namespace Ac.ProgressBar
+{
+    public static class Progress
+    {
+        public static bool CancelButtonVisible { get; private set; } = true;
+        public static void HideCancelButton() => CancelButtonVisible = false;
+    }
+}
+
+namespace Ac.Gui.Controls
+{
+    public static class HttpLinkLauncher
+    {
+        /// <summary>Hands the link to the system's browser; here there is none, so the link is printed.</summary>
+        public static void OpenLink(string url) => Console.WriteLine($"[OpenLink] {url}");
+    }
+}

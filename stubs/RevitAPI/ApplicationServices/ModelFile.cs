@@ -1,0 +1,184 @@
+// The stand-in's own model file: a plain XML file, the input that a user gives in place of a
+// host model. Lengths are in millimetres, points are "x y" or "x y z". The reader builds the
+// elements of a Document from it. Elements:
+//   <Level Name Elevation/>   <Material Name/>   <View Name Type Level Active/>   <DimensionType Name/>
+//   <WallType Name> <Layer Function Width Material Core/>... </WallType>
+//   <Wall Name Type Level Start End Height BaseOffset Flipped Mark/>
+//   <FamilySymbol Family Name Category/>   <FamilyInstance Type="Family:Name" Point Host Level/>
+//   <Space Name Number Min Max/>
+// Any element may hold <Parameter Name Value Type="String|Integer|Length"/> children.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml.Linq;
+using Autodesk.Revit.DB;
+using DB = Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.ApplicationServices
+{
+    public static class ModelFile
+    {
+        public const double MillimetresPerFoot = 304.8;
+
+        public static Document Read(Application application, string path)
+        {
+            XElement root = XDocument.Load(path).Root;
+            var document = new Document(application)
+            {
+                Title = (string)root.Attribute("Title") ?? System.IO.Path.GetFileNameWithoutExtension(path),
+                PathName = path
+            };
+            var reader = new Reader(document);
+            document.Load(() =>
+            {
+                foreach (XElement x in root.Elements()) reader.Add(x);
+            });
+            return document;
+        }
+
+        public static double Length(string millimetres) => double.Parse(millimetres, CultureInfo.InvariantCulture) / MillimetresPerFoot;
+
+        public static XYZ Point(string text)
+        {
+            double[] v = text.Split(new[] { ' ', ',' }, StringSplitOptions.RemoveEmptyEntries).Select(Length).ToArray();
+            return new XYZ(v[0], v[1], v.Length > 2 ? v[2] : 0);
+        }
+
+        private class Reader
+        {
+            private readonly Document _doc;
+
+            public Reader(Document document) { _doc = document; }
+
+            private T Named<T>(string name) where T : Element =>
+                _doc.AllElements.OfType<T>().FirstOrDefault(e => e.Name == name)
+                ?? throw new FormatException($"The model has no {typeof(T).Name} named '{name}'.");
+
+            private Level LevelOf(XElement x) => x.Attribute("Level") == null
+                ? _doc.AllElements.OfType<Level>().FirstOrDefault()
+                : Named<Level>((string)x.Attribute("Level"));
+
+            public void Add(XElement x)
+            {
+                Element e;
+                switch (x.Name.LocalName)
+                {
+                    case "Level":
+                        var level = new Level { Elevation = Length((string)x.Attribute("Elevation") ?? "0") };
+                        level.AddParameter("Elevation", StorageType.Double, level.Elevation, BuiltInParameter.LEVEL_ELEV);
+                        e = Put(level, x, BuiltInCategory.OST_Levels);
+                        break;
+                    case "Material":
+                        e = Put(new Material(), x, BuiltInCategory.OST_Materials);
+                        break;
+                    case "DimensionType":
+                        e = Put(new DimensionType(), x, BuiltInCategory.OST_Dimensions);
+                        break;
+                    case "View":
+                        var type = (ViewType)Enum.Parse(typeof(ViewType), (string)x.Attribute("Type") ?? "FloorPlan");
+                        View view = type == ViewType.ThreeD ? new View3D { ViewDirection = new XYZ(-1, 1, -1).Normalize() } :
+                            type == ViewType.FloorPlan ? new ViewPlan() : new View();
+                        view.ViewType = type;
+                        view.GenLevel = LevelOf(x);
+                        e = Put(view, x, BuiltInCategory.OST_Views);
+                        if ((bool?)x.Attribute("Active") == true || _doc.ActiveView == null) _doc.ActiveView = view;
+                        break;
+                    case "WallType":
+                        e = Put(WallTypeOf(x), x, BuiltInCategory.OST_Walls);
+                        break;
+                    case "Wall":
+                        e = Put(WallOf(x), x, BuiltInCategory.OST_Walls);
+                        break;
+                    case "FamilySymbol":
+                        var category = (BuiltInCategory)Enum.Parse(typeof(BuiltInCategory), "OST_" + ((string)x.Attribute("Category") ?? "GenericModel"));
+                        string familyName = (string)x.Attribute("Family");
+                        var family = _doc.AllElements.OfType<Family>().FirstOrDefault(f => f.Name == familyName)
+                                     ?? _doc.AddElement(new Family { Name = familyName, Category = Category.Of(category) });
+                        e = Put(new FamilySymbol { Family = family, FamilyName = familyName }, x, category);
+                        break;
+                    case "FamilyInstance":
+                        string[] names = ((string)x.Attribute("Type")).Split(':');
+                        var symbol = _doc.AllElements.OfType<FamilySymbol>().First(s => s.FamilyName == names[0] && s.Name == names[1]);
+                        var instance = new FamilyInstance
+                        {
+                            Location = new LocationPoint(Point((string)x.Attribute("Point"))),
+                            Host = x.Attribute("Host") == null ? null : Named<Element>((string)x.Attribute("Host")),
+                            LevelId = LevelOf(x)?.Id ?? ElementId.InvalidElementId
+                        };
+                        e = Put(instance, x, symbol.Category.BuiltInCategory);
+                        instance.SetTypeId(symbol.Id);
+                        break;
+                    case "Space":
+                        var space = new DB.Mechanical.Space
+                        {
+                            Box = new Outline(Point((string)x.Attribute("Min")), Point((string)x.Attribute("Max"))),
+                            Number = (string)x.Attribute("Number") ?? ""
+                        };
+                        e = Put(space, x, BuiltInCategory.OST_MEPSpaces);
+                        break;
+                    default:
+                        throw new FormatException($"Unknown model element <{x.Name}>.");
+                }
+                foreach (XElement p in x.Elements("Parameter")) AddParameter(e, p);
+            }
+
+            private T Put<T>(T element, XElement x, BuiltInCategory category) where T : Element
+            {
+                element.Name = (string)x.Attribute("Name") ?? element.Name;
+                element.Category = Category.Of(category);
+                return _doc.AddElement(element);
+            }
+
+            private static void AddParameter(Element e, XElement p)
+            {
+                string name = (string)p.Attribute("Name"), value = (string)p.Attribute("Value");
+                switch ((string)p.Attribute("Type") ?? "String")
+                {
+                    case "Integer": e.AddParameter(name, StorageType.Integer, int.Parse(value, CultureInfo.InvariantCulture)); break;
+                    case "Length": e.AddParameter(name, StorageType.Double, Length(value)); break;
+                    default: e.AddParameter(name, StorageType.String, value); break;
+                }
+            }
+
+            private WallType WallTypeOf(XElement x)
+            {
+                var layers = x.Elements("Layer").Select(l => new CompoundStructureLayer(
+                    Length((string)l.Attribute("Width")),
+                    (MaterialFunctionAssignment)Enum.Parse(typeof(MaterialFunctionAssignment), (string)l.Attribute("Function") ?? "Structure"),
+                    l.Attribute("Material") == null ? ElementId.InvalidElementId : Named<Material>((string)l.Attribute("Material")).Id)).ToList();
+                var core = x.Elements("Layer").Select((l, i) => (bool?)l.Attribute("Core") == true ? i : -1).Where(i => i >= 0).ToList();
+                if (core.Count == 0) core = layers.Select((l, i) => l.Function == MaterialFunctionAssignment.Structure ? i : -1).Where(i => i >= 0).ToList();
+                var wallType = new WallType
+                {
+                    Structure = new CompoundStructure(layers, core.DefaultIfEmpty(0).Min(), core.DefaultIfEmpty(layers.Count - 1).Max()),
+                    FamilyName = "Basic Wall"
+                };
+                wallType.AddParameter("Width", StorageType.Double, wallType.Width, BuiltInParameter.WALL_ATTR_WIDTH_PARAM, true);
+                return wallType;
+            }
+
+            private Wall WallOf(XElement x)
+            {
+                Level level = LevelOf(x);
+                double baseOffset = Length((string)x.Attribute("BaseOffset") ?? "0");
+                XYZ z = new XYZ(0, 0, level.Elevation + baseOffset);
+                XYZ start = Point((string)x.Attribute("Start")), end = Point((string)x.Attribute("End"));
+                var line = Line.CreateBound(new XYZ(start.X, start.Y, 0) + z, new XYZ(end.X, end.Y, 0) + z);
+                var wall = new Wall
+                {
+                    Location = new LocationCurve(line),
+                    LevelId = level.Id,
+                    Flipped = (bool?)x.Attribute("Flipped") == true
+                };
+                wall.SetTypeId(Named<WallType>((string)x.Attribute("Type")).Id);
+                wall.AddParameter("Unconnected Height", StorageType.Double, Length((string)x.Attribute("Height")), BuiltInParameter.WALL_USER_HEIGHT_PARAM);
+                wall.AddParameter("Base Constraint", StorageType.ElementId, level.Id, BuiltInParameter.WALL_BASE_CONSTRAINT);
+                wall.AddParameter("Base Offset", StorageType.Double, baseOffset, BuiltInParameter.WALL_BASE_OFFSET);
+                wall.AddParameter("Length", StorageType.Double, line.Length, BuiltInParameter.CURVE_ELEM_LENGTH, true);
+                wall.AddParameter("Mark", StorageType.String, (string)x.Attribute("Mark") ?? "", BuiltInParameter.ALL_MODEL_MARK);
+                return wall;
+            }
+        }
+    }
+}

@@ -1,0 +1,125 @@
+// Stand-in for the host's views, references and annotation (Autodesk.Revit.DB and
+// Autodesk.Revit.Creation): dimensions measure the distance between their references.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public enum ViewType { Undefined, FloorPlan, CeilingPlan, Elevation, ThreeD, Section, DraftingView, Detail }
+
+    public enum ViewDetailLevel { Undefined, Coarse, Medium, Fine }
+
+    public class View : Element
+    {
+        private readonly HashSet<ElementId> _hidden = new HashSet<ElementId>();
+
+        public ViewType ViewType { get; internal set; } = ViewType.FloorPlan;
+        public XYZ ViewDirection { get; internal set; } = XYZ.BasisZ;
+        public XYZ RightDirection { get; internal set; } = XYZ.BasisX;
+        public XYZ UpDirection { get; internal set; } = XYZ.BasisY;
+        public XYZ Origin { get; internal set; } = XYZ.Zero;
+        public int Scale { get; set; } = 100;
+        public bool IsTemplate => false;
+        public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Coarse;
+        public Level GenLevel { get; internal set; }
+
+        public bool IsHidden(ElementId id) => _hidden.Contains(id);
+
+        public void HideElements(ICollection<ElementId> ids)
+        {
+            var added = ids.Where(_hidden.Add).ToList();
+            Document.Modify(() => added.ForEach(i => _hidden.Remove(i)));
+        }
+
+        public void UnhideElements(ICollection<ElementId> ids)
+        {
+            var removed = ids.Where(_hidden.Remove).ToList();
+            Document.Modify(() => removed.ForEach(i => _hidden.Add(i)));
+        }
+    }
+
+    public class ViewPlan : View { }
+    public class View3D : View { }
+    public class ViewSection : View { }
+
+    public enum ReferenceType { REFERENCE_TYPE_NONE, REFERENCE_TYPE_LINEAR, REFERENCE_TYPE_SURFACE, REFERENCE_TYPE_FOREIGN, REFERENCE_TYPE_INSTANCE, REFERENCE_TYPE_CUT_EDGE, REFERENCE_TYPE_MESH }
+
+    public class Reference
+    {
+        public Reference(Element element) : this(element.Id) { }
+        internal Reference(ElementId id) { ElementId = id; }
+
+        public ElementId ElementId { get; }
+        public ElementId LinkedElementId => ElementId.InvalidElementId;
+        public ReferenceType ElementReferenceType { get; internal set; } = ReferenceType.REFERENCE_TYPE_NONE;
+        public XYZ GlobalPoint { get; internal set; }
+        public UV UVPoint { get; internal set; }
+        /// <summary>The point that a dimension measures from: an end point or a point of the face.</summary>
+        internal XYZ Point { get; set; }
+        internal GeometryObject Geometry { get; set; }
+
+        public string ConvertToStableRepresentation(Document document) => $"{document.GetElement(ElementId)?.UniqueId}:{Point}";
+    }
+
+    public class ReferenceArray : List<Reference>
+    {
+        public int Size => Count;
+        public bool IsEmpty => Count == 0;
+        public void Append(Reference reference) => Add(reference);
+        public Reference get_Item(int index) => this[index];
+    }
+
+    public class DimensionType : ElementType { }
+
+    public class Dimension : Element
+    {
+        public Curve Curve { get; internal set; }
+        public ReferenceArray References { get; internal set; }
+        public DimensionType DimensionType => Document.GetElement(GetTypeId()) as DimensionType;
+        public View View => Document.GetElement(OwnerViewId) as View;
+        public int NumberOfSegments => References.Count > 2 ? References.Count - 1 : 0;
+
+        /// <summary>The measured distance along the dimension line; null for a multi-segment dimension.</summary>
+        public double? Value => References.Count == 2 ? SegmentValue(0) : (double?)null;
+
+        internal double SegmentValue(int i)
+        {
+            XYZ d = (Curve as Line).Direction;
+            return Math.Abs((References[i + 1].Point - References[i].Point).DotProduct(d));
+        }
+    }
+
+    public class IndependentTag : Element
+    {
+        public ElementId TaggedLocalElementId { get; internal set; } = ElementId.InvalidElementId;
+        public XYZ TagHeadPosition { get; set; }
+    }
+}
+
+namespace Autodesk.Revit.Creation
+{
+    using Autodesk.Revit.DB;
+
+    public class Document
+    {
+        private readonly DB.Document _document;
+        internal Document(DB.Document document) { _document = document; }
+
+        public Dimension NewDimension(View view, Line line, ReferenceArray references) => NewDimension(view, line, references, null);
+
+        public Dimension NewDimension(View view, Line line, ReferenceArray references, DimensionType dimensionType)
+        {
+            if (references.Count < 2 || references.Any(r => r.Point == null))
+                throw new Exceptions.ArgumentException("The references are not geometric references.");
+            var dimension = new Dimension
+            {
+                Curve = line, References = references, OwnerViewId = view.Id,
+                Category = Category.Of(BuiltInCategory.OST_Dimensions)
+            };
+            dimension = _document.AddElement(dimension);
+            dimension.SetTypeId(dimensionType?.Id ?? new FilteredElementCollector(_document).OfClass(typeof(DimensionType)).FirstElementId());
+            return dimension;
+        }
+    }
+}

@@ -1,0 +1,362 @@
+// Stand-in for the host's document (Autodesk.Revit.DB.Document): an in-memory set of elements,
+// changed only inside transactions that keep an undo log, so that a roll-back really undoes.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Revit.ApplicationServices;
+
+namespace Autodesk.Revit.DB
+{
+    public class Document
+    {
+        private readonly SortedDictionary<int, Element> _elements = new SortedDictionary<int, Element>();
+        private readonly Dictionary<string, Element> _byUniqueId = new Dictionary<string, Element>();
+        private readonly List<List<Action>> _undoFrames = new List<List<Action>>();
+        private int _nextId = 100000;
+        private bool _loading;
+
+        internal readonly List<FailureMessage> PostedFailures = new List<FailureMessage>();
+        internal readonly HashSet<ElementId> Added = new HashSet<ElementId>();
+        internal readonly HashSet<ElementId> Modified = new HashSet<ElementId>();
+        internal readonly HashSet<ElementId> Deleted = new HashSet<ElementId>();
+
+        public Document(Application application = null)
+        {
+            Application = application;
+            Create = new Creation.Document(this);
+        }
+
+        public Application Application { get; }
+        public Creation.Document Create { get; }
+        public string Title { get; set; } = "";
+        public string PathName { get; set; } = "";
+        public bool IsFamilyDocument => false;
+        public bool IsReadOnly => false;
+        public bool IsModifiable => _undoFrames.Count > 0;
+        public View ActiveView { get; set; }
+
+        public Element GetElement(ElementId id) =>
+            id is object && _elements.TryGetValue(id.IntegerValue, out var e) ? e : null;
+
+        public Element GetElement(string uniqueId)
+        {
+            if (string.IsNullOrEmpty(uniqueId) || uniqueId == "-1") return null;
+            if (_byUniqueId.TryGetValue(uniqueId, out var e)) return e;
+            return int.TryParse(uniqueId, out int id) ? GetElement(new ElementId(id)) : null;
+        }
+
+        public Element GetElement(Reference reference) => reference == null ? null : GetElement(reference.ElementId);
+
+        internal IEnumerable<Element> AllElements => _elements.Values;
+
+        /// <summary>Adds a new element to the model (inside a transaction, or while a model file loads).</summary>
+        public T AddElement<T>(T element) where T : Element
+        {
+            int id = _nextId++;
+            element.Document = this;
+            element.Id = new ElementId(id);
+            if (element.Location is LocationCurve lc) lc.Curve.Reference = new Reference(element.Id) { ElementReferenceType = ReferenceType.REFERENCE_TYPE_LINEAR };
+            Modify(() =>
+            {
+                _elements.Remove(id);
+                _byUniqueId.Remove(element.UniqueId);
+                Added.Remove(element.Id);
+            });
+            _elements[id] = element;
+            _byUniqueId[element.UniqueId] = element;
+            if (!_loading) Added.Add(element.Id);
+            return element;
+        }
+
+        public ICollection<ElementId> Delete(ElementId id) => Delete(new List<ElementId> { id });
+
+        public ICollection<ElementId> Delete(ICollection<ElementId> ids)
+        {
+            var deleted = new List<ElementId>();
+            var queue = new Queue<ElementId>(ids);
+            while (queue.Count > 0)
+            {
+                ElementId id = queue.Dequeue();
+                if (!(GetElement(id) is Element e)) continue;
+                if (deleted.Contains(id)) continue;
+                Modify(() =>
+                {
+                    _elements[id.IntegerValue] = e;
+                    _byUniqueId[e.UniqueId] = e;
+                    Deleted.Remove(id);
+                });
+                _elements.Remove(id.IntegerValue);
+                _byUniqueId.Remove(e.UniqueId);
+                Deleted.Add(id);
+                deleted.Add(id);
+                foreach (Element dependent in _elements.Values.Where(x => x.DependsOn(id)).ToList()) queue.Enqueue(dependent.Id);
+            }
+            return deleted;
+        }
+
+        public void Regenerate() { }
+
+        /// <summary>Posts a failure that the open transaction handles at commit.</summary>
+        public FailureMessageKey PostFailure(FailureMessage message)
+        {
+            PostedFailures.Add(message);
+            return new FailureMessageKey();
+        }
+
+        #region Undo log
+
+        /// <summary>Records how to undo a change; refuses changes outside a transaction.</summary>
+        internal void Modify(Action undo)
+        {
+            if (_loading) return;
+            if (_undoFrames.Count == 0) throw new Exceptions.ModificationOutsideTransactionException();
+            _undoFrames[_undoFrames.Count - 1].Add(undo);
+        }
+
+        internal void NoteModified(ElementId id)
+        {
+            if (!_loading && !Added.Contains(id)) Modified.Add(id);
+        }
+
+        internal void BeginFrame() => _undoFrames.Add(new List<Action>());
+
+        internal void CommitFrame()
+        {
+            var frame = Pop();
+            if (_undoFrames.Count > 0) _undoFrames[_undoFrames.Count - 1].AddRange(frame);
+        }
+
+        internal void RollBackFrame()
+        {
+            var frame = Pop();
+            for (int i = frame.Count - 1; i >= 0; i--) frame[i]();
+        }
+
+        internal int OpenFrames => _undoFrames.Count;
+
+        private List<Action> Pop()
+        {
+            var frame = _undoFrames[_undoFrames.Count - 1];
+            _undoFrames.RemoveAt(_undoFrames.Count - 1);
+            return frame;
+        }
+
+        internal void ClearChanges()
+        {
+            PostedFailures.Clear();
+            Added.Clear();
+            Modified.Clear();
+            Deleted.Clear();
+        }
+
+        /// <summary>Runs a build step of the model file reader with no transaction and no undo.</summary>
+        internal void Load(Action build)
+        {
+            _loading = true;
+            try { build(); }
+            finally { _loading = false; }
+        }
+
+        #endregion
+    }
+
+    public class FailureMessageKey { }
+
+    public partial class Element
+    {
+        /// <summary>True when this element cannot live without the given one (a host, a type).</summary>
+        internal virtual bool DependsOn(ElementId id) => false;
+    }
+
+    public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed, Pending, Error, Proceed }
+
+    public class Transaction : IDisposable
+    {
+        private readonly Document _document;
+        private FailureHandlingOptions _options = new FailureHandlingOptions();
+        private TransactionStatus _status = TransactionStatus.Uninitialized;
+        private string _name;
+
+        public Transaction(Document document) : this(document, "") { }
+
+        public Transaction(Document document, string name)
+        {
+            _document = document;
+            _name = name;
+        }
+
+        public string GetName() => _name;
+        public void SetName(string name) => _name = name;
+        public TransactionStatus GetStatus() => _status;
+        public bool HasStarted() => _status == TransactionStatus.Started;
+        public bool HasEnded() => _status == TransactionStatus.Committed || _status == TransactionStatus.RolledBack;
+        public bool IsValidObject => true;
+
+        public FailureHandlingOptions GetFailureHandlingOptions() => _options;
+        public void SetFailureHandlingOptions(FailureHandlingOptions options) => _options = options;
+
+        public TransactionStatus Start(string name)
+        {
+            _name = name;
+            return Start();
+        }
+
+        public TransactionStatus Start()
+        {
+            if (_document.OpenFrames > 0) throw new Exceptions.InvalidOperationException("A transaction is already open in this document.");
+            _document.ClearChanges();
+            _document.BeginFrame();
+            return _status = TransactionStatus.Started;
+        }
+
+        public TransactionStatus Commit() => Commit(_options);
+
+        public TransactionStatus Commit(FailureHandlingOptions options)
+        {
+            if (_status != TransactionStatus.Started) throw new Exceptions.InvalidOperationException("The transaction has not been started.");
+            if (!FailureProcessing.Process(_document, options))
+            {
+                _document.RollBackFrame();
+                _document.ClearChanges();
+                return _status = TransactionStatus.RolledBack;
+            }
+            _document.CommitFrame();
+            _document.ClearChanges();
+            return _status = TransactionStatus.Committed;
+        }
+
+        public TransactionStatus RollBack()
+        {
+            if (_status != TransactionStatus.Started) throw new Exceptions.InvalidOperationException("The transaction has not been started.");
+            _document.RollBackFrame();
+            _document.ClearChanges();
+            return _status = TransactionStatus.RolledBack;
+        }
+
+        public void Dispose()
+        {
+            if (_status == TransactionStatus.Started) RollBack();
+        }
+    }
+
+    public class SubTransaction : IDisposable
+    {
+        private readonly Document _document;
+        private TransactionStatus _status = TransactionStatus.Uninitialized;
+
+        public SubTransaction(Document document) { _document = document; }
+
+        public TransactionStatus GetStatus() => _status;
+        public bool HasStarted() => _status == TransactionStatus.Started;
+
+        public TransactionStatus Start()
+        {
+            if (_document.OpenFrames == 0) throw new Exceptions.InvalidOperationException("A sub-transaction needs an open transaction.");
+            _document.BeginFrame();
+            return _status = TransactionStatus.Started;
+        }
+
+        public TransactionStatus Commit()
+        {
+            _document.CommitFrame();
+            return _status = TransactionStatus.Committed;
+        }
+
+        public TransactionStatus RollBack()
+        {
+            _document.RollBackFrame();
+            return _status = TransactionStatus.RolledBack;
+        }
+
+        public void Dispose()
+        {
+            if (_status == TransactionStatus.Started) RollBack();
+        }
+    }
+
+    public class FilteredElementCollector : IEnumerable<Element>
+    {
+        private IEnumerable<Element> _elements;
+
+        public FilteredElementCollector(Document document)
+        {
+            _elements = document.AllElements;
+        }
+
+        public FilteredElementCollector(Document document, ElementId viewId)
+        {
+            _elements = document.AllElements.Where(e => !(e is ElementType) && !(e is View)
+                && (e.OwnerViewId == ElementId.InvalidElementId || e.OwnerViewId == viewId)
+                && !(document.GetElement(viewId) is View v && v.IsHidden(e.Id)));
+        }
+
+        public FilteredElementCollector(Document document, ICollection<ElementId> ids)
+        {
+            _elements = ids.Select(document.GetElement).Where(e => e != null).ToList();
+        }
+
+        private FilteredElementCollector Where(Func<Element, bool> predicate)
+        {
+            _elements = _elements.Where(predicate);
+            return this;
+        }
+
+        public FilteredElementCollector OfClass(Type type) => Where(type.IsInstanceOfType);
+        public FilteredElementCollector OfCategory(BuiltInCategory category) => Where(e => e.Category?.BuiltInCategory == category);
+        public FilteredElementCollector OfCategoryId(ElementId categoryId) => Where(e => e.Category != null && e.Category.Id == categoryId);
+        public FilteredElementCollector WhereElementIsElementType() => Where(e => e is ElementType);
+        public FilteredElementCollector WhereElementIsNotElementType() => Where(e => !(e is ElementType));
+        public FilteredElementCollector WherePasses(ElementFilter filter) => Where(filter.PassesFilter);
+        public FilteredElementCollector Excluding(ICollection<ElementId> ids) => Where(e => !ids.Contains(e.Id));
+
+        public IList<Element> ToElements() => _elements.ToList();
+        public ICollection<ElementId> ToElementIds() => _elements.Select(e => e.Id).ToList();
+        public Element FirstElement() => _elements.FirstOrDefault();
+        public ElementId FirstElementId() => FirstElement()?.Id ?? ElementId.InvalidElementId;
+        public int GetElementCount() => _elements.Count();
+
+        public IEnumerator<Element> GetEnumerator() => _elements.ToList().GetEnumerator();
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+    }
+
+    public abstract class ElementFilter
+    {
+        public abstract bool PassesFilter(Element element);
+    }
+
+    public class ElementClassFilter : ElementFilter
+    {
+        private readonly Type _type;
+        public ElementClassFilter(Type type) { _type = type; }
+        public override bool PassesFilter(Element element) => _type.IsInstanceOfType(element);
+    }
+
+    public class ElementCategoryFilter : ElementFilter
+    {
+        private readonly BuiltInCategory _category;
+        public ElementCategoryFilter(BuiltInCategory category) { _category = category; }
+        public override bool PassesFilter(Element element) => element.Category?.BuiltInCategory == _category;
+    }
+
+    public class ElementMulticategoryFilter : ElementFilter
+    {
+        private readonly ICollection<BuiltInCategory> _categories;
+        public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories) { _categories = categories; }
+        public override bool PassesFilter(Element element) => element.Category != null && _categories.Contains(element.Category.BuiltInCategory);
+    }
+
+    public class LogicalOrFilter : ElementFilter
+    {
+        private readonly ElementFilter[] _filters;
+        public LogicalOrFilter(ElementFilter a, ElementFilter b) { _filters = new[] { a, b }; }
+        public LogicalOrFilter(IList<ElementFilter> filters) { _filters = filters.ToArray(); }
+        public override bool PassesFilter(Element element) => _filters.Any(f => f.PassesFilter(element));
+    }
+
+    public class LogicalAndFilter : ElementFilter
+    {
+        private readonly ElementFilter[] _filters;
+        public LogicalAndFilter(ElementFilter a, ElementFilter b) { _filters = new[] { a, b }; }
+        public override bool PassesFilter(Element element) => _filters.All(f => f.PassesFilter(element));
+    }
+}

@@ -1,0 +1,161 @@
+// Stand-in for the host's model element classes (Autodesk.Revit.DB): levels, materials, wall
+// types with compound layers, walls, families and their instances, spaces.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Autodesk.Revit.DB
+{
+    public class Level : Element
+    {
+        public double Elevation { get; internal set; }
+        public double ProjectElevation => Elevation;
+    }
+
+    public class Material : Element
+    {
+        public string MaterialClass { get; internal set; } = "";
+    }
+
+    public enum MaterialFunctionAssignment { None = 0, Structure = 1, Substrate = 2, Insulation = 3, Finish1 = 4, Finish2 = 5, Membrane = 100, StructuralDeck = 200 }
+
+    public class CompoundStructureLayer
+    {
+        public CompoundStructureLayer() { }
+        public CompoundStructureLayer(double width, MaterialFunctionAssignment function, ElementId materialId)
+        {
+            Width = width; Function = function; MaterialId = materialId;
+        }
+
+        public double Width { get; set; }
+        public MaterialFunctionAssignment Function { get; set; }
+        public ElementId MaterialId { get; set; } = ElementId.InvalidElementId;
+        public int LayerId { get; internal set; }
+        public bool LayerCapFlag { get; set; }
+    }
+
+    public class CompoundStructure
+    {
+        private readonly List<CompoundStructureLayer> _layers;
+
+        internal CompoundStructure(IList<CompoundStructureLayer> layers, int firstCore, int lastCore)
+        {
+            _layers = layers.ToList();
+            for (int i = 0; i < _layers.Count; i++) _layers[i].LayerId = i;
+            FirstCore = firstCore;
+            LastCore = lastCore;
+        }
+
+        private int FirstCore { get; }
+        private int LastCore { get; }
+
+        public int LayerCount => _layers.Count;
+        /// <summary>Layers from the exterior side to the interior side.</summary>
+        public IList<CompoundStructureLayer> GetLayers() => _layers.ToList();
+        public double GetWidth() => _layers.Sum(l => l.Width);
+        public double GetLayerWidth(int index) => _layers[index].Width;
+        public MaterialFunctionAssignment GetLayerFunction(int index) => _layers[index].Function;
+        public ElementId GetMaterialId(int index) => _layers[index].MaterialId;
+        public int GetFirstCoreLayerIndex() => FirstCore;
+        public int GetLastCoreLayerIndex() => LastCore;
+        public int StructuralMaterialIndex => _layers.FindIndex(l => l.Function == MaterialFunctionAssignment.Structure);
+        public bool IsVerticallyCompound => false;
+        public bool IsValidObject => true;
+
+        /// <summary>Distance from the exterior face to the exterior side of the layer.</summary>
+        public double GetOffsetForLayer(int index) => _layers.Take(index).Sum(l => l.Width);
+    }
+
+    public class HostObjAttributes : ElementType
+    {
+        internal CompoundStructure Structure { get; set; }
+        public CompoundStructure GetCompoundStructure() => Structure;
+    }
+
+    public enum WallKind { Unknown = -1, Basic = 0, Curtain = 1, Stacked = 2 }
+
+    public class WallType : HostObjAttributes
+    {
+        public WallKind Kind { get; internal set; } = WallKind.Basic;
+        public double Width => Structure?.GetWidth() ?? 0;
+    }
+
+    public class HostObject : Element
+    {
+        public IList<ElementId> FindInserts(bool addRectOpenings, bool includeShadows, bool includeEmbeddedWalls, bool includeSharedEmbeddedInserts) =>
+            Document.AllElements.OfType<FamilyInstance>().Where(f => f.Host?.Id == Id).Select(f => f.Id).ToList();
+    }
+
+    public enum StructuralWallUsage { NonBearing, Bearing, Shear, Combined }
+
+    public class Wall : HostObject
+    {
+        public WallType WallType => Document.GetElement(GetTypeId()) as WallType;
+        public double Width => WallType?.Width ?? 0;
+        public bool Flipped { get; internal set; }
+        public StructuralWallUsage StructuralUsage { get; set; } = StructuralWallUsage.Bearing;
+
+        /// <summary>The exterior side of the wall: left of its location line, seen from above, unless flipped.</summary>
+        public XYZ Orientation
+        {
+            get
+            {
+                XYZ d = ((Location as LocationCurve).Curve as Line).Direction;
+                XYZ o = new XYZ(-d.Y, d.X, 0).Normalize();
+                return Flipped ? o.Negate() : o;
+            }
+        }
+
+        internal override bool DependsOn(ElementId id) => id == GetTypeId() || id == LevelId;
+    }
+
+    public class Family : Element
+    {
+        public Category FamilyCategory => Category;
+        public ISet<ElementId> GetFamilySymbolIds() =>
+            new HashSet<ElementId>(Document.AllElements.OfType<FamilySymbol>().Where(s => s.Family == this).Select(s => s.Id));
+    }
+
+    public class FamilySymbol : ElementType
+    {
+        public Family Family { get; internal set; }
+        public bool IsActive { get; private set; } = true;
+        public void Activate() => IsActive = true;
+    }
+
+    public class FamilyInstance : Element
+    {
+        public FamilySymbol Symbol => Document.GetElement(GetTypeId()) as FamilySymbol;
+        public Element Host { get; internal set; }
+        public XYZ FacingOrientation { get; internal set; } = XYZ.BasisY;
+        public XYZ HandOrientation { get; internal set; } = XYZ.BasisX;
+        public bool FacingFlipped { get; internal set; }
+        public bool HandFlipped { get; internal set; }
+
+        /// <summary>The space whose box holds the instance's location point.</summary>
+        public Mechanical.Space Space => Location is LocationPoint lp
+            ? Document.AllElements.OfType<Mechanical.Space>().FirstOrDefault(s => s.Contains(lp.Point))
+            : null;
+
+        internal override bool DependsOn(ElementId id) => id == GetTypeId() || Host?.Id == id;
+    }
+
+    public class SpatialElement : Element
+    {
+        internal Outline Box { get; set; }
+        public double Area => Box == null ? 0 : (Box.MaximumPoint.X - Box.MinimumPoint.X) * (Box.MaximumPoint.Y - Box.MinimumPoint.Y);
+        public string Number { get; set; } = "";
+        internal bool Contains(XYZ point) => Box != null && Box.Contains(point, XYZ.Tolerance);
+        public override BoundingBoxXYZ get_BoundingBox(View view) => Box == null ? null : new BoundingBoxXYZ { Min = Box.MinimumPoint, Max = Box.MaximumPoint };
+    }
+}
+
+namespace Autodesk.Revit.DB.Mechanical
+{
+    public class Space : SpatialElement { }
+}
+
+namespace Autodesk.Revit.DB.Analysis
+{
+    public enum AnalysisDisplayStyle { Colored, Markers }
+}

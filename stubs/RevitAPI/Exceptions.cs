@@ -1,0 +1,51 @@
+// Stand-in for the host's exception classes (Autodesk.Revit.Exceptions).
+using System;
+
+namespace Autodesk.Revit.Exceptions
+{
+    public class ApplicationException : System.Exception
+    {
+        public ApplicationException(string message) : base(message) { }
+    }
+
+    public class ArgumentException : ApplicationException
+    {
+        public ArgumentException(string message) : base(message) { }
+    }
+
+    public class ArgumentNullException : ArgumentException
+    {
+        public ArgumentNullException(string message) : base(message) { }
+    }
+
+    public class ArgumentOutOfRangeException : ArgumentException
+    {
+        public ArgumentOutOfRangeException(string message) : base(message) { }
+    }
+
+    public class ArgumentsInconsistentException : ArgumentException
+    {
+        public ArgumentsInconsistentException(string message) : base(message) { }
+    }
+
+    public class InvalidOperationException : ApplicationException
+    {
+        public InvalidOperationException(string message) : base(message) { }
+    }
+
+    public class ModificationOutsideTransactionException : InvalidOperationException
+    {
+        public ModificationOutsideTransactionException() : base("Attempt to modify the model outside of transaction.") { }
+    }
+
+    public class InvalidObjectException : InvalidOperationException
+    {
+        public InvalidObjectException() : base("The referenced object is not valid.") { }
+    }
+
+    /// <summary>Thrown when the user cancels a pick (Esc).</summary>
+    public class OperationCanceledException : ApplicationException
+    {
+        public OperationCanceledException() : base("The user aborted the pick operation.") { }
+    }
+}

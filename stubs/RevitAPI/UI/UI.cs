@@ -1,0 +1,79 @@
+// Stand-in for the host's user interface (Autodesk.Revit.UI): the application and document
+// seen by commands, and task dialogs that print to the console and answer what the host queued.
+using System;
+using System.Collections.Generic;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+
+namespace Autodesk.Revit.UI
+{
+    public enum Result { Failed = -1, Succeeded = 0, Cancelled = 1 }
+
+    public class UIApplication
+    {
+        public UIApplication(Application application) { Application = application; }
+
+        public Application Application { get; }
+        /// <summary>The document the user works in; the host sets it when it opens a model.</summary>
+        public UIDocument ActiveUIDocument { get; set; }
+
+        public UIDocument OpenAndActivateDocument(string path) =>
+            ActiveUIDocument = new UIDocument(Application.OpenDocumentFile(path));
+    }
+
+    public class UIDocument
+    {
+        public UIDocument(Document document) { Document = document; }
+
+        public Document Document { get; }
+        public Application Application => Document.Application;
+        public View ActiveView
+        {
+            get => Document.ActiveView;
+            set => Document.ActiveView = value;
+        }
+
+        public void RefreshActiveView() { }
+    }
+
+    public class UIControlledApplication
+    {
+        public UIControlledApplication(ControlledApplication application) { ControlledApplication = application; }
+        public ControlledApplication ControlledApplication { get; }
+    }
+
+    [Flags]
+    public enum TaskDialogCommonButtons { None = 0, Ok = 1, Yes = 2, No = 4, Cancel = 8, Retry = 16, Close = 32 }
+
+    public enum TaskDialogResult { None = 0, Ok = 1, Cancel = 2, Retry = 4, Yes = 6, No = 7, Close = 8, CommandLink1 = 1001, CommandLink2 = 1002, CommandLink3 = 1003, CommandLink4 = 1004 }
+
+    public class TaskDialog
+    {
+        /// <summary>Answers the host queued for the next dialogs, as a user's clicks.</summary>
+        public static Queue<TaskDialogResult> QueuedAnswers { get; } = new Queue<TaskDialogResult>();
+
+        public TaskDialog(string title) { Title = title; }
+
+        public string Title { get; set; }
+        public string MainInstruction { get; set; } = "";
+        public string MainContent { get; set; } = "";
+        public TaskDialogCommonButtons CommonButtons { get; set; } = TaskDialogCommonButtons.Close;
+        public TaskDialogResult DefaultButton { get; set; } = TaskDialogResult.None;
+
+        public static TaskDialogResult Show(string title, string mainInstruction) =>
+            Show(title, mainInstruction, TaskDialogCommonButtons.Close);
+
+        public static TaskDialogResult Show(string title, string mainInstruction, TaskDialogCommonButtons buttons) =>
+            new TaskDialog(title) { MainInstruction = mainInstruction, CommonButtons = buttons }.Show();
+
+        public TaskDialogResult Show()
+        {
+            Console.WriteLine($"[TaskDialog] {Title}: {MainInstruction}{(MainContent.Length > 0 ? " " + MainContent : "")}");
+            if (QueuedAnswers.Count > 0) return QueuedAnswers.Dequeue();
+            if (DefaultButton != TaskDialogResult.None) return DefaultButton;
+            foreach (TaskDialogCommonButtons b in new[] { TaskDialogCommonButtons.Ok, TaskDialogCommonButtons.Yes, TaskDialogCommonButtons.Close, TaskDialogCommonButtons.Cancel })
+                if (CommonButtons.HasFlag(b)) return (TaskDialogResult)Enum.Parse(typeof(TaskDialogResult), b.ToString());
+            return TaskDialogResult.Close;
+        }
+    }
+}
