@@ -28,17 +28,12 @@ namespace Autodesk.Revit.Exceptions
         public ArgumentsInconsistentException(string message) : base(message) { }
     }
 
-    public class InvalidOperationException : ApplicationException
-    {
-        public InvalidOperationException(string message) : base(message) { }
-    }
-
-    public class ModificationOutsideTransactionException : InvalidOperationException
+    public class ModificationOutsideTransactionException : ApplicationException
     {
         public ModificationOutsideTransactionException() : base("Attempt to modify the model outside of transaction.") { }
     }
 
-    public class InvalidObjectException : InvalidOperationException
+    public class InvalidObjectException : ApplicationException
     {
         public InvalidObjectException() : base("The referenced object is not valid.") { }
     }

@@ -203,7 +203,7 @@ namespace Autodesk.Revit.DB
 
         public TransactionStatus Start()
         {
-            if (_document.OpenFrames > 0) throw new Exceptions.InvalidOperationException("A transaction is already open in this document.");
+            if (_document.OpenFrames > 0) throw new System.InvalidOperationException("A transaction is already open in this document.");
             _document.ClearChanges();
             _document.BeginFrame();
             return _status = TransactionStatus.Started;
@@ -213,7 +213,7 @@ namespace Autodesk.Revit.DB
 
         public TransactionStatus Commit(FailureHandlingOptions options)
         {
-            if (_status != TransactionStatus.Started) throw new Exceptions.InvalidOperationException("The transaction has not been started.");
+            if (_status != TransactionStatus.Started) throw new System.InvalidOperationException("The transaction has not been started.");
             if (!FailureProcessing.Process(_document, options))
             {
                 _document.RollBackFrame();
@@ -227,7 +227,7 @@ namespace Autodesk.Revit.DB
 
         public TransactionStatus RollBack()
         {
-            if (_status != TransactionStatus.Started) throw new Exceptions.InvalidOperationException("The transaction has not been started.");
+            if (_status != TransactionStatus.Started) throw new System.InvalidOperationException("The transaction has not been started.");
             _document.RollBackFrame();
             _document.ClearChanges();
             return _status = TransactionStatus.RolledBack;
@@ -251,7 +251,7 @@ namespace Autodesk.Revit.DB
 
         public TransactionStatus Start()
         {
-            if (_document.OpenFrames == 0) throw new Exceptions.InvalidOperationException("A sub-transaction needs an open transaction.");
+            if (_document.OpenFrames == 0) throw new System.InvalidOperationException("A sub-transaction needs an open transaction.");
             _document.BeginFrame();
             return _status = TransactionStatus.Started;
         }

@@ -153,8 +153,8 @@ namespace Autodesk.Revit.DB
 
         private bool Assign(StorageType type, object value)
         {
-            if (IsReadOnly) throw new Exceptions.InvalidOperationException($"The parameter {Definition.Name} is read-only.");
-            if (type != StorageType) throw new Exceptions.InvalidOperationException($"The parameter {Definition.Name} does not store {type}.");
+            if (IsReadOnly) throw new System.InvalidOperationException($"The parameter {Definition.Name} is read-only.");
+            if (type != StorageType) throw new System.InvalidOperationException($"The parameter {Definition.Name} does not store {type}.");
             SetInternal(value);
             return true;
         }

@@ -111,7 +111,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         public Schema Finish()
         {
-            if (!Ready()) throw new Exceptions.InvalidOperationException("The schema has no name.");
+            if (!Ready()) throw new System.InvalidOperationException("The schema has no name.");
             Schema.Register(_schema);
             var s = _schema;
             _schema = null;
@@ -169,7 +169,7 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         private Field FieldOf(string name)
         {
-            if (Schema == null) throw new Exceptions.InvalidOperationException("The entity is not valid.");
+            if (Schema == null) throw new System.InvalidOperationException("The entity is not valid.");
             return Schema.GetField(name) ?? throw new Exceptions.ArgumentException($"The schema has no field {name}.");
         }
 

@@ -235,7 +235,7 @@ namespace Autodesk.Revit.DB
 
         public XYZ GetEndPoint(int index)
         {
-            if (!IsBound) throw new Exceptions.InvalidOperationException("The curve is unbound.");
+            if (!IsBound) throw new System.InvalidOperationException("The curve is unbound.");
             return At(index == 0 ? start : end);
         }
 
@@ -277,7 +277,7 @@ namespace Autodesk.Revit.DB
 
         public Curve CreateReversed()
         {
-            if (!IsBound) throw new Exceptions.InvalidOperationException("The curve is unbound.");
+            if (!IsBound) throw new System.InvalidOperationException("The curve is unbound.");
             return Reversed();
         }
 
