@@ -9,6 +9,24 @@ using Xunit;
 
 namespace SybeMex.Tests
 {
+    /// <summary>A new application-data folder for one test, with product "P" and sub-product "S".</summary>
+    public sealed class TempAppData : IDisposable
+    {
+        public string Folder { get; } = Path.Combine(Path.GetTempPath(), "appdata-" + Guid.NewGuid().ToString("N"));
+
+        public TempAppData()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Folder);
+            SybeMex.Utilities.AppDomainUtils.ConfigAppDomain.InitAppDomain("en", "P", "S", "");
+        }
+
+        public void Dispose()
+        {
+            AppDomain.CurrentDomain.SetData("ApplicationData_SubProductD21_HACK", null);
+            if (Directory.Exists(Folder)) Directory.Delete(Folder, true);
+        }
+    }
+
     /// <summary>Opens a test model the way the example host does.</summary>
     public static class TestModel
     {

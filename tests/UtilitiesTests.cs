@@ -16,22 +16,12 @@ namespace SybeMex.Tests
         public double Spacing { get; set; }
     }
 
-    /// <summary>Each test works in a new application-data folder, with product "P" and sub-product "S".</summary>
     public class UtilitiesTests : IDisposable
     {
-        private readonly string _appData = Path.Combine(Path.GetTempPath(), "appdata-" + Guid.NewGuid().ToString("N"));
+        private readonly TempAppData _temp = new TempAppData();
+        private string _appData => _temp.Folder;
 
-        public UtilitiesTests()
-        {
-            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _appData);
-            ConfigAppDomain.InitAppDomain("en", "P", "S", "");
-        }
-
-        public void Dispose()
-        {
-            AppDomain.CurrentDomain.SetData("ApplicationData_SubProductD21_HACK", null);
-            if (Directory.Exists(_appData)) Directory.Delete(_appData, true);
-        }
+        public void Dispose() => _temp.Dispose();
 
         [Fact]
         public void File_name_in_the_tool_folder_follows_the_file_exists_action()

@@ -7,6 +7,9 @@ namespace Ac.Mui
 {
     public static class Localization
     {
+        /// <summary>The two-letter code of the user's language.</summary>
+        public static string Language { get; set; } = "en";
+
         /// <summary>There are no translation tables: answers the default text, else the key.</summary>
         public static string GetString(string key, string defaultValue = null) =>
             string.IsNullOrEmpty(defaultValue) ? key : defaultValue;

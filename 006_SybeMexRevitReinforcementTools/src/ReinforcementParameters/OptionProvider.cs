@@ -1,9 +1,7 @@
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Ac.Mui;
-using SybeMex.Common.Converters;
 using SybeMex.Common.Model;
-using SybeMex.Repository.Module;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using SybeMex.CommonControls.Classes;
 using Autodesk.Revit.DB;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters

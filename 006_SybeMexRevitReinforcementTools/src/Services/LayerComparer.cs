@@ -1,5 +1,4 @@
 using SybeMex.CompoundStructureExtensions.Classes;
-using SybeMex.CompoundStructureExtensions.Module;
 using SybeMex.Revit.FramingExtensions4D.NewFolder;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModelHybrid;

@@ -13,5 +13,13 @@ namespace SybeMex.ElementUtils
         {
             return new List<Element>(new FilteredElementCollector(doc).OfClass(type).ToElements());
         }
+
+        /// <summary>
+        /// Null for a null or unknown id.
+        /// </summary>
+        public static Element GetElement(Document doc, ElementId id)
+        {
+            return id == null ? null : doc.GetElement(id);
+        }
     }
 }

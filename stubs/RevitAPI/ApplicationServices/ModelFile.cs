@@ -6,6 +6,10 @@
 //   <Wall Name Type Level Start End Height BaseOffset Flipped Mark/>
 //   <FamilySymbol Family Name Category/>   <FamilyInstance Type="Family:Name" Point Host Level/>
 //   <Space Name Number Min Max/>
+//   <RebarBarType Name Diameter StandardBend StirrupBend/>   <RebarHookType Name Style Angle/>
+//   <RebarCoverType Name Distance/>   <EndTreatmentType Name/>   <RebarShape Name Style/>
+//   <FabricWireType Name Diameter/>   <FabricAreaType Name/>
+//   <FabricSheetType Name MajorWire MinorWire MajorSpacing MinorSpacing Width Length/>
 // Any element may hold <Parameter Name Value Type="String|Integer|Length"/> children.
 using System;
 using System.Collections.Generic;
@@ -13,6 +17,7 @@ using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
 using DB = Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.ApplicationServices
@@ -117,6 +122,50 @@ namespace Autodesk.Revit.ApplicationServices
                         };
                         e = Put(space, x, BuiltInCategory.OST_MEPSpaces);
                         break;
+                    case "RebarBarType":
+                        double diameter = Length((string)x.Attribute("Diameter"));
+                        e = Put(new RebarBarType
+                        {
+                            BarModelDiameter = diameter,
+                            BarNominalDiameter = diameter,
+                            StandardBendDiameter = x.Attribute("StandardBend") == null ? 4 * diameter : Length((string)x.Attribute("StandardBend")),
+                            StirrupTieBendDiameter = x.Attribute("StirrupBend") == null ? 4 * diameter : Length((string)x.Attribute("StirrupBend"))
+                        }, x, BuiltInCategory.OST_Rebar);
+                        break;
+                    case "RebarHookType":
+                        e = Put(new RebarHookType
+                        {
+                            Style = (RebarStyle)Enum.Parse(typeof(RebarStyle), (string)x.Attribute("Style") ?? "Standard"),
+                            HookAngle = double.Parse((string)x.Attribute("Angle") ?? "90", CultureInfo.InvariantCulture) * Math.PI / 180
+                        }, x, BuiltInCategory.OST_Rebar);
+                        break;
+                    case "RebarCoverType":
+                        e = Put(new RebarCoverType { CoverDistance = Length((string)x.Attribute("Distance")) }, x, BuiltInCategory.INVALID);
+                        break;
+                    case "EndTreatmentType":
+                        e = Put(new EndTreatmentType(), x, BuiltInCategory.INVALID);
+                        break;
+                    case "RebarShape":
+                        e = Put(new RebarShape { RebarStyle = (RebarStyle)Enum.Parse(typeof(RebarStyle), (string)x.Attribute("Style") ?? "Standard") },
+                            x, BuiltInCategory.OST_RebarShape);
+                        break;
+                    case "FabricWireType":
+                        e = Put(new FabricWireType { WireDiameter = Length((string)x.Attribute("Diameter")) }, x, BuiltInCategory.INVALID);
+                        break;
+                    case "FabricAreaType":
+                        e = Put(new FabricAreaType(), x, BuiltInCategory.OST_FabricAreas);
+                        break;
+                    case "FabricSheetType":
+                        e = Put(new FabricSheetType
+                        {
+                            MajorDirectionWireType = Named<FabricWireType>((string)x.Attribute("MajorWire")).Id,
+                            MinorDirectionWireType = Named<FabricWireType>((string)x.Attribute("MinorWire")).Id,
+                            MajorSpacing = Length((string)x.Attribute("MajorSpacing")),
+                            MinorSpacing = Length((string)x.Attribute("MinorSpacing")),
+                            OverallWidth = Length((string)x.Attribute("Width")),
+                            OverallLength = Length((string)x.Attribute("Length"))
+                        }, x, BuiltInCategory.OST_FabricReinforcement);
+                        break;
                     default:
                         throw new FormatException($"Unknown model element <{x.Name}>.");
                 }
@@ -126,7 +175,7 @@ namespace Autodesk.Revit.ApplicationServices
             private T Put<T>(T element, XElement x, BuiltInCategory category) where T : Element
             {
                 element.Name = (string)x.Attribute("Name") ?? element.Name;
-                element.Category = Category.Of(category);
+                element.Category = category == BuiltInCategory.INVALID ? null : Category.Of(category);
                 return _doc.AddElement(element);
             }
 

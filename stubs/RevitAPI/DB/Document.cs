@@ -96,6 +96,15 @@ namespace Autodesk.Revit.DB
 
         public void Regenerate() { }
 
+        /// <summary>Changes with every committed transaction.</summary>
+        internal Guid VersionGuid { get; set; } = Guid.NewGuid();
+
+        public static DocumentVersion GetDocumentVersion(Document document) => new DocumentVersion(document.VersionGuid);
+
+        /// <summary>The first type of the category, else the invalid id.</summary>
+        public ElementId GetDefaultFamilyTypeId(ElementId categoryId) =>
+            _elements.Values.OfType<ElementType>().FirstOrDefault(e => e.Category?.Id == categoryId)?.Id ?? ElementId.InvalidElementId;
+
         /// <summary>Posts a failure that the open transaction handles at commit.</summary>
         public FailureMessageKey PostFailure(FailureMessage message)
         {
@@ -162,6 +171,12 @@ namespace Autodesk.Revit.DB
 
     public class FailureMessageKey { }
 
+    public class DocumentVersion
+    {
+        internal DocumentVersion(Guid guid) { VersionGUID = guid; }
+        public Guid VersionGUID { get; }
+    }
+
     public partial class Element
     {
         /// <summary>True when this element cannot live without the given one (a host, a type).</summary>
@@ -222,6 +237,7 @@ namespace Autodesk.Revit.DB
             }
             _document.CommitFrame();
             _document.ClearChanges();
+            _document.VersionGuid = Guid.NewGuid();
             return _status = TransactionStatus.Committed;
         }
 

@@ -49,6 +49,7 @@ namespace Autodesk.Revit.DB
         OST_FamilyTag_FabricSheets = -2009011,
         OST_FamilyTag_Beams = -2005130,
         OST_GenericAnnotation = -2000150,
+        OST_Coupler = -2009012,
     }
 
     public enum BuiltInParameter

@@ -19,6 +19,24 @@ namespace Autodesk.Revit.UI
 
         public UIDocument OpenAndActivateDocument(string path) =>
             ActiveUIDocument = new UIDocument(Application.OpenDocumentFile(path));
+
+        /// <summary>Commands posted to run after the current one; the host runs or reports them.</summary>
+        public List<RevitCommandId> PostedCommands { get; } = new List<RevitCommandId>();
+
+        public void PostCommand(RevitCommandId commandId)
+        {
+            Console.WriteLine($"[PostCommand] {commandId.Name}");
+            PostedCommands.Add(commandId);
+        }
+    }
+
+    public enum PostableCommand { LoadShapes, Rebar, AreaReinforcement }
+
+    public class RevitCommandId
+    {
+        private RevitCommandId(string name) { Name = name; }
+        public string Name { get; }
+        public static RevitCommandId LookupPostableCommandId(PostableCommand command) => new RevitCommandId(command.ToString());
     }
 
     public class UIDocument
@@ -45,6 +63,8 @@ namespace Autodesk.Revit.UI
     [Flags]
     public enum TaskDialogCommonButtons { None = 0, Ok = 1, Yes = 2, No = 4, Cancel = 8, Retry = 16, Close = 32 }
 
+    public enum TaskDialogIcon { TaskDialogIconNone, TaskDialogIconWarning, TaskDialogIconError, TaskDialogIconInformation, TaskDialogIconShield }
+
     public enum TaskDialogResult { None = 0, Ok = 1, Cancel = 2, Retry = 4, Yes = 6, No = 7, Close = 8, CommandLink1 = 1001, CommandLink2 = 1002, CommandLink3 = 1003, CommandLink4 = 1004 }
 
     public class TaskDialog
@@ -59,6 +79,17 @@ namespace Autodesk.Revit.UI
         public string MainContent { get; set; } = "";
         public TaskDialogCommonButtons CommonButtons { get; set; } = TaskDialogCommonButtons.Close;
         public TaskDialogResult DefaultButton { get; set; } = TaskDialogResult.None;
+        public bool TitleAutoPrefix { get; set; } = true;
+        public TaskDialogIcon MainIcon { get; set; }
+        public bool AllowCancellation { get; set; }
+        public string VerificationText { get; set; } = "";
+
+        /// <summary>Whether the user ticked the verification box: the host queues it with the answer.</summary>
+        public static Queue<bool> QueuedVerifications { get; } = new Queue<bool>();
+
+        private bool _verificationChecked;
+
+        public bool WasVerificationChecked() => _verificationChecked;
 
         public static TaskDialogResult Show(string title, string mainInstruction) =>
             Show(title, mainInstruction, TaskDialogCommonButtons.Close);
@@ -69,6 +100,7 @@ namespace Autodesk.Revit.UI
         public TaskDialogResult Show()
         {
             Console.WriteLine($"[TaskDialog] {Title}: {MainInstruction}{(MainContent.Length > 0 ? " " + MainContent : "")}");
+            if (VerificationText.Length > 0 && QueuedVerifications.Count > 0) _verificationChecked = QueuedVerifications.Dequeue();
             if (QueuedAnswers.Count > 0) return QueuedAnswers.Dequeue();
             if (DefaultButton != TaskDialogResult.None) return DefaultButton;
             foreach (TaskDialogCommonButtons b in new[] { TaskDialogCommonButtons.Ok, TaskDialogCommonButtons.Yes, TaskDialogCommonButtons.Close, TaskDialogCommonButtons.Cancel })

@@ -1,6 +1,5 @@
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.Services;
-using Ac.Revit.Common.ConfigItem;
 using System.Collections.Generic;
 using SybeMex.Utilities;
 using Ac.Mui;

@@ -1,5 +1,4 @@
 using SybeMex.Revit.ReinforcementTools.Enums;
-using Ac.Revit.Common.ConfigItem;
 using System.Text;
 using SybeMex.Revit.FramingExtensions4D.Forms.SmartDetails.WorkShop;
 using Ac.Mui;

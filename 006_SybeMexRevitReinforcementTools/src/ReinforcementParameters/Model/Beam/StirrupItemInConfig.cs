@@ -1,6 +1,5 @@
 using SybeMex.Revit.ReinforcementTools.Enums;
 using Ac.Mui;
-using Ac.Revit.Common.ConfigItem;
 using System.Text;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Beam

@@ -3,7 +3,6 @@ using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.FramingExtensions4D.Forms.SmartDetails.WorkShop;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Beam;
 using Ac.Mui;
-using Ac.Revit.Common.MEPServices;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Column
 {

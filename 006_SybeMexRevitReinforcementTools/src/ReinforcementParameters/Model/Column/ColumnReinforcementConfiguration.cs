@@ -1,11 +1,9 @@
 using SybeMex.Revit.ReinforcementTools.Enums;
 using Ac.Mui;
-using Ac.Revit.Common.ConfigItem;
 using System.Collections.Generic;
 using System.Text;
 using SybeMex.Utilities;
 using Autodesk.Revit.DB.Architecture;
-using Ac.Revit.Common.MEPServices;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Column
 {

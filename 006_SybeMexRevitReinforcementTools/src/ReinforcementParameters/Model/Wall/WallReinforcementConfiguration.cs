@@ -11,7 +11,7 @@ using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Main;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.UStirrup;
 using SybeMex.Revit.ReinforcementTools.Services;
 using SybeMex.Utilities.AppDomainUtils;
-using static SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall
 {

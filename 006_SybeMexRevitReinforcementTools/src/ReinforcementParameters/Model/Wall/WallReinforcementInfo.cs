@@ -1,8 +1,7 @@
 using System.Collections.Generic;
-using SybeMex.Revit.ReinforcementTools.Construct30.TabPageList;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModelHybrid;
 using SybeMex.Revit.ReinforcementTools.Enums;
-using static SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall

@@ -1,8 +1,6 @@
 using SybeMex.Revit.FramingExtensions4D.Forms.SmartDetails.WorkShop;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using Ac.Mui;
-using Ac.Revit.Common.ConfigItem;
-using Ac.Revit.Common.MEPServices;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Additional
 {

@@ -1,6 +1,6 @@
 using SybeMex.Revit.ReinforcementTools.Enums;
 using Ac.Mui;
-using static SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Common
 {

@@ -1,5 +1,5 @@
 using SybeMex.Revit.FramingExtensions4D.Forms.SmartDetails.WorkShop;
-using static SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Connections

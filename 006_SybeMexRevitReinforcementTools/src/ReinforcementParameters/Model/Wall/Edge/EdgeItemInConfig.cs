@@ -2,7 +2,7 @@ using SybeMex.Revit.ReinforcementTools.Enums;
 using Ac.Mui;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Common;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Common;
-using static SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Edge
 {

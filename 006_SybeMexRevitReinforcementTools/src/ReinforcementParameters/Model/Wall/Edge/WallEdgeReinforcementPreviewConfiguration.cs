@@ -1,5 +1,5 @@
 using SybeMex.Revit.WPFStyles.Base;
-using static SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 using SybeMex.Revit.ReinforcementTools.Enums;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Edge

@@ -1,6 +1,6 @@
 using Ac.Mui;
 using SybeMex.Revit.ReinforcementTools.Enums;
-using static SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Common;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Main

@@ -1,7 +1,7 @@
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Common;
 using Autodesk.Revit.DB.Structure;
 
-using static SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.UStirrup
 {

@@ -1,6 +1,6 @@
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Common;
 using System.Xml.Serialization;
-using static SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.UStirrup
 {

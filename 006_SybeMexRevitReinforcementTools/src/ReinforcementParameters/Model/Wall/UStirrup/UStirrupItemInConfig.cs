@@ -1,5 +1,5 @@
 using Autodesk.Revit.DB.Structure;
-using static SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using Ac.Mui;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Common;

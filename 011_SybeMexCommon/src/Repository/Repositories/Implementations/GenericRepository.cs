@@ -1,0 +1,115 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using SybeMex.Repository.Common;
+using SybeMex.Repository.Configuration;
+using SybeMex.Utilities.AppDomainUtils;
+
+namespace SybeMex.Repository.Repositories.Implementations
+{
+    /// <summary>
+    /// The configurations of one kind, one XML file each in the folder that GetPath names.
+    /// </summary>
+    public abstract class GenericRepository<T> where T : class, IXmlConfiguration, new()
+    {
+        protected List<DeserializedObjectFromFile<T>> _configurations = new List<DeserializedObjectFromFile<T>>();
+
+        protected GenericRepository(bool initialize)
+        {
+            if (initialize)
+            {
+                Init();
+            }
+        }
+
+        /// <summary>
+        /// Every configuration, unfiltered.
+        /// </summary>
+        public IEnumerable<DeserializedObjectFromFile<T>> Configurations => _configurations;
+
+        public IEnumerable<DeserializedObjectFromFile<T>> SetConfigurations
+        {
+            set => _configurations = value.ToList();
+        }
+
+        public DefaultConfigurationNameProvider DefaultConfigInfo { get; set; }
+
+        public abstract string GetPath();
+
+        /// <summary>
+        /// Reads every XML file of the folder; a file that does not hold a T is skipped.
+        /// </summary>
+        public void Init()
+        {
+            string path = GetPath();
+            DefaultConfigInfo = new DefaultConfigurationNameProvider(path);
+            var read = new List<DeserializedObjectFromFile<T>>();
+            if (!string.IsNullOrEmpty(path) && Directory.Exists(path))
+            {
+                foreach (string file in Directory.GetFiles(path, "*.xml").OrderBy(x => x))
+                {
+                    if (Read(file) is T item)
+                    {
+                        read.Add(new DeserializedObjectFromFile<T>(item, file));
+                    }
+                }
+            }
+
+            _configurations = OnAllConfigurationsWasReadFromRepository(read).ToList();
+        }
+
+        public void ReLoad()
+        {
+            Init();
+        }
+
+        protected virtual IEnumerable<DeserializedObjectFromFile<T>> OnAllConfigurationsWasReadFromRepository(
+            IEnumerable<DeserializedObjectFromFile<T>> configs)
+        {
+            return configs;
+        }
+
+        /// <summary>
+        /// The configurations that a window offers, out of all of them.
+        /// </summary>
+        public virtual List<T> OnConfigReturn(List<T> configs)
+        {
+            return configs;
+        }
+
+        public virtual T GetNewDefaultConfig()
+        {
+            return new T();
+        }
+
+        /// <summary>
+        /// The configuration saved as "&lt;name&gt;.xml"; null when there is none.
+        /// </summary>
+        public T GetConfigurationFromDisk(string name)
+        {
+            return Read(Path.Combine(GetPath(), name + ".xml")) as T;
+        }
+
+        /// <summary>
+        /// Adds a configuration, or replaces the one with its GUID.
+        /// </summary>
+        public virtual bool InsertToConfigurationsPartOrSheathing(T newConfig)
+        {
+            _configurations.RemoveAll(x => x.Item.GUID == newConfig.GUID);
+            _configurations.Add(new DeserializedObjectFromFile<T>(newConfig, Path.Combine(GetPath(), newConfig.ConfigurationName + ".xml")));
+            return true;
+        }
+
+        private static object Read(string file)
+        {
+            try
+            {
+                return ApplicationData.DeserializeXmlFromPath(typeof(T), file, true);
+            }
+            catch
+            {
+                return null;
+            }
+        }
+    }
+}

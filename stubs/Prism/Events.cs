@@ -1,0 +1,53 @@
+// Stand-in for the Prism library's event aggregator (Prism.Events): events looked up by type,
+// each holding its subscribers.
+using System;
+using System.Collections.Generic;
+
+namespace Prism.Events
+{
+    public interface IEventAggregator
+    {
+        TEventType GetEvent<TEventType>() where TEventType : EventBase, new();
+    }
+
+    public class EventAggregator : IEventAggregator
+    {
+        private readonly Dictionary<Type, EventBase> _events = new Dictionary<Type, EventBase>();
+
+        public TEventType GetEvent<TEventType>() where TEventType : EventBase, new()
+        {
+            lock (_events)
+            {
+                if (!_events.TryGetValue(typeof(TEventType), out EventBase e)) _events[typeof(TEventType)] = e = new TEventType();
+                return (TEventType)e;
+            }
+        }
+    }
+
+    public abstract class EventBase { }
+
+    public class SubscriptionToken
+    {
+        internal SubscriptionToken(Delegate action) { Action = action; }
+        internal Delegate Action { get; }
+    }
+
+    public class PubSubEvent<TPayload> : EventBase
+    {
+        private readonly List<SubscriptionToken> _subscribers = new List<SubscriptionToken>();
+
+        public SubscriptionToken Subscribe(Action<TPayload> action)
+        {
+            var token = new SubscriptionToken(action);
+            lock (_subscribers) _subscribers.Add(token);
+            return token;
+        }
+
+        public void Publish(TPayload payload)
+        {
+            List<SubscriptionToken> subscribers;
+            lock (_subscribers) subscribers = new List<SubscriptionToken>(_subscribers);
+            foreach (var s in subscribers) ((Action<TPayload>)s.Action)(payload);
+        }
+    }
+}
