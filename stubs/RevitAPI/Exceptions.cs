@@ -28,6 +28,12 @@ namespace Autodesk.Revit.Exceptions
         public ArgumentsInconsistentException(string message) : base(message) { }
     }
 
+    /// <summary>Thrown when the host's geometry kernel fails on its own account.</summary>
+    public class InternalException : ApplicationException
+    {
+        public InternalException(string message) : base(message) { }
+    }
+
     public class ModificationOutsideTransactionException : ApplicationException
     {
         public ModificationOutsideTransactionException() : base("Attempt to modify the model outside of transaction.") { }

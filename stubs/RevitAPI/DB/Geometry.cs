@@ -77,6 +77,9 @@ namespace Autodesk.Revit.DB
         public double DistanceTo(UV o) => Math.Sqrt((U - o.U) * (U - o.U) + (V - o.V) * (V - o.V));
         public static UV operator +(UV a, UV b) => a.Add(b);
         public static UV operator -(UV a, UV b) => a.Subtract(b);
+        public static UV operator *(UV a, double f) => new UV(a.U * f, a.V * f);
+        public static UV operator *(double f, UV a) => a * f;
+        public static UV operator /(UV a, double f) => new UV(a.U / f, a.V / f);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F9}, {1:F9})", U, V);
     }
 
@@ -240,9 +243,11 @@ namespace Autodesk.Revit.DB
         }
 
         public double GetEndParameter(int index) => index == 0 ? start : end;
-        public double Length => IsBound ? Math.Abs(end - start) * Scale : double.PositiveInfinity;
+        public double Length => IsBound ? Math.Abs(end - start) * Scale : IsCyclic ? Period * Scale : double.PositiveInfinity;
         public double ApproximateLength => Length;
-        public bool IsCyclic => false;
+        public virtual bool IsCyclic => false;
+        /// <summary>The parameter span of one turn of a cyclic curve.</summary>
+        protected virtual double Period => 0;
 
         public XYZ Evaluate(double parameter, bool normalized) =>
             At(normalized ? start + (end - start) * parameter : parameter);
@@ -320,6 +325,13 @@ namespace Autodesk.Revit.DB
         {
             double length = endpoint1.DistanceTo(endpoint2);
             if (length < ShortCurveTolerance) throw new Exceptions.ArgumentsInconsistentException("Curve length is too small for Revit's tolerance.");
+            return new Line(endpoint1, (endpoint2 - endpoint1) / length) { start = 0, end = length };
+        }
+
+        /// <summary>A bound line with no check of its length, for edges of the stand-in's solids.</summary>
+        internal static Line CreateBoundUnchecked(XYZ endpoint1, XYZ endpoint2)
+        {
+            double length = endpoint1.DistanceTo(endpoint2);
             return new Line(endpoint1, (endpoint2 - endpoint1) / length) { start = 0, end = length };
         }
 

@@ -88,7 +88,7 @@ namespace Autodesk.Revit.DB
 
     public enum StructuralWallUsage { NonBearing, Bearing, Shear, Combined }
 
-    public class Wall : HostObject
+    public partial class Wall : HostObject
     {
         public WallType WallType => Document.GetElement(GetTypeId()) as WallType;
         public double Width => WallType?.Width ?? 0;
