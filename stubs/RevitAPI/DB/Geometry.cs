@@ -77,8 +77,6 @@ namespace Autodesk.Revit.DB
         public double DistanceTo(UV o) => Math.Sqrt((U - o.U) * (U - o.U) + (V - o.V) * (V - o.V));
         public static UV operator +(UV a, UV b) => a.Add(b);
         public static UV operator -(UV a, UV b) => a.Subtract(b);
-        public static UV operator *(UV a, double f) => new UV(a.U * f, a.V * f);
-        public static UV operator *(double f, UV a) => a * f;
         public static UV operator /(UV a, double f) => new UV(a.U / f, a.V / f);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F9}, {1:F9})", U, V);
     }

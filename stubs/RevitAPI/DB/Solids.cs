@@ -8,15 +8,14 @@ namespace Autodesk.Revit.DB
 {
     public class BoundingBoxUV
     {
-        public BoundingBoxUV() { }
-        public BoundingBoxUV(double minU, double minV, double maxU, double maxV)
+        internal BoundingBoxUV(double minU, double minV, double maxU, double maxV)
         {
             Min = new UV(minU, minV);
             Max = new UV(maxU, maxV);
         }
 
-        public UV Min { get; set; } = UV.Zero;
-        public UV Max { get; set; } = UV.Zero;
+        public UV Min { get; }
+        public UV Max { get; }
     }
 
     public class FaceArray : List<Face>
@@ -216,24 +215,15 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public enum SolidCurveIntersectionMode { CurveSegmentsInside = 0, CurveSegmentsOutside = 1 }
+    /// <summary>Options of Solid.IntersectWithCurve; the stand-in has none to set, and always gives the segments inside.</summary>
+    public class SolidCurveIntersectionOptions { }
 
-    public class SolidCurveIntersectionOptions
-    {
-        public SolidCurveIntersectionMode ResultType { get; set; } = SolidCurveIntersectionMode.CurveSegmentsInside;
-    }
-
-    /// <summary>The pieces of a curve inside (or outside) a solid, in the curve's order and direction.</summary>
+    /// <summary>The pieces of a curve inside a solid (or on its boundary), in the curve's order and direction.</summary>
     public class SolidCurveIntersection : IEnumerable<Curve>
     {
         private readonly List<Curve> _segments;
-        internal SolidCurveIntersection(List<Curve> segments, SolidCurveIntersectionMode mode)
-        {
-            _segments = segments;
-            ResultType = mode;
-        }
+        internal SolidCurveIntersection(List<Curve> segments) { _segments = segments; }
 
-        public SolidCurveIntersectionMode ResultType { get; }
         public int SegmentCount => _segments.Count;
         public Curve GetCurveSegment(int index) => _segments[index];
         public IEnumerator<Curve> GetEnumerator() => _segments.GetEnumerator();
@@ -390,7 +380,6 @@ namespace Autodesk.Revit.DB
             if (curve == null) throw new Exceptions.ArgumentNullException("curve");
             if (!curve.IsBound) throw new Exceptions.ArgumentException("The curve is unbound.");
             if (!(curve is Line) && !(curve is Arc)) throw new Exceptions.ArgumentException("The stand-in intersects solids with lines and arcs only.");
-            var mode = options?.ResultType ?? SolidCurveIntersectionMode.CurveSegmentsInside;
             double t0 = curve.GetEndParameter(0), t1 = curve.GetEndParameter(1);
 
             var cuts = new List<double> { t0, t1 };
@@ -403,8 +392,7 @@ namespace Autodesk.Revit.DB
             {
                 double lo = cuts[i], hi = cuts[i + 1];
                 if (hi - lo <= minSpan) continue;
-                bool inside = Contains(curve.Evaluate((lo + hi) / 2, false));
-                if (inside != (mode == SolidCurveIntersectionMode.CurveSegmentsInside)) continue;
+                if (!Contains(curve.Evaluate((lo + hi) / 2, false))) continue;
                 if (pieces.Count > 0 && Math.Abs(pieces[pieces.Count - 1].hi - lo) <= minSpan) pieces[pieces.Count - 1] = (pieces[pieces.Count - 1].lo, hi);
                 else pieces.Add((lo, hi));
             }
@@ -422,7 +410,7 @@ namespace Autodesk.Revit.DB
                     segments.Add(piece);
                 }
             }
-            return new SolidCurveIntersection(segments, mode);
+            return new SolidCurveIntersection(segments);
         }
 
         /// <summary>Parameters where the curve meets the face: crossings of its plane inside it, or crossings of its sides when the curve lies in its plane.</summary>
