@@ -185,12 +185,33 @@ namespace Autodesk.Revit.DB
                 }
                 if (closed)
                 {
-                    // An offset that has turned the whole loop inside out has no answer.
-                    double before = AreaVector(loop.Polygon()).DotProduct(n), after = AreaVector(result.Polygon()).DotProduct(n);
-                    if (Math.Sign(before) != Math.Sign(after)) throw new System.InvalidOperationException("The offset makes the curve loop vanish.");
+                    // An offset that has turned the loop inside out, or made it cross itself, has no answer.
+                    List<XYZ> polygon = result.Polygon();
+                    double before = AreaVector(loop.Polygon()).DotProduct(n), after = AreaVector(polygon).DotProduct(n);
+                    if (Math.Sign(before) != Math.Sign(after) || CrossesItself(polygon, n))
+                        throw new System.InvalidOperationException("The offset makes the curve loop vanish or cross itself.");
                 }
                 return result;
             }
+        }
+
+        /// <summary>True when two sides of the closed polygon that do not follow one another cross.</summary>
+        private static bool CrossesItself(List<XYZ> polygon, XYZ n)
+        {
+            Plane frame = Plane.CreateByNormalAndOrigin(n, polygon[0]);
+            var flat = polygon.Select(p => new UV((p - frame.Origin).DotProduct(frame.XVec), (p - frame.Origin).DotProduct(frame.YVec))).ToList();
+            int m = flat.Count;
+            double Orient(UV a, UV b, UV c) => (b.U - a.U) * (c.V - a.V) - (b.V - a.V) * (c.U - a.U);
+            const double eps = 1e-12;
+            for (int i = 0; i < m; i++)
+                for (int j = i + 2; j < m; j++)
+                {
+                    if (i == 0 && j == m - 1) continue;
+                    UV a = flat[i], b = flat[(i + 1) % m], c = flat[j], d = flat[(j + 1) % m];
+                    double o1 = Orient(a, b, c), o2 = Orient(a, b, d), o3 = Orient(c, d, a), o4 = Orient(c, d, b);
+                    if ((o1 > eps && o2 < -eps || o1 < -eps && o2 > eps) && (o3 > eps && o4 < -eps || o3 < -eps && o4 > eps)) return true;
+                }
+            return false;
         }
 
         /// <summary>Where each offset part starts and ends, and any line that has to bridge a gap after it.</summary>
