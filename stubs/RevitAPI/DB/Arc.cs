@@ -63,7 +63,7 @@ namespace Autodesk.Revit.DB
             if (!(endAngle > startAngle)) throw new Exceptions.ArgumentException("The end angle must be greater than the start angle.");
             if (endAngle - startAngle > 2 * Math.PI + XYZ.Tolerance) throw new Exceptions.ArgumentException("The arc turns more than once.");
             if ((endAngle - startAngle) * radius < Line.ShortCurveTolerance)
-                throw new Exceptions.ArgumentsInconsistentException("Curve length is too small for Revit's tolerance.");
+                throw new Exceptions.ArgumentsInconsistentException("Curve length is too small for the host's tolerance.");
             if (!xAxis.IsUnitLength() || !yAxis.IsUnitLength() || Math.Abs(xAxis.DotProduct(yAxis)) > 1e-9)
                 throw new Exceptions.ArgumentException("The axes must be unit length and perpendicular.");
             return new Arc(center, radius, xAxis, yAxis) { start = startAngle, end = endAngle };

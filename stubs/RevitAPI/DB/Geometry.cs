@@ -322,7 +322,7 @@ namespace Autodesk.Revit.DB
         public static Line CreateBound(XYZ endpoint1, XYZ endpoint2)
         {
             double length = endpoint1.DistanceTo(endpoint2);
-            if (length < ShortCurveTolerance) throw new Exceptions.ArgumentsInconsistentException("Curve length is too small for Revit's tolerance.");
+            if (length < ShortCurveTolerance) throw new Exceptions.ArgumentsInconsistentException("Curve length is too small for the host's tolerance.");
             return new Line(endpoint1, (endpoint2 - endpoint1) / length) { start = 0, end = length };
         }
 
