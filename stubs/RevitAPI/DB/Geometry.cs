@@ -77,8 +77,6 @@ namespace Autodesk.Revit.DB
         public double DistanceTo(UV o) => Math.Sqrt((U - o.U) * (U - o.U) + (V - o.V) * (V - o.V));
         public static UV operator +(UV a, UV b) => a.Add(b);
         public static UV operator -(UV a, UV b) => a.Subtract(b);
-        public static UV operator *(UV a, double f) => new UV(a.U * f, a.V * f);
-        public static UV operator *(double f, UV a) => a * f;
         public static UV operator /(UV a, double f) => new UV(a.U / f, a.V / f);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F9}, {1:F9})", U, V);
     }
@@ -324,7 +322,7 @@ namespace Autodesk.Revit.DB
         public static Line CreateBound(XYZ endpoint1, XYZ endpoint2)
         {
             double length = endpoint1.DistanceTo(endpoint2);
-            if (length < ShortCurveTolerance) throw new Exceptions.ArgumentsInconsistentException("Curve length is too small for Revit's tolerance.");
+            if (length < ShortCurveTolerance) throw new Exceptions.ArgumentsInconsistentException("Curve length is too small for the host's tolerance.");
             return new Line(endpoint1, (endpoint2 - endpoint1) / length) { start = 0, end = length };
         }
 
