@@ -3,14 +3,17 @@
 // elements of a Document from it. Elements:
 //   <Level Name Elevation/>   <Material Name/>   <View Name Type Level Active/>   <DimensionType Name/>
 //   <WallType Name> <Layer Function Width Material Core/>... </WallType>
-//   <Wall Name Type Level Start End Height BaseOffset Flipped Mark/>
+//   <Wall Name Type Level Start End Height BaseOffset Flipped Mark ExteriorCover InteriorCover OtherCover/>
 //   <FamilySymbol Family Name Category/>   <FamilyInstance Type="Family:Name" Point Host Level/>
 //   <Space Name Number Min Max/>
 //   <RebarBarType Name Diameter StandardBend StirrupBend/>   <RebarHookType Name Style Angle/>
-//   <RebarCoverType Name Distance/>   <EndTreatmentType Name/>   <RebarShape Name Style/>
+//   <RebarCoverType Name Distance/>   <EndTreatmentType Name/>   <RebarShape Name Style Segments/>
 //   <FabricWireType Name Diameter/>   <FabricAreaType Name/>
 //   <FabricSheetType Name MajorWire MinorWire MajorSpacing MinorSpacing Width Length/>
 // Any element may hold <Parameter Name Value Type="String|Integer|Length"/> children.
+// A wall's three covers name rebar cover types given before it; one not given is the first cover
+// type given before the wall, or none. A rebar shape fits bars of its style with Segments curves
+// (any number when not given). Rebar couplers are family symbols of Category="Coupler".
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -146,8 +149,11 @@ namespace Autodesk.Revit.ApplicationServices
                         e = Put(new EndTreatmentType(), x, BuiltInCategory.INVALID);
                         break;
                     case "RebarShape":
-                        e = Put(new RebarShape { RebarStyle = (RebarStyle)Enum.Parse(typeof(RebarStyle), (string)x.Attribute("Style") ?? "Standard") },
-                            x, BuiltInCategory.OST_RebarShape);
+                        e = Put(new RebarShape
+                        {
+                            RebarStyle = (RebarStyle)Enum.Parse(typeof(RebarStyle), (string)x.Attribute("Style") ?? "Standard"),
+                            Segments = (int?)x.Attribute("Segments")
+                        }, x, BuiltInCategory.OST_RebarShape);
                         break;
                     case "FabricWireType":
                         e = Put(new FabricWireType { WireDiameter = Length((string)x.Attribute("Diameter")) }, x, BuiltInCategory.INVALID);
@@ -226,6 +232,12 @@ namespace Autodesk.Revit.ApplicationServices
                 wall.AddParameter("Base Offset", StorageType.Double, baseOffset, BuiltInParameter.WALL_BASE_OFFSET);
                 wall.AddParameter("Length", StorageType.Double, line.Length, BuiltInParameter.CURVE_ELEM_LENGTH, true);
                 wall.AddParameter("Mark", StorageType.String, (string)x.Attribute("Mark") ?? "", BuiltInParameter.ALL_MODEL_MARK);
+                ElementId firstCover = _doc.AllElements.OfType<RebarCoverType>().FirstOrDefault()?.Id ?? ElementId.InvalidElementId;
+                foreach (var (name, parameter) in new[] { ("Exterior", BuiltInParameter.CLEAR_COVER_EXTERIOR), ("Interior", BuiltInParameter.CLEAR_COVER_INTERIOR), ("Other", BuiltInParameter.CLEAR_COVER_OTHER) })
+                {
+                    string cover = (string)x.Attribute(name + "Cover");
+                    wall.AddParameter($"{name} Cover", StorageType.ElementId, cover == null ? firstCover : Named<RebarCoverType>(cover).Id, parameter);
+                }
                 return wall;
             }
         }

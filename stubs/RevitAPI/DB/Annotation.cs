@@ -10,6 +10,8 @@ namespace Autodesk.Revit.DB
 
     public enum ViewDetailLevel { Undefined, Coarse, Medium, Fine }
 
+    public enum TemporaryViewMode { TemporaryHideIsolate }
+
     public class View : Element
     {
         private readonly HashSet<ElementId> _hidden = new HashSet<ElementId>();
@@ -24,7 +26,27 @@ namespace Autodesk.Revit.DB
         public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Coarse;
         public Level GenLevel { get; internal set; }
 
-        public bool IsHidden(ElementId id) => _hidden.Contains(id);
+        /// <summary>Temporary hiding and isolation: display state, not part of the model, so no transaction undoes it.</summary>
+        private readonly HashSet<ElementId> _temporaryHidden = new HashSet<ElementId>();
+        private HashSet<ElementId> _isolated;
+
+        /// <summary>Hidden in the view, for good or for now (hidden, or left out of an isolation).</summary>
+        public bool IsHidden(ElementId id) => _hidden.Contains(id) || _temporaryHidden.Contains(id) || _isolated != null && !_isolated.Contains(id);
+
+        public void HideElementsTemporary(ICollection<ElementId> ids) => _temporaryHidden.UnionWith(ids);
+
+        /// <summary>Shows only the given elements; within an isolation, only those of them already shown.</summary>
+        public void IsolateElementsTemporary(ICollection<ElementId> ids)
+        {
+            if (_isolated == null) _isolated = new HashSet<ElementId>(ids);
+            else _isolated.IntersectWith(ids);
+        }
+
+        public void DisableTemporaryViewMode(TemporaryViewMode mode)
+        {
+            _temporaryHidden.Clear();
+            _isolated = null;
+        }
 
         public void HideElements(ICollection<ElementId> ids)
         {

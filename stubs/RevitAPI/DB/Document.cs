@@ -19,6 +19,9 @@ namespace Autodesk.Revit.DB
         internal readonly HashSet<ElementId> Added = new HashSet<ElementId>();
         internal readonly HashSet<ElementId> Modified = new HashSet<ElementId>();
         internal readonly HashSet<ElementId> Deleted = new HashSet<ElementId>();
+        /// <summary>The deleted elements as they were, and the parameters changed on each modified element.</summary>
+        internal readonly Dictionary<ElementId, Element> DeletedElements = new Dictionary<ElementId, Element>();
+        internal readonly Dictionary<ElementId, HashSet<ElementId>> ChangedParameters = new Dictionary<ElementId, HashSet<ElementId>>();
 
         public Document(Application application = null)
         {
@@ -84,10 +87,12 @@ namespace Autodesk.Revit.DB
                     _elements[id.IntegerValue] = e;
                     _byUniqueId[e.UniqueId] = e;
                     Deleted.Remove(id);
+                    DeletedElements.Remove(id);
                 });
                 _elements.Remove(id.IntegerValue);
                 _byUniqueId.Remove(e.UniqueId);
                 Deleted.Add(id);
+                DeletedElements[id] = e;
                 deleted.Add(id);
                 foreach (Element dependent in _elements.Values.Where(x => x.DependsOn(id)).ToList()) queue.Enqueue(dependent.Id);
             }
@@ -122,9 +127,13 @@ namespace Autodesk.Revit.DB
             _undoFrames[_undoFrames.Count - 1].Add(undo);
         }
 
-        internal void NoteModified(ElementId id)
+        internal void NoteModified(ElementId id, ElementId parameterId = null)
         {
-            if (!_loading && !Added.Contains(id)) Modified.Add(id);
+            if (_loading || Added.Contains(id)) return;
+            Modified.Add(id);
+            if (parameterId == null) return;
+            if (!ChangedParameters.TryGetValue(id, out var set)) ChangedParameters[id] = set = new HashSet<ElementId>();
+            set.Add(parameterId);
         }
 
         internal void BeginFrame() => _undoFrames.Add(new List<Action>());
@@ -156,6 +165,8 @@ namespace Autodesk.Revit.DB
             Added.Clear();
             Modified.Clear();
             Deleted.Clear();
+            DeletedElements.Clear();
+            ChangedParameters.Clear();
         }
 
         /// <summary>Runs a build step of the model file reader with no transaction and no undo.</summary>
@@ -229,6 +240,7 @@ namespace Autodesk.Revit.DB
         public TransactionStatus Commit(FailureHandlingOptions options)
         {
             if (_status != TransactionStatus.Started) throw new System.InvalidOperationException("The transaction has not been started.");
+            UpdaterRegistry.Run(_document);
             if (!FailureProcessing.Process(_document, options))
             {
                 _document.RollBackFrame();
@@ -290,7 +302,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class FilteredElementCollector : IEnumerable<Element>
+    public class FilteredElementCollector : IEnumerable<Element>, IDisposable
     {
         private IEnumerable<Element> _elements;
 
@@ -331,6 +343,8 @@ namespace Autodesk.Revit.DB
         public ElementId FirstElementId() => FirstElement()?.Id ?? ElementId.InvalidElementId;
         public int GetElementCount() => _elements.Count();
 
+        public void Dispose() { }
+
         public IEnumerator<Element> GetEnumerator() => _elements.ToList().GetEnumerator();
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -367,6 +381,13 @@ namespace Autodesk.Revit.DB
         public LogicalOrFilter(ElementFilter a, ElementFilter b) { _filters = new[] { a, b }; }
         public LogicalOrFilter(IList<ElementFilter> filters) { _filters = filters.ToArray(); }
         public override bool PassesFilter(Element element) => _filters.Any(f => f.PassesFilter(element));
+    }
+
+    public class ExclusionFilter : ElementFilter
+    {
+        private readonly HashSet<ElementId> _ids;
+        public ExclusionFilter(ICollection<ElementId> ids) { _ids = new HashSet<ElementId>(ids); }
+        public override bool PassesFilter(Element element) => !_ids.Contains(element.Id);
     }
 
     public class LogicalAndFilter : ElementFilter

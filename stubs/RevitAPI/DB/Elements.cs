@@ -165,7 +165,7 @@ namespace Autodesk.Revit.DB
             object old = _value;
             Element.Document.Modify(() => _value = old);
             _value = value;
-            Element.Document.NoteModified(Element.Id);
+            Element.Document.NoteModified(Element.Id, Id);
         }
     }
 
@@ -200,6 +200,13 @@ namespace Autodesk.Revit.DB
             ElementId old = _typeId;
             Document?.Modify(() => _typeId = old);
             _typeId = typeId;
+        }
+
+        /// <summary>Records how to undo a change of this element and notes it as modified.</summary>
+        internal void Record(Action undo)
+        {
+            Document.Modify(undo);
+            Document.NoteModified(Id);
         }
 
         public ParameterSet Parameters

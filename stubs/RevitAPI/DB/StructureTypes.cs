@@ -57,6 +57,8 @@ namespace Autodesk.Revit.DB.Structure
     public class RebarShape : ElementType
     {
         public RebarStyle RebarStyle { get; set; }
+        /// <summary>The number of curves of the bars the shape fits; null for any.</summary>
+        internal int? Segments { get; set; }
     }
 
     public static class NumberingSchemaTypes
@@ -96,7 +98,7 @@ namespace Autodesk.Revit.DB.Structure
 
         public IList<string> GetNumberingSequences() => _sequences.Where(s => s.Value.Count > 0).Select(s => s.Key).ToList();
 
-        /// <summary>Moves the elements into the partition (out of any other).</summary>
+        /// <summary>Moves the elements into the partition (out of any other); an element's "Partition" parameter follows.</summary>
         public void AssignElementsToSequence(ISet<ElementId> elementIds, string partitionName)
         {
             var before = _sequences.ToDictionary(s => s.Key, s => new HashSet<ElementId>(s.Value));
@@ -108,6 +110,7 @@ namespace Autodesk.Revit.DB.Structure
             foreach (var s in _sequences.Values) s.ExceptWith(elementIds);
             if (!_sequences.TryGetValue(partitionName, out var set)) _sequences[partitionName] = set = new HashSet<ElementId>();
             set.UnionWith(elementIds);
+            foreach (ElementId id in elementIds) _document.GetElement(id)?.LookupParameter("Partition")?.SetInternal(partitionName);
         }
 
         internal string PartitionOf(ElementId id) => _sequences.FirstOrDefault(s => s.Value.Contains(id)).Key;

@@ -28,6 +28,12 @@ namespace Autodesk.Revit.UI
             Console.WriteLine($"[PostCommand] {commandId.Name}");
             PostedCommands.Add(commandId);
         }
+
+        /// <summary>
+        /// The host calls this when it idles: the external events raised since the last call run
+        /// their handlers, in the order raised. Returns how many ran.
+        /// </summary>
+        public int Idle() => ExternalEvent.RunRaised(this);
     }
 
     public enum PostableCommand { LoadShapes, Rebar, AreaReinforcement }
@@ -43,8 +49,13 @@ namespace Autodesk.Revit.UI
     {
         public UIDocument(Document document) { Document = document; }
 
+        private static readonly System.Runtime.CompilerServices.ConditionalWeakTable<Document, Selection.Selection> Selections =
+            new System.Runtime.CompilerServices.ConditionalWeakTable<Document, Selection.Selection>();
+
         public Document Document { get; }
         public Application Application => Document.Application;
+        /// <summary>The user's selection in the document (one per document, whichever UIDocument asks).</summary>
+        public Selection.Selection Selection => Selections.GetValue(Document, d => new Selection.Selection(d));
         public View ActiveView
         {
             get => Document.ActiveView;
@@ -56,8 +67,15 @@ namespace Autodesk.Revit.UI
 
     public class UIControlledApplication
     {
-        public UIControlledApplication(ControlledApplication application) { ControlledApplication = application; }
+        /// <param name="activeAddInId">The id of the add-in being started, from its manifest; an empty id when not given.</param>
+        public UIControlledApplication(ControlledApplication application, AddInId activeAddInId = null)
+        {
+            ControlledApplication = application;
+            ActiveAddInId = activeAddInId ?? new AddInId(Guid.Empty);
+        }
+
         public ControlledApplication ControlledApplication { get; }
+        public AddInId ActiveAddInId { get; }
     }
 
     [Flags]
