@@ -42,11 +42,11 @@ namespace SybeMex.GeometryAnalyzer.Analyzers
 
         /// <summary>
         /// The ids of the elements inserted in the host: doors, windows, openings and embedded
-        /// elements.
+        /// elements; none for an element that is not a host object.
         /// </summary>
-        public static IEnumerable<ElementId> GetHostObjectInserts(HostObject hostObject)
+        public static IEnumerable<ElementId> GetHostObjectInserts(Element hostObject)
         {
-            return hostObject.FindInserts(true, false, true, true).ToList();
+            return (hostObject as HostObject)?.FindInserts(true, false, true, true).ToList() ?? new List<ElementId>();
         }
 
         /// <summary>

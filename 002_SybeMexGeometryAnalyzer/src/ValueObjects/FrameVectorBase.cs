@@ -15,7 +15,7 @@ namespace SybeMex.GeometryAnalyzer.ValueObjects
         /// The frame of the wall. Throws ArgumentNullException for no host and ArgumentException
         /// for a host that is not a wall.
         /// </summary>
-        public FrameVectorBase(HostObject host)
+        public FrameVectorBase(Element host)
         {
             if (host == null)
                 throw new ArgumentNullException(nameof(host));

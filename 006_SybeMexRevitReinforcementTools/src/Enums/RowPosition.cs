@@ -156,6 +156,12 @@ namespace SybeMex.Revit.ReinforcementTools.Enums
         /// Expression.Bar9.
         /// </summary>
         [LocalizationKey("globalCaptionBar", "Bar", "9")]
-        Bar9 = 24
+        Bar9 = 24,
+
+        /// <summary>
+        /// A row that only sets a distance and carries no bar.
+        /// </summary>
+        [LocalizationKey("globalCaptionDistance", "Distance")]
+        Distance = 25
     }
 }

@@ -24,6 +24,11 @@ namespace SybeMex.Revit.ReinforcementTools.Enums
         /// <summary>
         /// Expression.BInner
         /// </summary>
-        BInner = 3
+        BInner = 3,
+
+        /// <summary>
+        /// A wall whose end meets the middle of the host wall.
+        /// </summary>
+        TStandard = 4
     }
 }

@@ -18,7 +18,7 @@ namespace Autodesk.Revit.UI
         public UIDocument ActiveUIDocument { get; set; }
 
         public UIDocument OpenAndActivateDocument(string path) =>
-            ActiveUIDocument = new UIDocument(Application.OpenDocumentFile(path));
+            ActiveUIDocument = new UIDocument(Application.OpenDocumentFile(path)) { Application = this };
 
         /// <summary>Commands posted to run after the current one; the host runs or reports them.</summary>
         public List<RevitCommandId> PostedCommands { get; } = new List<RevitCommandId>();
@@ -53,7 +53,14 @@ namespace Autodesk.Revit.UI
             new System.Runtime.CompilerServices.ConditionalWeakTable<Document, Selection.Selection>();
 
         public Document Document { get; }
-        public Application Application => Document.Application;
+        private UIApplication _application;
+
+        /// <summary>The application showing the document: the one that activated it, else a new one.</summary>
+        public UIApplication Application
+        {
+            get => _application ?? (_application = new UIApplication(Document.Application) { ActiveUIDocument = this });
+            internal set => _application = value;
+        }
         /// <summary>The user's selection in the document (one per document, whichever UIDocument asks).</summary>
         public Selection.Selection Selection => Selections.GetValue(Document, d => new Selection.Selection(d));
         public View ActiveView

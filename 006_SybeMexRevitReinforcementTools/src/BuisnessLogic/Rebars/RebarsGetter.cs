@@ -106,7 +106,7 @@ namespace SybeMex.Revit.ReinforcementTools.BuisnessLogic.Rebars
             IList<Element> selectedRebars = new List<Element>();
             // If SelectRebars matches none of the three branches, the list stays empty and every
             // later filter works on nothing.
-            if (selectHideIsolateModel.SelectRebars == SelectRebars.AllRebarsInView)
+            if (selectHideIsolateModel.SelectRebars == SelectRebars.AllInView)
             {
                 selectedRebars = GetAllElementsInView(doc);
             }

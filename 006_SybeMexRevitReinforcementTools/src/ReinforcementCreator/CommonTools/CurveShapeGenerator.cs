@@ -8,9 +8,7 @@ using SybeMex.CollectionExtensions;
 using SybeMex.CompoundStructureExtensions.Utilities;
 using SybeMex.Geometry;
 using SybeMex.Geometry.DataClasses;
-using SybeMex.Revit.Extentions.LookupTables;
 using SybeMex.Revit.ReinforcementTools.Enums;
-using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataClasses;
 using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModelHybrid;
 using SybeMex.Revit.ReinforcementTools.Services;
@@ -21,7 +19,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.CommonTools;
 
 public static class CurveShapeGenerator
 {
-    public static XYZ GetRotatedDirection(XYZ vectorToRotateBy, Curve originalDirectionCurve, double degrees)
+    public static XYZ GetRotatedDirection(this XYZ vectorToRotateBy, Curve originalDirectionCurve, double degrees)
     {
         var rotationTransform =
             Transform.CreateRotation(vectorToRotateBy, degrees * Math.PI / 180);
@@ -203,7 +201,7 @@ public static class CurveShapeGenerator
     /// If the transform throws, the input curve is returned unmoved. A failed offset is therefore
     /// indistinguishable from a zero offset.
     /// </summary>
-    public static Curve OffsetCurveByDirection(Curve curve, XYZ direction, double offsetDistance)
+    public static Curve OffsetCurveByDirection(this Curve curve, XYZ direction, double offsetDistance)
     {
         var offsetTransform = Transform.CreateTranslation(direction * offsetDistance);
         try
@@ -731,7 +729,7 @@ public static class CurveShapeGenerator
         return curves;
     }
 
-    public static List<Curve> GetCurvesOffsetByDirection(List<Curve> originalCurve, double offsetDistance, XYZ direction)
+    public static List<Curve> GetCurvesOffsetByDirection(this List<Curve> originalCurve, double offsetDistance, XYZ direction)
     {
         var offsetCurves = new List<Curve>();
         foreach (var curve in originalCurve)
@@ -743,7 +741,7 @@ public static class CurveShapeGenerator
         return offsetCurves;
     }
 
-    public static List<List<Curve>> GetCurvesOffsetByDirection(List<List<Curve>> originalCurves, double offsetDistance,
+    public static List<List<Curve>> GetCurvesOffsetByDirection(this List<List<Curve>> originalCurves, double offsetDistance,
         XYZ direction)
     {
         var offsetCurves = new List<List<Curve>>();
@@ -762,7 +760,7 @@ public static class CurveShapeGenerator
         return offsetCurves;
     }
 
-    public static List<List<List<Curve>>> GetCurvesOffsetByDirection(List<List<List<Curve>>> originalCurves,
+    public static List<List<List<Curve>>> GetCurvesOffsetByDirection(this List<List<List<Curve>>> originalCurves,
         double offsetDistance, XYZ direction)
     {
         var offsetCurves = new List<List<List<Curve>>>();
@@ -787,7 +785,7 @@ public static class CurveShapeGenerator
         return offsetCurves;
     }
 
-    public static List<List<Curve>> GetOpeningsUOCurvesOffsetByDirection(List<List<Curve>> uOCurves,
+    public static List<List<Curve>> GetOpeningsUOCurvesOffsetByDirection(this List<List<Curve>> uOCurves,
         double offsetDistance, XYZ direction)
     {
         var offsetCurves = new List<List<Curve>>();
@@ -926,7 +924,7 @@ public static class CurveShapeGenerator
     /// yields 0, 2, 4, 6. For count 2 the step is max, so it yields 0 and max. For count 1 it
     /// yields only 0.
     /// </summary>
-    public static IEnumerable<double> RangeByCount(double max, double count)
+    public static IEnumerable<double> RangeByCount(this double max, double count)
     {
         max = Math.Abs(max);
         // For count 0 or below, the step falls back to max, so this yields 0 and max. If max is 0
@@ -1117,7 +1115,7 @@ public static class CurveShapeGenerator
         }
     }
 
-    public static void SortUOCurvesGroupByNormal(List<List<List<Curve>>> curvesGroups, XYZ direction,
+    public static void SortUOCurvesGroupByNormal(this List<List<List<Curve>>> curvesGroups, XYZ direction,
         XYZ normal)
     {
         curvesGroups.ForEach(x => { GetUOCurvesByNormalDirection(x, direction, normal); });
@@ -1150,7 +1148,7 @@ public static class CurveShapeGenerator
         return curves;
     }
 
-    public static Curve GetConnectedCutCurveOnly(SolidCurveIntersection solidIntersections)
+    public static Curve GetConnectedCutCurveOnly(this SolidCurveIntersection solidIntersections)
     {
         var curves = new List<Curve>();
         solidIntersections.ForEachExt(x => curves.Add(x));
@@ -1167,7 +1165,7 @@ public static class CurveShapeGenerator
         return curves.First();
     }
 
-    public static List<Curve> GetCutCurvesBySolid(Curve originalCurve, Solid cutSolid)
+    public static List<Curve> GetCutCurvesBySolid(this Curve originalCurve, Solid cutSolid)
     {
         try
         {
@@ -1180,7 +1178,7 @@ public static class CurveShapeGenerator
         return new List<Curve>();
     }
 
-    public static List<List<Curve>> GetCutCurvesBySolid(List<Curve> originalMultipleCurves, Solid cutSolid)
+    public static List<List<Curve>> GetCutCurvesBySolid(this List<Curve> originalMultipleCurves, Solid cutSolid)
     {
         var multipleCutCurves = new List<List<Curve>>();
         foreach (var curve in originalMultipleCurves)
@@ -1454,7 +1452,7 @@ public static class CurveShapeGenerator
     /// Y (7 places), for bars stacked vertically at one plan position. The other mode groups by Z
     /// rounded to 4 places. The Exists check keeps a coordinate from forming a second group.
     /// </summary>
-    public static List<List<List<Curve>>> GetCurvesGroupByCoord(List<List<List<Curve>>> curvesList, bool hor = true)
+    public static List<List<List<Curve>>> GetCurvesGroupByCoord(this List<List<List<Curve>>> curvesList, bool hor = true)
     {
         var curvesGroupByCoord = new List<List<List<Curve>>>();
         var xValue = 0.0;
@@ -1500,7 +1498,7 @@ public static class CurveShapeGenerator
     }
 
 
-    public static List<List<List<Curve>>> GetCurvesGroupByCoord(List<List<Curve>> curves, bool hor = true)
+    public static List<List<List<Curve>>> GetCurvesGroupByCoord(this List<List<Curve>> curves, bool hor = true)
     {
         var curvesGroupByCoord = new List<List<List<Curve>>>();
         var xValue = 0.0;
@@ -1609,7 +1607,7 @@ public static class CurveShapeGenerator
     /// Splits each group into runs of consecutive bars with equal total length. The segment lengths
     /// are rounded to 4 places before they are summed.
     /// </summary>
-    public static List<List<List<Curve>>> GetCurvesGroupByLength(List<List<List<Curve>>> curvesGroupByCoord)
+    public static List<List<List<Curve>>> GetCurvesGroupByLength(this List<List<List<Curve>>> curvesGroupByCoord)
     {
         var curvesByLength = new List<List<List<Curve>>>();
         for (var i = 0; i < curvesGroupByCoord.Count; ++i)
@@ -1650,7 +1648,7 @@ public static class CurveShapeGenerator
     /// the list reference.
     /// </summary>
     public static List<List<List<Curve>>> GetColumnCurvesGroupByLength(
-        List<List<List<Curve>>> stirrupCurves, bool orderByZ = true)
+        this List<List<List<Curve>>> stirrupCurves, bool orderByZ = true)
     {
         var curvesLength = new Dictionary<List<Curve>, double>();
         var curvesByLength = new List<List<List<Curve>>>();
@@ -1690,7 +1688,7 @@ public static class CurveShapeGenerator
     /// places. With checkByStep set, a leading bar farther than that from its neighbour is split
     /// off alone.
     /// </summary>
-    public static List<List<List<Curve>>> GetCurvesGroupByDistance(List<List<List<Curve>>> curvesGroupByCoord,
+    public static List<List<List<Curve>>> GetCurvesGroupByDistance(this List<List<List<Curve>>> curvesGroupByCoord,
         double checkByStep = 0)
     {
         var curvesByDistance = new List<List<List<Curve>>>();
@@ -1770,7 +1768,7 @@ public static class CurveShapeGenerator
     /// Bottom edges use the negated diagonal directions and other edges the plain ones, so each
     /// pair makes a V across the corner. TopAndBottom selects both kinds.
     /// </summary>
-    public static List<Curve> GetDiagonalOriginalCurves(List<List<RebarCurve>> rebarCurves, PositionName side,
+    public static List<Curve> GetDiagonalOriginalCurves(this List<List<RebarCurve>> rebarCurves, PositionName side,
         double barLength, XYZ northWestDirection, XYZ southWestDirection)
     {
         var diagonalOffsetCurves = new List<Curve>();
@@ -1838,7 +1836,7 @@ public static class CurveShapeGenerator
     /// joins the halves, and drops any bar that crosses the offset outline or is shorter than the
     /// minimum length.
     /// </summary>
-    public static List<List<Curve>> GetDiagonalBarCurves(List<Curve> originalDiagonalCurves, double edgeCover,
+    public static List<List<Curve>> GetDiagonalBarCurves(this List<Curve> originalDiagonalCurves, double edgeCover,
         double endCover, double planeDist, double minBarLength, WallDataCollector elementData,
         RebarBarType rebarBarType, bool bendBarAtEdge = true)
     {
@@ -1886,7 +1884,7 @@ public static class CurveShapeGenerator
     /// Keeps an opening only when its larger bottom or top width, rounded to 4 places, is in range.
     /// An opening with neither side makes Max throw on an empty list.
     /// </summary>
-    public static void FilterDoorOrWindowCurvesByWidth(List<List<RebarCurve>> rebCurves, double minWidth,
+    public static void FilterDoorOrWindowCurvesByWidth(this List<List<RebarCurve>> rebCurves, double minWidth,
         double maxWidth)
     {
         for (var i = rebCurves.Count - 1; i >= 0; --i)

@@ -166,7 +166,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.CommonTools
         /// <summary>
         /// Only applies in 3D views. Null entries are skipped.
         /// </summary>
-        public static void SetSolidIn3DViewRebar(View view, List<List<Rebar>> rebars)
+        public static void SetSolidIn3DViewRebar(Autodesk.Revit.DB.View view, List<List<Rebar>> rebars)
         {
             foreach (var rebarList in rebars)
             foreach (var rebar in rebarList)
@@ -178,7 +178,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.CommonTools
             }
         }
 
-        public static void SetUnobscuredInViewRebar(View view, List<List<Rebar>> rebars)
+        public static void SetUnobscuredInViewRebar(Autodesk.Revit.DB.View view, List<List<Rebar>> rebars)
         {
             foreach (var rebarList in rebars)
             foreach (var rebar in rebarList)

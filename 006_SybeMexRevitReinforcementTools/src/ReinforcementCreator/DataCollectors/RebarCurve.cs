@@ -36,5 +36,13 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors
         public double NextAngle { get; set; }
 
         public PositionName Side { get; set; }
+
+        /// <summary>
+        /// Whether the bar may be bent back into the wall at its start or end where the wall does
+        /// not hold its extension.
+        /// </summary>
+        public bool BendAtStart { get; set; }
+
+        public bool BendAtEnd { get; set; }
     }
 }

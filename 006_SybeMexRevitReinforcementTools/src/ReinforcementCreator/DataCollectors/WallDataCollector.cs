@@ -1264,7 +1264,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors
         /// <param name="planeDistance"></param>
         /// <param name="isOriginalCurveDiagonal"></param>
         /// <returns>Wall/part cutting curves for rebar outline relative to origin face</returns>
-        public List<Curve> GetOffsetWallPerimeterAndOpeningsCuttingCurvesOnPlane(double coverOnPlane, double offsetDistance, double planeDistance, bool isOriginalCurveDiagonal)
+        public List<Curve> GetOffsetWallPerimeterAndOpeningsCuttingCurvesOnPlane(double coverOnPlane, double offsetDistance, double planeDistance, bool isOriginalCurveDiagonal = false)
         {
             // When the offset equals the cover, the shortened lengths below would become exactly
             // zero. Scaling the offset by 0.99 keeps a small nonzero difference. For example, 0.1

@@ -278,7 +278,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Connec
           sub.Start();
 
           LayerSideName layerSide = (owner == OwnerProperty.LOuter || owner == OwnerProperty.BOuter) ?
-            LayerSideName.Outer : LayerSideName.Inner;
+            LayerSideName.External : LayerSideName.Internal;
 
           Element parte = CurveShapeGenerator.GetPartByElement(_doc, _wall, _layerInfo);
           WallDataCollector wallDC = new WallDataCollector(parte,

@@ -10,7 +10,6 @@ using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Common;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.FabricSheet;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModelHybrid;
 using SybeMex.Revit.ReinforcementTools.Services;
-using SybeMex.Revit.UnitUtilities.Converter;
 using SybeMex.Utilities;
 using SybeMex.Geometry;
 using static SybeMex.Geometry.CurveUtils;

@@ -548,9 +548,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallDi
                 var curvesData = RebarCreator.GetCurvesGroupData(diagonalExteCurves, diagonalInteCurves, _wallNormal);
                 // The middle set is created first. Its bars come first in rebarIds and in the
                 // result.
-                var rebarGroup = GetRebarGroup(curvesData.middleGroup, curvesData.middleGroupLengthList, rebarIds, count, owner);
-                var rebarExte = GetRebar(curvesData.sideGroup_1, rebarIds, owner);
-                var rebarInte = GetRebar(curvesData.sideGroup_2, rebarIds, owner);
+                var rebarGroup = GetRebarGroup(curvesData.correctExtPlaneCurves, curvesData.spacingForPlaneCurves, rebarIds, count, owner);
+                var rebarExte = GetRebar(curvesData.extPlaneCurves, rebarIds, owner);
+                var rebarInte = GetRebar(curvesData.resultPlaneCurves, rebarIds, owner);
 
                 // The set and both side groups are assigned to the partition together.
                 if (!string.IsNullOrWhiteSpace(partitionName) && NumberingSchema.IsValidPartitionName(partitionName, out invalidPartitionName))

@@ -665,6 +665,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
 
                 // A U bar with both legs replaced by full segments is left unchanged.
                 if (Math.Round(diagonalCurve[2].Length, 4) != Math.Round(_lShapeBarLength, 4)) continue;
+                {
                 var crossProd2 = diagonalCurve[2].GetVectorOfCurve().CrossProduct(_wallNormal.Negate());
                 var angle1 = diagonalCurve[1].GetVectorOfCurve().Negate().AngleOnPlaneTo(crossProd2, _wallNormal);
                 var tempCurve3 = CurveShapeGenerator.OffsetCurveByDirection(diagonalCurve[2], diagonalCurve[1].GetVectorOfCurve().Negate(), _barDiam / Math.Cos(angle1));
@@ -673,6 +674,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
                 diagonalCurve.Insert(1, tempCurve4);
                 diagonalCurve.RemoveAt(2);
                 diagonalCurve.Insert(2, tempCurve3);
+                }
             }
 
             // The cutting curves are computed with the current _planeDist. The outer set includes
