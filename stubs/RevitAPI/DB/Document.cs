@@ -11,7 +11,9 @@ namespace Autodesk.Revit.DB
     {
         private readonly SortedDictionary<int, Element> _elements = new SortedDictionary<int, Element>();
         private readonly Dictionary<string, Element> _byUniqueId = new Dictionary<string, Element>();
-        private readonly List<List<Action>> _undoFrames = new List<List<Action>>();
+        private readonly List<Action> _undoLog = new List<Action>();
+        private readonly List<UndoMark> _openSubTransactions = new List<UndoMark>();
+        private bool _transactionOpen;
         private int _nextId = 100000;
         private bool _loading;
 
@@ -35,7 +37,7 @@ namespace Autodesk.Revit.DB
         public string PathName { get; set; } = "";
         public bool IsFamilyDocument => false;
         public bool IsReadOnly => false;
-        public bool IsModifiable => _undoFrames.Count > 0;
+        public bool IsModifiable => _transactionOpen;
         public View ActiveView { get; set; }
 
         public Element GetElement(ElementId id) =>
@@ -123,8 +125,8 @@ namespace Autodesk.Revit.DB
         internal void Modify(Action undo)
         {
             if (_loading) return;
-            if (_undoFrames.Count == 0) throw new Exceptions.ModificationOutsideTransactionException();
-            _undoFrames[_undoFrames.Count - 1].Add(undo);
+            if (!_transactionOpen) throw new Exceptions.ModificationOutsideTransactionException();
+            _undoLog.Add(undo);
         }
 
         internal void NoteModified(ElementId id, ElementId parameterId = null)
@@ -136,27 +138,47 @@ namespace Autodesk.Revit.DB
             set.Add(parameterId);
         }
 
-        internal void BeginFrame() => _undoFrames.Add(new List<Action>());
+        internal class UndoMark { public int Position; }
 
-        internal void CommitFrame()
+        internal bool TransactionOpen => _transactionOpen;
+
+        internal void BeginTransaction()
         {
-            var frame = Pop();
-            if (_undoFrames.Count > 0) _undoFrames[_undoFrames.Count - 1].AddRange(frame);
+            if (_transactionOpen) throw new System.InvalidOperationException("A transaction is already open in this document.");
+            _transactionOpen = true;
         }
 
-        internal void RollBackFrame()
+        /// <summary>
+        /// Ends the transaction. Its changes are kept or undone; a sub-transaction still open keeps
+        /// its place and can undo only what comes after.
+        /// </summary>
+        internal void EndTransaction(bool commit)
         {
-            var frame = Pop();
-            for (int i = frame.Count - 1; i >= 0; i--) frame[i]();
+            if (!commit) UndoTo(0);
+            _undoLog.Clear();
+            _openSubTransactions.ForEach(m => m.Position = 0);
+            _transactionOpen = false;
         }
 
-        internal int OpenFrames => _undoFrames.Count;
-
-        private List<Action> Pop()
+        internal UndoMark BeginSubTransaction()
         {
-            var frame = _undoFrames[_undoFrames.Count - 1];
-            _undoFrames.RemoveAt(_undoFrames.Count - 1);
-            return frame;
+            if (!_transactionOpen) throw new System.InvalidOperationException("A sub-transaction needs an open transaction.");
+            var mark = new UndoMark { Position = _undoLog.Count };
+            _openSubTransactions.Add(mark);
+            return mark;
+        }
+
+        /// <summary>Ends a sub-transaction; a roll-back undoes what was changed since it started.</summary>
+        internal void EndSubTransaction(UndoMark mark, bool commit)
+        {
+            if (!commit) UndoTo(Math.Min(mark.Position, _undoLog.Count));
+            _openSubTransactions.Remove(mark);
+        }
+
+        private void UndoTo(int position)
+        {
+            for (int i = _undoLog.Count - 1; i >= position; i--) _undoLog[i]();
+            _undoLog.RemoveRange(position, _undoLog.Count - position);
         }
 
         internal void ClearChanges()
@@ -229,9 +251,8 @@ namespace Autodesk.Revit.DB
 
         public TransactionStatus Start()
         {
-            if (_document.OpenFrames > 0) throw new System.InvalidOperationException("A transaction is already open in this document.");
+            _document.BeginTransaction();
             _document.ClearChanges();
-            _document.BeginFrame();
             return _status = TransactionStatus.Started;
         }
 
@@ -243,11 +264,11 @@ namespace Autodesk.Revit.DB
             UpdaterRegistry.Run(_document);
             if (!FailureProcessing.Process(_document, options))
             {
-                _document.RollBackFrame();
+                _document.EndTransaction(false);
                 _document.ClearChanges();
                 return _status = TransactionStatus.RolledBack;
             }
-            _document.CommitFrame();
+            _document.EndTransaction(true);
             _document.ClearChanges();
             _document.VersionGuid = Guid.NewGuid();
             return _status = TransactionStatus.Committed;
@@ -256,7 +277,7 @@ namespace Autodesk.Revit.DB
         public TransactionStatus RollBack()
         {
             if (_status != TransactionStatus.Started) throw new System.InvalidOperationException("The transaction has not been started.");
-            _document.RollBackFrame();
+            _document.EndTransaction(false);
             _document.ClearChanges();
             return _status = TransactionStatus.RolledBack;
         }
@@ -271,6 +292,7 @@ namespace Autodesk.Revit.DB
     {
         private readonly Document _document;
         private TransactionStatus _status = TransactionStatus.Uninitialized;
+        private Document.UndoMark _mark;
 
         public SubTransaction(Document document) { _document = document; }
 
@@ -279,20 +301,19 @@ namespace Autodesk.Revit.DB
 
         public TransactionStatus Start()
         {
-            if (_document.OpenFrames == 0) throw new System.InvalidOperationException("A sub-transaction needs an open transaction.");
-            _document.BeginFrame();
+            _mark = _document.BeginSubTransaction();
             return _status = TransactionStatus.Started;
         }
 
         public TransactionStatus Commit()
         {
-            _document.CommitFrame();
+            _document.EndSubTransaction(_mark, true);
             return _status = TransactionStatus.Committed;
         }
 
         public TransactionStatus RollBack()
         {
-            _document.RollBackFrame();
+            _document.EndSubTransaction(_mark, false);
             return _status = TransactionStatus.RolledBack;
         }
 
