@@ -1,0 +1,32 @@
+using SybeMex.CommonControls.UI.TreeConfiguration.Classes.Interfaces;
+using SybeMex.Revit.WPFStyles.Base;
+
+namespace SybeMex.CommonControls.UI.TreeConfiguration.Classes
+{
+    /// <summary>
+    /// A tab of a tree node, with the two preview images that its template may show.
+    /// </summary>
+    public class TreeViewTabProviderBase : BindableBase, ITreeViewTabProvider
+    {
+        private string _tabInnerImage;
+        private string _tabOutterImage;
+
+        public string DisplayName { get; set; }
+
+        public string TAG { get; set; }
+
+        public object Data { get; set; }
+
+        public string TabInnerImage
+        {
+            get => _tabInnerImage;
+            set => SetProperty(ref _tabInnerImage, value);
+        }
+
+        public string TabOutterImage
+        {
+            get => _tabOutterImage;
+            set => SetProperty(ref _tabOutterImage, value);
+        }
+    }
+}

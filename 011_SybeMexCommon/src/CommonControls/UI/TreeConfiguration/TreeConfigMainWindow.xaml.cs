@@ -1,0 +1,78 @@
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using Ac.Gui.Controls;
+using SybeMex.CommonControls.UI.TreeConfiguration.Classes;
+using SybeMex.ElementExtentions;
+
+namespace SybeMex.CommonControls.UI.TreeConfiguration
+{
+    /// <summary>
+    /// The configuration window: a list of configurations, the tree's nodes on the left and the
+    /// chosen node's tabs on the right. Each tab shows its Data through the template whose key is
+    /// the tab's TAG, looked up in the window's resources.
+    /// </summary>
+    public partial class TreeConfigMainWindow : Window
+    {
+        public TreeConfigMainWindow()
+        {
+            InitializeComponent();
+            var help = new CommandBinding(ApplicationCommands.Help);
+            help.Executed += (sender, e) =>
+            {
+                if (!string.IsNullOrWhiteSpace(HelpUrl))
+                {
+                    HttpLinkLauncher.OpenLink(HelpUrl);
+                }
+            };
+            CommandBindings.Add(help);
+        }
+
+        public DocumentContainer DocHolder { get; set; }
+
+        public string HelpUrl { get; set; }
+
+        /// <summary>
+        /// False when OK only closes the window and the caller keeps the edited configuration.
+        /// </summary>
+        public bool OkToSave { get; set; } = true;
+
+        /// <summary>
+        /// The tree of the configuration shown.
+        /// </summary>
+        public TreeWindowVM Nodes { get; private set; }
+
+        /// <summary>
+        /// Shows the tree of a configuration, keeping the node and tab chosen before when the new
+        /// tree has them.
+        /// </summary>
+        public void BindCurrentConfig(TreeWindowVM nodes)
+        {
+            int node = listBox.SelectedIndex;
+            int tab = tc.SelectedIndex;
+            Nodes = nodes;
+            listBox.ItemsSource = nodes.TreeNodes;
+            listBox.SelectedIndex = node >= 0 && node < nodes.TreeNodes.Count ? node : 0;
+            if (tab > 0 && tab < tc.Items.Count)
+            {
+                tc.SelectedIndex = tab;
+            }
+        }
+
+        private void OnNodeSelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            tc.Items.Clear();
+            if (listBox.SelectedItem is TreeViewNodeProvider node)
+            {
+                foreach (var tab in node.TabsProvider)
+                {
+                    var item = new TabItem { Header = tab.DisplayName, Content = tab.Data };
+                    item.SetResourceReference(ContentControl.ContentTemplateProperty, tab.TAG);
+                    tc.Items.Add(item);
+                }
+
+                tc.SelectedIndex = 0;
+            }
+        }
+    }
+}
