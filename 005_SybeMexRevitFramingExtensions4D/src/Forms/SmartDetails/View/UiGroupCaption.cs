@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace SybeMex.Revit.FramingExtensions4D.Forms.SmartDetails.View
+namespace SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.View
 {
     public class UiGroupCaption : INotifyPropertyChanged
     {

@@ -18,6 +18,23 @@ namespace SybeMex.Revit.FramingExtensions4D.Forms.SmartDetails.WorkShop
         FromCenterToSides,
         ByLengthOffsetFromStart,
         FromStartByInterval,
-        FromEndByInterval
+        FromEndByInterval,
+        N1,
+        LeftStart,
+        RightStart,
+        Left,
+        Right,
+        Middle,
+        Distance,
+        Single,
+        Symmetric,
+        Clockwise,
+        Counterclockwise,
+        Align,
+        Topology,
+        MinimumToMaximum,
+        MaximumToMinimum,
+        FromStartEnd,
+        FromEndStart
     }
 }

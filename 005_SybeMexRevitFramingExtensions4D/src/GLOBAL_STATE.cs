@@ -1,0 +1,36 @@
+namespace SybeMex.Revit.FramingExtensions4D
+{
+    /// <summary>
+    /// What the running framing command works on; the command sets it before its windows open.
+    /// </summary>
+    public static class GLOBAL_STATE
+    {
+        public static FrameHostType FRAME_HOST_TYPE { get; set; } = FrameHostType.Wall;
+
+        /// <summary>
+        /// Whether the running tool frames in steel rather than in wood.
+        /// </summary>
+        public static bool STEEL_TOOL { get; set; }
+
+        public static bool IsSteelTool()
+        {
+            return STEEL_TOOL;
+        }
+    }
+
+    /// <summary>
+    /// The kind of host element that a framing tool frames.
+    /// </summary>
+    public enum FrameHostType
+    {
+        Wall
+    }
+
+    /// <summary>
+    /// The host kinds under the names the tab images compare with.
+    /// </summary>
+    public static class FRAME_TOOL_TYPE
+    {
+        public const FrameHostType WALL = FrameHostType.Wall;
+    }
+}
