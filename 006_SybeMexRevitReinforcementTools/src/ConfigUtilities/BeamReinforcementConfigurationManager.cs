@@ -2,7 +2,6 @@ using System.Linq;
 using Ac.Mui;
 using SybeMex.CommonControls.UI.TreeConfiguration;
 using SybeMex.CommonControls.UI.TreeConfiguration.Configuration;
-using SybeMex.CommonControls.UI.TreeConfiguration.MeanValues;
 using Autodesk.Revit.DB;
 using System.Windows;
 using SybeMex.Repository.Repositories.Implementations;

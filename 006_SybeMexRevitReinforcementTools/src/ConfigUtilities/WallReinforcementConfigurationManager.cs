@@ -5,7 +5,6 @@ using Ac.Mui;
 using SybeMex.CommonControls.UI.GetValueViews;
 using SybeMex.CommonControls.UI.TreeConfiguration;
 using SybeMex.CommonControls.UI.TreeConfiguration.Configuration;
-using SybeMex.CommonControls.UI.TreeConfiguration.MeanValues;
 using SybeMex.Revit.Extentions.Utilities;
 using SybeMex.Revit.ReinforcementTools.Services;
 using Autodesk.Revit.DB;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Data;
 using System.Windows.Markup;
-using SybeMex.Revit.FramingExtensions4D.Forms.MarkupExtensions;
+using MultilangEnumerationExtension = SybeMex.Revit.FramingExtensions4D.Forms.MarkupExtensions.MultilangEnumerationExtension;
 using SybeMex.Revit.ReinforcementTools.Enums;
 
 namespace SybeMex.Revit.ReinforcementTools.Converters

@@ -49,6 +49,9 @@ namespace SybeMex.Revit.ReinforcementTools.Enums
         /// Expression.SeatTopCover
         /// </summary>
         [LocalizationKey("globalCaptionSeatTopCover", "Seat Top Cover")]
-        SeatTopCover = 6
+        SeatTopCover = 6,
+
+        [LocalizationKey("labelNone", "None")]
+        None = 7
     }
 }

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Xml.Serialization;
+using SybeMex.Revit.ReinforcementTools.RebarHost.Model;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModelHybrid;
 
 namespace SybeMex.Revit.ReinforcementTools.RebarHost.ViewModelHybrid
@@ -8,6 +10,12 @@ namespace SybeMex.Revit.ReinforcementTools.RebarHost.ViewModelHybrid
     /// </summary>
     public class HostObjectAttrbutesAndLayerInfo
     {
+        /// <summary>
+        /// The wall type the link window shows; not part of the stored link.
+        /// </summary>
+        [XmlIgnore]
+        public RebarHostTypeInfo ReinforcementHostTypeInfo { get; set; }
+
         public List<HostObjectLayerConfigVM> LayerInfo { get; set; } = new List<HostObjectLayerConfigVM>();
     }
 }

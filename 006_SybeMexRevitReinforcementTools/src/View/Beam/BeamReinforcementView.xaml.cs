@@ -62,7 +62,7 @@ namespace SybeMex.Revit.ReinforcementTools.View.Beam
 				_shower.Form.Width = 1200;
 				_shower.Form.Height = 1000;
 
-				_shower.Form.HelpUrl = AppDomainUtils.ConfigAppDomain.GetHelpUrl(nameof(BeamReinforcementView));
+				_shower.Form.HelpUrl = ConfigAppDomain.GetHelpUrl(nameof(BeamReinforcementView));
 				_shower.Form.Title = caption;
 				_shower.Form.TreeConfigSaveAsMenuItem.Header = Ac.Mui.Localization.GetString("labelSaveAs", "Save As");
 				_shower.Form.buttonOk.Content = Ac.Mui.Localization.GetString("labelSaveAndClose", "Save & Close");

@@ -5,6 +5,7 @@ using SybeMex.Revit.FramingExtensions4D.Forms;
 using SybeMex.Revit.FramingExtensions4D.Frame.Layers;
 using SybeMex.Revit.ReinforcementTools.RebarHost;
 using SybeMex.Revit.ReinforcementTools.RebarHost.ViewModel;
+using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModelHybrid;
 using SybeMex.Utilities.AppDomainUtils;
 using Autodesk.Revit.DB;
 

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 using SybeMex.Revit.ReinforcementTools.Forms.UI.Tracking;
+using IRevertibleChangeTracking = SybeMex.Revit.ReinforcementTools.Forms.UI.Tracking.IRevertibleChangeTracking;
 using SybeMex.Revit.WPFStyles.Base;
 
 namespace SybeMex.Revit.ReinforcementTools.Forms.UI.Base {

@@ -4,9 +4,11 @@ using Ac.Gui.Controls;
 
 using SybeMex.Revit.FramingExtensions4D.Frame;
 using SybeMex.Revit.FramingExtensions4D.Frame.Layers;
+using SybeMex.Revit.FramingExtensions4D.NewFolder;
 using SybeMex.Revit.ReinforcementTools.Forms.WallReinforcement.WallLink;
 using SybeMex.Revit.ReinforcementTools.RebarHost;
 using SybeMex.Revit.ReinforcementTools.RebarHost.ViewModelHybrid;
+using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModelHybrid;
 
 using Autodesk.Revit.DB;
 

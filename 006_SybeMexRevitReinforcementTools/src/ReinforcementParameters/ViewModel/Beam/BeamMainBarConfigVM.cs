@@ -15,8 +15,6 @@ using SybeMex.Revit.ReinforcementTools.Forms.UI.Base;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Common;
 using Ac.Mui;
 using SybeMex.Geometry;
-using SybeMex.Revit.ReinforcementTools.Services.WpfServices.ExceptionHandling;
-using SybeMex.Revit.ReinforcementTools.Services.WpfServices.Logging;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Beam {
     /// <summary>

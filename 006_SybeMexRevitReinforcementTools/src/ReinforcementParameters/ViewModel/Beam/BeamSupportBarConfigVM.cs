@@ -1,6 +1,5 @@
 using Ac.Mui;
 using SybeMex.CommonControls.UI.TreeConfiguration.Classes;
-using SybeMex.Revit.ReinforcementTools.Common;
 using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.Forms.UI.Base;

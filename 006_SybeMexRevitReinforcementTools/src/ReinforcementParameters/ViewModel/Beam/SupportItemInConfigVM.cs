@@ -6,7 +6,6 @@ using SybeMex.Revit.FramingExtensions4D.Forms.SmartDetails.WorkShop;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.Forms.UI.Base;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Beam;
-using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Area;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Common;
 using SybeMex.Revit.ReinforcementTools.Services;
 using SybeMex.Revit.WPFStyles.ObservableCollections;
@@ -16,12 +15,9 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
-using Rebar = Autodesk.Revit.DB.Structure.Rebar;
-using static SybeMex.Revit.ReinforcementTools.ModuleData;
 using SybeMex.Revit.WPFStyles.Base;
 using Prism.Events;
 using SybeMex.Revit.WPFStyles.Events;
-using SybeMex.Utilities.Model.Deprecated;
 using System.ComponentModel;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Beam

@@ -13,7 +13,6 @@ using System.Linq;
 using System.Runtime.Remoting.Contexts;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Common;
 using System.Windows;
-using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Base;
 using SybeMex.Revit.FramingExtensions4D.Classes.Utils;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Column

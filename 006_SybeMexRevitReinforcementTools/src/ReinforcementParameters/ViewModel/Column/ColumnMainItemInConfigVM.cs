@@ -1,6 +1,5 @@
 using Ac.Mui;
 using SybeMex.Common.Model;
-using SybeMex.Revit.FramingExtensions4D.Forms.SmartDetails.SpacingBuilders;
 using SybeMex.Revit.FramingExtensions4D.Forms.SmartDetails.WorkShop;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.Events;
@@ -8,7 +7,6 @@ using SybeMex.Revit.ReinforcementTools.Forms.UI.Base;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Column;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Beam;
 using SybeMex.Revit.ReinforcementTools.Services;
-using SybeMex.Revit.ReinforcementTools.Temp;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Prism.Events;

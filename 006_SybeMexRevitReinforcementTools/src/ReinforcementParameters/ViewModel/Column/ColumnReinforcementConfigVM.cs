@@ -1,7 +1,6 @@
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.Forms.UI.Base;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Column;
-using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Column.Base;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Column;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Column

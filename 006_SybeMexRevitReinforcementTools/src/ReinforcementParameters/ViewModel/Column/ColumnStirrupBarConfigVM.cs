@@ -6,7 +6,6 @@ using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.Forms.UI.Base;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Column;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Common;
-using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Common.Base;
 using SybeMex.Revit.WPFStyles.Base;
 using SybeMex.Revit.WPFStyles.ObservableCollections;
 

@@ -210,7 +210,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Col
                 if (value == BarLayoutType.ThreeSteps)
                 {
                     // These are the default shares for each layout. ThreeSteps uses 0.25/0.5/0.25.
-                    // TwoSteps gives everything to L2. Other layouts set L1 and L2 to 1 and L3 to
+                    // OneStep gives everything to L2. Other layouts set L1 and L2 to 1 and L3 to
                     // 0, which matches the on state of the OneBar rule in the L1 setter.
                     Model.L1 = 0.25;
                     Model.L2 = 0.5;
@@ -219,7 +219,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Col
                     IsStepL2Enabled = true;
                     IsStepL3Enabled = true;
                 }
-                else if(value == BarLayoutType.TwoSteps)
+                else if(value == BarLayoutType.OneStep)
                 {
                     Model.L1 = 0;
                     Model.L2 = 1;
@@ -523,10 +523,10 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Col
                         Model.L3 = Math.Round(1 - value - L1, 2);
                     }
                 }
-                else if(LayoutType == BarLayoutType.TwoSteps)
+                else if(LayoutType == BarLayoutType.OneStep)
                 {
                     value = CheckNumberRange(value);
-                    // In TwoSteps an L2 of 1 takes the full length, so L1 and L3 are cleared.
+                    // In OneStep an L2 of 1 takes the full length, so L1 and L3 are cleared.
                     if (value == 1)
                     {
                         Model.L1 = 0;

@@ -8,7 +8,6 @@ using SybeMex.Revit.WPFStyles.Base;
 using SybeMex.Revit.WPFStyles.ObservableCollections;
 using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 using Ac.Mui;
-using SybeMex.Revit.WPFStyles.Controls;
 using System.Linq;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Wall.Diagonal

@@ -1,7 +1,6 @@
 using SybeMex.Revit.ReinforcementTools.Forms.UI.Base;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Diagonal;
 using SybeMex.Revit.ReinforcementTools.Enums;
-using SybeMex.Revit.ReinforcementTools.Extensions;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Wall.Diagonal
 {

@@ -1,6 +1,6 @@
 using SybeMex.Common.Model;
 using SybeMex.Revit.ReinforcementTools.Events;
-using SybeMex.Revit.ReinforcementTools.Events.RebarEventAggregator;
+using static SybeMex.Revit.ReinforcementTools.Events.RebarEventAggregator;
 using SybeMex.Revit.ReinforcementTools.Forms.UI.Base;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.DataCollectors;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.UStirrup;
