@@ -1,9 +1,11 @@
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using Ac.Gui.Controls;
 using SybeMex.CommonControls.UI.TreeConfiguration.Classes;
 using SybeMex.ElementExtentions;
+using SybeMex.Revit.WPFStyles.Base;
 
 namespace SybeMex.CommonControls.UI.TreeConfiguration
 {
@@ -26,6 +28,10 @@ namespace SybeMex.CommonControls.UI.TreeConfiguration
                 }
             };
             CommandBindings.Add(help);
+
+            // The tabs' list commands allow or refuse by the rows chosen, so they are asked again
+            // whenever a choice changes.
+            AddHandler(Selector.SelectionChangedEvent, new SelectionChangedEventHandler((sender, e) => RelayCommandWithRS.RaiseRequerySuggested()));
         }
 
         public DocumentContainer DocHolder { get; set; }
