@@ -39,6 +39,15 @@ namespace Ac.ProgressBar
     }
 }
 
+namespace Ac.Gui.Forms
+{
+    public static class ExceptionHandler
+    {
+        /// <summary>Shows an error to the user; here it is printed.</summary>
+        public static void Show(Exception exception) => Console.WriteLine($"[Error] {exception.GetType().Name}: {exception.Message}");
+    }
+}
+
 namespace Ac.Gui.Controls
 {
     public static class HttpLinkLauncher

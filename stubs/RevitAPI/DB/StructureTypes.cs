@@ -12,7 +12,7 @@ namespace Autodesk.Revit.DB.Structure
 
     public enum FabricLapSplicePosition { Aligned, MajorHalfwayStagger, MinorHalfwayStagger, MinorPassingStagger }
 
-    public enum FabricSheetAlignment { Center, Centerline, TwoEqual, MajorDirectionStirrup, Undefined, FabricStartingPoint, FabricEndingPoint }
+    public enum FabricSheetAlignment { Center, Centerline, TwoEqual, MajorDirectionStirrup, Undefined, FabricStartingPoint, FabricEndingPoint, Start, End, Both, None }
 
     public class RebarBarType : ElementType
     {
