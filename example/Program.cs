@@ -12,6 +12,9 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.Enums;
+using SybeMex.Revit.ReinforcementTools.RebarHost;
+using SybeMex.Revit.ReinforcementTools.RebarHost.ViewModelHybrid;
 
 namespace ExampleHost
 {
@@ -21,6 +24,9 @@ namespace ExampleHost
 Steps, run in order:
   addin=<file.addin>       load an add-in manifest and start its application
   config=<kind>:<file.xml> put a configuration file (kind wall, beam or column) in the configurations folder
+  link=<type>:<layer>=<configuration>[,<layer>=<configuration>]
+                           link a wall type's layers (by number) to wall configurations (by name)
+  link=<type>=<configuration>  link a beam or column family type to a configuration (by name)
   select=<name>[,<name>]   preselect elements by name or id
   pick=<name>              queue a pick of an element by name or id; finish ends a multiple pick
   answer=<Yes|No|Ok|Cancel|Close>  queue a dialog answer; tick ticks the next dialog's check box
@@ -49,6 +55,7 @@ Steps, run in order:
                 {
                     case "addin": LoadManifest(uiApp, value); break;
                     case "config": AddConfiguration(value); break;
+                    case "link": Link(uiDoc.Document, value); break;
                     case "select": uiDoc.Selection.SetElementIds(value.Split(',').Select(x => Find(uiDoc.Document, x).Id).ToList()); break;
                     case "pick": uiDoc.Selection.QueuedPicks.Enqueue(new Reference(Find(uiDoc.Document, value))); break;
                     case "finish": uiDoc.Selection.QueuedPicks.Enqueue(null); break;
@@ -119,6 +126,37 @@ Steps, run in order:
                 : throw new ArgumentException($"Unknown configuration kind '{kind}'.");
             File.Copy(file, Path.Combine(folder, Path.GetFileName(file)), true);
             Console.WriteLine($"[Config] {Path.GetFileName(file)} -> {folder}");
+        }
+
+        /// <summary>Links types to configurations through the tools' link view models, as the link windows do.</summary>
+        private static void Link(Document doc, string value)
+        {
+            int colon = value.IndexOf(':');
+            if (colon > 0 && doc.GetElement(Find(doc, value.Substring(0, colon)).Id) is WallType wallType)
+            {
+                var links = new ReinforcementHostTypesConfig(doc);
+                var info = links.First(x => x.ReinforcementHostTypeInfo.Id == wallType.UniqueId);
+                foreach (string pair in value.Substring(colon + 1).Split(','))
+                {
+                    var row = info.LayerInfo.First(x => x.Number == int.Parse(pair.Split('=')[0]));
+                    var configuration = links.Configurations.First(x => x.Name == pair.Split('=')[1]);
+                    row.ConfigurationGUID = configuration.Id;
+                    row.ConfigurationName = configuration.Name;
+                }
+
+                links.Persist();
+                return;
+            }
+
+            string typeName = value.Split('=')[0], configurationName = value.Split('=')[1];
+            Element type = Find(doc, typeName);
+            var tool = type.Category?.BuiltInCategory == BuiltInCategory.OST_StructuralColumns ? ToolType.ColumnReinforcement : ToolType.BeamReinforcement;
+            var hostLinks = new RebarHostTypesConfig(doc, tool);
+            var chosen = hostLinks.Configurations.First(x => x.Name == configurationName);
+            var item = hostLinks.First(x => x.RebartHostTypeInfo.Id == type.UniqueId);
+            item.ConfigInfo.Configuration.Id = chosen.Id;
+            item.ConfigInfo.Configuration.Name = chosen.Name;
+            hostLinks.Persist();
         }
 
         private static Element Find(Document doc, string nameOrId) =>
