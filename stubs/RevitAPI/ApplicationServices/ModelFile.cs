@@ -2,7 +2,7 @@
 // host model. Lengths are in millimetres, points are "x y" or "x y z". The reader builds the
 // elements of a Document from it. Elements:
 //   <Level Name Elevation/>   <Material Name/>   <View Name Type Level Active/>   <DimensionType Name/>
-//   <WallType Name> <Layer Function Width Material Core/>... </WallType>
+//   <WallType Name Kind> <Layer Function Width Material Core/>... </WallType>   (Kind: Basic or Curtain)
 //   <Wall Name Type Level Start End Height BaseOffset Flipped Mark ExteriorCover InteriorCover OtherCover/>
 //   <FamilySymbol Family Name Category/>   <FamilyInstance Type="Family:Name" Point Host Level/>
 //   <Space Name Number Min Max/>
@@ -206,6 +206,7 @@ namespace Autodesk.Revit.ApplicationServices
                 if (core.Count == 0) core = layers.Select((l, i) => l.Function == MaterialFunctionAssignment.Structure ? i : -1).Where(i => i >= 0).ToList();
                 var wallType = new WallType
                 {
+                    Kind = (WallKind)Enum.Parse(typeof(WallKind), (string)x.Attribute("Kind") ?? "Basic"),
                     Structure = new CompoundStructure(layers, core.DefaultIfEmpty(0).Min(), core.DefaultIfEmpty(layers.Count - 1).Max()),
                     FamilyName = "Basic Wall"
                 };

@@ -1,0 +1,240 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.ApplicationServices;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
+using SybeMex.Revit.ReinforcementTools.Commands;
+using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.RebarHost.ViewModelHybrid;
+using SybeMex.Revit.ReinforcementTools.ReinforcementParameters;
+using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall;
+using Xunit;
+
+namespace SybeMex.Tests
+{
+    /// <summary>
+    /// The wall jobs, run through their commands on a wall with a window (1200 x 1500 mm, sill
+    /// 900 mm, centred at 1800 mm) and a door (900 x 2100 mm, centred at 4200 mm); the wall is
+    /// 6000 x 3000 mm, with a 200 mm structural layer on its exterior side and 20 mm of plaster.
+    /// </summary>
+    public class WallReinforcementTests : IDisposable
+    {
+        private readonly TempAppData _appData = new TempAppData();
+        private readonly UIApplication _uiApp;
+        private readonly Document _doc;
+
+        public WallReinforcementTests()
+        {
+            _uiApp = TestModel.Open("walls.xml");
+            _doc = _uiApp.ActiveUIDocument.Document;
+        }
+
+        public void Dispose()
+        {
+            TaskDialog.QueuedAnswers.Clear();
+            _appData.Dispose();
+        }
+
+        /// <summary>A configuration with 12M main bars every 200 mm on both faces, linked to the structural layer.</summary>
+        private WallReinforcementConfiguration LinkMainBars()
+        {
+            var config = new WallReinforcementConfiguration { ConfigurationName = "Main bars", GUID = Guid.NewGuid().ToString() };
+            foreach (var layer in new[] { config.WallMainBars.ExternalLayerMainBarSettings, config.WallMainBars.InternalLayerMainBarSettings })
+            foreach (var bars in new[] { layer.VerticalBarSettings, layer.HorizontalBarSettings })
+            {
+                bars.CreateRebar = true;
+                bars.RebarBar.RebarBarType = new PersistModel { Id = "-1", Name = "12M" };
+                bars.MainBarLength.Step = 200 / 304.8;
+            }
+
+            config.Persist();
+            var links = new ReinforcementHostTypesConfig(_doc);
+            var layer0 = links.First(x => x.ReinforcementHostTypeInfo.Name == "Concrete 200 + plaster").LayerInfo[0];
+            layer0.ConfigurationGUID = config.GUID;
+            links.Persist();
+            return config;
+        }
+
+        private Result Run<T>(params string[] selected) where T : IExternalCommand, new()
+        {
+            _uiApp.ActiveUIDocument.Selection.SetElementIds(selected.Select(x => _doc.Named<Element>(x).Id).ToList());
+            string message = "";
+            return new T().Execute(new ExternalCommandData(_uiApp), ref message, new ElementSet());
+        }
+
+        private List<Rebar> Bars(string wall) =>
+            RebarHostData.GetRebarHostData(_doc.Named<Wall>(wall)).GetRebarsInHost().ToList();
+
+        /// <summary>A bar's first curve in millimetres: x0, y, z0, x1, z1.</summary>
+        private static (double X0, double Y, double Z0, double X1, double Z1) Mm(Rebar bar)
+        {
+            Curve c = bar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0)[0];
+            double R(double feet) => Math.Round(feet * 304.8, 1);
+            return (R(c.GetEndPoint(0).X), R(c.GetEndPoint(0).Y), R(c.GetEndPoint(0).Z), R(c.GetEndPoint(1).X), R(c.GetEndPoint(1).Z));
+        }
+
+        private static string Dialogs(Action action)
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            return output.ToString();
+        }
+
+        [Fact]
+        public void Main_bars_start_150_mm_from_the_edges_every_200_mm_and_stop_at_the_openings()
+        {
+            LinkMainBars();
+
+            Assert.Equal(Result.Succeeded, Run<CreateWallReinforcementCommand>("Wall A"));
+
+            var bars = Bars("Wall A").Select(Mm).ToList();
+            // Exterior face at y = 110 mm: horizontal bars outside at 110 - 30 - 6, vertical bars inside them.
+            var exteriorVertical = bars.Where(b => b.Y == 62).ToList();
+            var interiorHorizontal = bars.Where(b => b.Y == -54).ToList();
+            Assert.Equal(new[] { 74.0, 62.0, -42.0, -54.0 }, bars.Select(b => b.Y).Distinct().OrderByDescending(y => y));
+            Assert.Equal(Enumerable.Range(0, 29).Select(i => 150.0 + 200 * i).Concat(new[] { 5850.0 }),
+                exteriorVertical.Select(b => b.X0).Distinct().OrderBy(x => x));
+            // 30 verticals, the 6 under and over the window in two pieces, the 5 over the door in one.
+            Assert.Equal(36, exteriorVertical.Count);
+            Assert.Contains((1350.0, 62.0, 15.0, 1350.0, 885.0), exteriorVertical);
+            Assert.Contains((1350.0, 62.0, 2415.0, 1350.0, 2985.0), exteriorVertical);
+            Assert.Contains((3950.0, 62.0, 2115.0, 3950.0, 2985.0), exteriorVertical);
+            // 15 heights; 6 cut by both openings, 4 by the door, 2 by the window.
+            Assert.Equal(33, interiorHorizontal.Count);
+            Assert.Contains((2415.0, -54.0, 950.0, 3735.0, 950.0), interiorHorizontal);
+            Assert.Contains((15.0, -54.0, 2850.0, 5985.0, 2850.0), interiorHorizontal);
+
+            var record = Assert.Single(new ReinforcementPersistanceSchemaProvider().Provide().GetInfo(_doc.Named<Wall>("Wall A")).WallReinforcementData);
+            Assert.Equal("Main bars", record.WallReinforcementConfiguration.ConfigurationName);
+            Assert.Equal(bars.Count, record.RebarTypeAndIds.Count);
+        }
+
+        [Fact]
+        public void Wall_without_a_link_gets_the_empty_configuration_dialog_and_no_bars()
+        {
+            string dialogs = Dialogs(() => Assert.Equal(Result.Succeeded, Run<CreateWallReinforcementCommand>("Wall A")));
+
+            Assert.Contains("Empty Configuration", dialogs);
+            Assert.Empty(Bars("Wall A"));
+        }
+
+        [Fact]
+        public void Curtain_wall_gets_the_invalid_host_dialog()
+        {
+            LinkMainBars();
+
+            string dialogs = Dialogs(() => Run<CreateWallReinforcementCommand>("Wall C"));
+
+            Assert.Contains("Not valid rebar host", dialogs);
+        }
+
+        [Fact]
+        public void Missing_bar_type_warning_rolls_the_wall_back_and_cancel_fails_the_command()
+        {
+            LinkMainBars();
+            _doc.InTransaction(() => _doc.Delete(new FilteredElementCollector(_doc).OfClass(typeof(RebarBarType)).ToElementIds()));
+
+            TaskDialog.QueuedAnswers.Enqueue(TaskDialogResult.Ok);
+            Assert.Equal(Result.Succeeded, Run<CreateWallReinforcementCommand>("Wall A"));
+            Assert.Empty(Bars("Wall A"));
+            Assert.Null(new ReinforcementPersistanceSchemaProvider().Provide().GetInfo(_doc.Named<Wall>("Wall A")));
+
+            TaskDialog.QueuedAnswers.Enqueue(TaskDialogResult.Cancel);
+            Assert.Equal(Result.Failed, Run<CreateWallReinforcementCommand>("Wall A"));
+        }
+
+        [Fact]
+        public void Deleting_all_removes_foreign_bars_too_while_deleting_the_tools_bars_keeps_them()
+        {
+            LinkMainBars();
+            Run<CreateWallReinforcementCommand>("Wall A");
+            Run<CreateWallReinforcementCommand>("Wall B");
+            foreach (string wall in new[] { "Wall A", "Wall B" })
+            {
+                var host = _doc.Named<Wall>(wall);
+                _doc.InTransaction(() => Rebar.CreateFromCurves(_doc, RebarStyle.Standard, _doc.Named<RebarBarType>("16M"), null, null, host,
+                    XYZ.BasisY, new List<Curve> { Line.CreateBound(new XYZ(1, 0, 1), new XYZ(1, 0, 5)) },
+                    RebarHookOrientation.Left, RebarHookOrientation.Left, true, true));
+            }
+
+            Assert.Equal(Result.Succeeded, Run<DeleteToolWallReinforcementCommand>("Wall A"));
+            Assert.Equal(Result.Succeeded, Run<DeleteWallReinforcementCommand>("Wall B"));
+
+            Assert.Equal("16M", _doc.GetElement(Assert.Single(Bars("Wall A")).GetTypeId()).Name);
+            Assert.Empty(Bars("Wall B"));
+            var records = new ReinforcementPersistanceSchemaProvider().Provide();
+            Assert.Null(records.GetInfo(_doc.Named<Wall>("Wall A")));
+            Assert.Null(records.GetInfo(_doc.Named<Wall>("Wall B")));
+        }
+
+        [Fact]
+        public void View_as_solid_switches_for_all_bars_then_for_the_selected_ones_and_those_of_selected_hosts()
+        {
+            LinkMainBars();
+            Run<CreateWallReinforcementCommand>("Wall A");
+            Run<CreateWallReinforcementCommand>("Wall B");
+            var view = _doc.Named<View3D>("3D");
+            var wallA = Bars("Wall A");
+            var wallB = Bars("Wall B");
+
+            Run<RebarsSolidInViewCommand>();
+            Assert.True(wallA.Concat(wallB).All(b => b.IsSolidInView(view)));
+            Run<RebarsSolidInViewCommand>();
+            Assert.True(wallA.Concat(wallB).All(b => !b.IsSolidInView(view)));
+
+            _uiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { wallA[0].Id });
+            string message = "";
+            new SelectedRebarsSolidCommand().Execute(new ExternalCommandData(_uiApp), ref message, new ElementSet());
+            Assert.Equal(new[] { wallA[0].Id }, wallA.Concat(wallB).Where(b => b.IsSolidInView(view)).Select(b => b.Id));
+
+            Run<HostRebarsSolidCommand>("Wall B");
+            Assert.True(wallB.All(b => b.IsSolidInView(view)));
+            Assert.Equal(1, wallA.Count(b => b.IsSolidInView(view)));
+        }
+
+        [Fact]
+        public void Without_rebar_shapes_the_user_is_offered_to_load_them_and_nothing_runs()
+        {
+            var uiApp = TestModel.Open("noshapes.xml");
+            Document doc = uiApp.ActiveUIDocument.Document;
+            uiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { doc.Named<Wall>("Wall A").Id });
+            TaskDialog.QueuedAnswers.Enqueue(TaskDialogResult.Yes);
+
+            string message = "";
+            var result = new CreateWallReinforcementCommand().Execute(new ExternalCommandData(uiApp), ref message, new ElementSet());
+
+            Assert.Equal(Result.Cancelled, result);
+            Assert.Equal("LoadShapes", Assert.Single(uiApp.PostedCommands).Name);
+        }
+
+        [Fact]
+        public void Rebar_watcher_is_registered_at_start_up_and_unregistered_at_shut_down()
+        {
+            var application = new ReinforcementApplication();
+            var controlled = new UIControlledApplication(new ControlledApplication(_uiApp.Application), new AddInId(Guid.NewGuid()));
+            var updaterId = new UpdaterId(controlled.ActiveAddInId, new Guid("FBF7AAD1-8506-4855-AA5D-25AE4D067290"));
+
+            application.OnStartup(controlled);
+            Assert.True(UpdaterRegistry.IsUpdaterRegistered(updaterId));
+            LinkMainBars();
+            Assert.Equal(Result.Succeeded, Run<CreateWallReinforcementCommand>("Wall A"));
+            application.OnShutdown(controlled);
+
+            Assert.False(UpdaterRegistry.IsUpdaterRegistered(updaterId));
+            Assert.NotEmpty(Bars("Wall A"));
+        }
+    }
+}
