@@ -15,6 +15,8 @@ using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.RebarHost;
 using SybeMex.Revit.ReinforcementTools.RebarHost.ViewModelHybrid;
+using SybeMex.Revit.ReinforcementTools.ReinforcementParameters;
+using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Beam;
 
 namespace ExampleHost
 {
@@ -203,6 +205,21 @@ Steps, run in order:
                         break;
                     case FamilyInstance instance when instance.Host != null:
                         Console.WriteLine($"    in \"{instance.Host.Name}\" at {Mm(((LocationPoint)instance.Location).Point)} mm");
+                        PrintReinforcement(instance);
+                        break;
+                    case FamilyInstance beam when beam.Location is LocationCurve line:
+                        Console.WriteLine($"    location line {Mm(line.Curve.GetEndPoint(0))} -> {Mm(line.Curve.GetEndPoint(1))} mm");
+                        PrintReinforcement(beam);
+                        break;
+                    case FamilyInstance column when column.Category?.BuiltInCategory == BuiltInCategory.OST_StructuralColumns:
+                        Console.WriteLine($"    at {Mm(((LocationPoint)column.Location).Point)} mm, height {Mm(column.get_Parameter(BuiltInParameter.INSTANCE_LENGTH_PARAM).AsDouble())} mm");
+                        PrintReinforcement(column);
+                        break;
+                    case FamilySymbol symbol:
+                        var hostLink = (symbol.Category?.BuiltInCategory == BuiltInCategory.OST_StructuralColumns
+                            ? new ColumnLinkPersistanceSchemaProvider().Provide() : new BeamLinkPersistanceSchemaProvider().Provide()).GetInfo(symbol);
+                        if (hostLink != null)
+                            Console.WriteLine($"    link: {(hostLink.ConfigInfo.Configuration.Id == "-1" ? "none" : hostLink.ConfigInfo.Configuration.Name)}");
                         break;
                 }
             }
@@ -230,10 +247,13 @@ Steps, run in order:
             foreach (FabricArea area in hostData.GetFabricAreasInHost())
                 Console.WriteLine($"    fabric area {area.Id}: \"{host.Document.GetElement(area.GetTypeId())?.Name}\" {area.FabricLocation}");
 
+            string Owners(List<RebarKeyAndValue<int, OwnerProperty>> ids) =>
+                $"{ids.Count} element(s): {string.Join(", ", ids.GroupBy(x => x.Value).Select(g => $"{g.Count()} {g.Key}"))}";
             var record = new ReinforcementPersistanceSchemaProvider().Provide().GetInfo(host);
             foreach (var info in record?.WallReinforcementData ?? new List<SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.WallReinforcementInfo>())
-                Console.WriteLine($"    record: layer {info.LayerInfo?.Number} \"{info.WallReinforcementConfiguration?.ConfigurationName}\", " +
-                                  $"{info.RebarTypeAndIds.Count} element(s): {string.Join(", ", info.RebarTypeAndIds.GroupBy(x => x.Value).Select(g => $"{g.Count()} {g.Key}"))}");
+                Console.WriteLine($"    record: layer {info.LayerInfo?.Number} \"{info.WallReinforcementConfiguration?.ConfigurationName}\", {Owners(info.RebarTypeAndIds)}");
+            foreach (var info in new BeamReinforcementSchemaProvider().Provide().GetInfo(host)?.BeamReinforcementData ?? new List<BeamReinforcementInfo>())
+                Console.WriteLine($"    record: \"{info.BeamRebarConfiguration?.ConfigurationName}\", {Owners(info.RebarTypeAndIds)}");
         }
     }
 }

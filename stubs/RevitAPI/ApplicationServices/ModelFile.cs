@@ -4,7 +4,8 @@
 //   <Level Name Elevation/>   <Material Name/>   <View Name Type Level Active/>   <DimensionType Name/>
 //   <WallType Name Kind> <Layer Function Width Material Core/>... </WallType>   (Kind: Basic or Curtain)
 //   <Wall Name Type Level Start End Height BaseOffset Flipped Mark ExteriorCover InteriorCover OtherCover/>
-//   <FamilySymbol Family Name Category/>   <FamilyInstance Type="Family:Name" Point Host Level/>
+//   <FamilySymbol Family Name Category Section/>   <FamilyInstance Type="Family:Name" Point Host Level/>
+//   <FamilyInstance Type Start End Level/> (framing along a line)   <FamilyInstance Type Point Level TopLevel/> (a column)
 //   <Space Name Number Min Max/>
 //   <RebarBarType Name Diameter StandardBend StirrupBend/>   <RebarHookType Name Style Angle/>
 //   <RebarCoverType Name Distance/>   <EndTreatmentType Name/>   <RebarShape Name Style Segments/>
@@ -14,6 +15,9 @@
 // A wall's three covers name rebar cover types given before it; one not given is the first cover
 // type given before the wall, or none. A rebar shape fits bars of its style with Segments curves
 // (any number when not given). Rebar couplers are family symbols of Category="Coupler".
+// A StructuralFraming or StructuralColumns type may carry a Section (Rectangle, L, InvertedT, Round)
+// sized by its Length parameters (see FamilySymbol.Section); its instances are that section swept
+// from Start to End, or from their point on Level up to TopLevel.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -103,19 +107,36 @@ namespace Autodesk.Revit.ApplicationServices
                         string familyName = (string)x.Attribute("Family");
                         var family = _doc.AllElements.OfType<Family>().FirstOrDefault(f => f.Name == familyName)
                                      ?? _doc.AddElement(new Family { Name = familyName, Category = Category.Of(category) });
-                        e = Put(new FamilySymbol { Family = family, FamilyName = familyName }, x, category);
+                        e = Put(new FamilySymbol { Family = family, FamilyName = familyName, Section = (string)x.Attribute("Section") }, x, category);
                         break;
                     case "FamilyInstance":
                         string[] names = ((string)x.Attribute("Type")).Split(':');
                         var symbol = _doc.AllElements.OfType<FamilySymbol>().First(s => s.FamilyName == names[0] && s.Name == names[1]);
                         var instance = new FamilyInstance
                         {
-                            Location = new LocationPoint(Point((string)x.Attribute("Point"))),
+                            Location = x.Attribute("Start") != null ? new LocationCurve(Line.CreateBound(Point((string)x.Attribute("Start")), Point((string)x.Attribute("End"))))
+                                : (Location)new LocationPoint(Point((string)x.Attribute("Point"))),
                             Host = x.Attribute("Host") == null ? null : Named<Element>((string)x.Attribute("Host")),
                             LevelId = LevelOf(x)?.Id ?? ElementId.InvalidElementId
                         };
                         e = Put(instance, x, symbol.Category.BuiltInCategory);
                         instance.SetTypeId(symbol.Id);
+                        if (instance.Location is LocationCurve framing)
+                        {
+                            XYZ along = ((Line)framing.Curve).Direction;
+                            instance.HandOrientation = along;
+                            instance.FacingOrientation = XYZ.BasisZ.CrossProduct(along).Normalize();
+                        }
+                        if (x.Attribute("TopLevel") != null)
+                        {
+                            Level bottom = LevelOf(x), top = Named<Level>((string)x.Attribute("TopLevel"));
+                            XYZ p = ((LocationPoint)instance.Location).Point;
+                            instance.Location = new LocationPoint(new XYZ(p.X, p.Y, bottom.Elevation));
+                            instance.AddParameter("Top Level", StorageType.ElementId, top.Id);
+                            instance.AddParameter("Top Offset", StorageType.Double, 0.0, BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM);
+                            instance.AddParameter("Length", StorageType.Double, top.Elevation - bottom.Elevation, BuiltInParameter.INSTANCE_LENGTH_PARAM, true);
+                            instance.AddParameter("Column Location Mark", StorageType.String, "", BuiltInParameter.COLUMN_LOCATION_MARK, true);
+                        }
                         break;
                     case "Space":
                         var space = new DB.Mechanical.Space

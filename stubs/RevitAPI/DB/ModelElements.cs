@@ -116,14 +116,14 @@ namespace Autodesk.Revit.DB
             new HashSet<ElementId>(Document.AllElements.OfType<FamilySymbol>().Where(s => s.Family == this).Select(s => s.Id));
     }
 
-    public class FamilySymbol : ElementType
+    public partial class FamilySymbol : ElementType
     {
         public Family Family { get; internal set; }
         public bool IsActive { get; private set; } = true;
         public void Activate() => IsActive = true;
     }
 
-    public class FamilyInstance : Element
+    public partial class FamilyInstance : Element
     {
         public FamilySymbol Symbol => Document.GetElement(GetTypeId()) as FamilySymbol;
         public Element Host { get; internal set; }

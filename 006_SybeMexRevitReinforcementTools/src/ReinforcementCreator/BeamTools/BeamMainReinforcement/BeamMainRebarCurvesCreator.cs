@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SybeMex.Common.Constants;
 using SybeMex.Geometry;
 using SybeMex.Revit.FramingExtensions4D.Forms.SmartDetails.WorkShop;
 using SybeMex.Revit.ReinforcementTools.Enums;
@@ -576,7 +575,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamMa
             }
 
             var offsetList = new List<Curve>();
-            var curvesGroups = new List<List<List<Curve>>>();
+            var curvesGroups = new List<List<Curve>>(); // mended: one list per bar, not per group
 
             // The distances come from availableWidth split by _count. Whatever they contain is
             // applied along the layout direction from the first bar line.
@@ -600,7 +599,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamMa
             // Bars are grouped first by length and then by distance. The returned tuple carries
             // the spread width and direction needed to lay the groups out.
             var result = CurveShapeGenerator
-                .GetColumnCurvesGroupByLength(new List<List<List<List<Curve>>>> { curvesGroups })
+                .GetColumnCurvesGroupByLength(new List<List<List<Curve>>> { curvesGroups })
                 .GetCurvesGroupByDistance();
 
 

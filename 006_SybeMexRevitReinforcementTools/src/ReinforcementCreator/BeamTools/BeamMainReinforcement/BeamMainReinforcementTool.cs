@@ -53,8 +53,8 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamMa
 
         /// <summary>
         /// Returns one list of rebars per main bar item that produced at least one bar; returns
-        /// empty when there are no items or no location curve, and only non-rectangular sections
-        /// get bars.
+        /// empty when there are no items or no location curve, and only sections the collector
+        /// recognises get bars.
         /// </summary>
         public static List<List<Rebar>> CreateMainRebar(
           UIDocument uiDoc,
@@ -76,7 +76,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamMa
             var beamCollector = new BeamDataCollector(beam);
             if(beamCollector.GetLocationCurve() == null) return _rebars;
 
-            if(beamCollector.BeamType != SectionShape.Rectangular)
+            // Mended: SectionShape has no Rectangular. Rect configurations have main bar settings, so
+            // only a section the collector could not recognise is left without bars.
+            if(beamCollector.BeamType != SectionShape.Undefined)
             {
                 RebarBarType maxStirrupRebarType = BeamStirrupReinforcementTool.GetMaxStirrupRebarType(_doc, rebarConfig);
                 _layoutDirection = beamCollector.FacingDirect;

@@ -199,7 +199,8 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
         }
 
         /// <summary>
-        /// Used for the FromEdge row position. The outline follows the concrete perimeter inset by
+        /// Used for the None row position, which the stirrup table offers for stirrups that refer
+        /// to no main bar row (named FromEdge here before it was mended). The outline follows the concrete perimeter inset by
         /// the covers and ignores bar positions. A rectangle gives one closed loop; L and
         /// inverted-T sections give two, one for the web and one for the flange.
         /// </summary>
@@ -552,7 +553,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
             {
                 case BarShape.OShape:
 
-                    if (_refBars == RowPosition.FromEdge)
+                    if (_refBars == RowPosition.None)
                     {
                         curves = GetOShapeCurvesAtStartByPerimeter();
                     }
@@ -565,7 +566,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
 
                 case BarShape.UShape:
 
-                    if (_refBars != RowPosition.FromEdge)
+                    if (_refBars != RowPosition.None)
                     {
                         curves = new List<List<Curve>> { GetUShapeVerCurveAtStartByBarPos() };
                     }
@@ -574,7 +575,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
 
                 case BarShape.UShapeInverted:
 
-                    if (_refBars != RowPosition.FromEdge)
+                    if (_refBars != RowPosition.None)
                     {
                         curves = new List<List<Curve>> { GetUShapeVerInverseCurveAtStartByBarPos() };
                     }
@@ -583,7 +584,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
 
                 case BarShape.IShape:
 
-                    if (_refBars != RowPosition.FromEdge)
+                    if (_refBars != RowPosition.None)
                     {
                         curves = new List<List<Curve>> { new List<Curve> { GetIShapeCurveAtStartByBarPos() } };
                     }

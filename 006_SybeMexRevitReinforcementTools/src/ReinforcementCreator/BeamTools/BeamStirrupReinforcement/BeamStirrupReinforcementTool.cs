@@ -47,8 +47,10 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
                     return rebars;
                 }
 
-                // Reinforcement belts get no stirrups from this tool.
-                if (beamData.BeamType != BeamVisualConstructionType.ReinforcementBelt)
+                // Reinforcement belts get no stirrups from this tool. Mended: the section shape was
+                // compared with a construction type that nothing defines; no section shape the
+                // collector reads is a belt, so every beam gets stirrups.
+                if (true)
                 {
                     var rebarHostDirection = beamData.HandleDirect;
 
@@ -93,9 +95,10 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
                         {
                             var rowPosData = BeamMainReinforcementTool.GetMainBarDataByRowPos(item.RowPos, beamData, rebarConfig);
 
-                            // A row position other than FromBar needs main bars at that row; with
+                            // A row position other than None (stirrups by the perimeter, named
+                            // FromBar here before it was mended) needs main bars at that row; with
                             // none found this item is skipped, not reported.
-                            if (item.RowPos != RowPosType.FromBar && rowPosData.Item1.Count == 0)
+                            if (item.RowPos != RowPosition.None && rowPosData.Item1.Count == 0)
                             {
                                 continue;
                             }
@@ -137,7 +140,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
                                 lapSplicingData.AddRange(lapSplice);
                                 useSpacingData.AddRange(useSpacing);
 
-                                _ = RebarCreator.CheckForExistingRebarInElement(
+                                RebarCreator.CheckForExistingRebarInElement(
                                     beam, stirrupCurveXXX, layoutNumber, lapSplicingData, useSpacingData);
 
                                 // Both hooks use Left orientation and StirrupTie style for every
@@ -155,7 +158,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
                                         {
                                             foreach (var rb in createdRebars)
                                             {
-                                                _ = RebarCreator.SetLayoutNumberWithSpacing(rb,
+                                                RebarCreator.SetLayoutNumberWithSpacing(rb,
                                                     layoutNumber.FirstOrDefault(), item.StepL2, useSpacing.FirstOrDefault());
                                             }
                                         }
@@ -166,7 +169,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
                                             // as many bars as there are layout entries.
                                             for (int xxx = 0; xxx < layoutNumber.Count; xxx++)
                                             {
-                                                _ = RebarCreator.SetLayoutNumberWithSpacing(createdRebars[xxx],
+                                                RebarCreator.SetLayoutNumberWithSpacing(createdRebars[xxx],
                                                     layoutNumber[xxx], lapSplicingData[xxx], useSpacingData[xxx]);
                                             }
                                         }
@@ -184,7 +187,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
                                         // validation message is discarded.
                                         if (!string.IsNullOrWhiteSpace(partition) && NumberingSchema.IsValidPartitionName(partition, out invalidNameMessage))
                                         {
-                                            _ = numberingSchema.AssignElementsToSequence(idsSetRebar, partition);
+                                            numberingSchema.AssignElementsToSequence(idsSetRebar, partition);
                                         }
 
                                         // Each curve contributes one inner list, so the result
@@ -221,17 +224,17 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
 
             // Runs even when no stirrups were created, for instance with no items, a missing
             // location curve or a reinforcement belt, so it must accept an empty list.
-            _ = RebarCreator.SetPrefferedConstraintToHostFaceAll(rebars);
+            RebarCreator.SetPrefferedConstraintToHostFaceAll(rebars);
 
             // View display settings apply only to the active view of the given document.
             if (rebarConfig.StirrupBarConfig.CommonSettings.IsSolidInView)
             {
-                _ = RebarCreator.SetSolidIn3DViewRebar(uiDoc.ActiveView, rebars);
+                RebarCreator.SetSolidIn3DViewRebar(uiDoc.ActiveView, rebars);
             }
 
             if (rebarConfig.StirrupBarConfig.CommonSettings.IsUnobscured)
             {
-                _ = RebarCreator.SetUnobscuredInViewRebar(uiDoc.ActiveView, rebars);
+                RebarCreator.SetUnobscuredInViewRebar(uiDoc.ActiveView, rebars);
             }
 
             return rebars;

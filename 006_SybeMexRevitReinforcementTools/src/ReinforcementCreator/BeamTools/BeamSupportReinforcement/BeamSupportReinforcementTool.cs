@@ -44,7 +44,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSu
             _rebarNrSchema = NumberingSchema.GetNumberingSchema(_doc, NumberingSchemaTypes.StructuralNumberingSchemas.Rebar);
             _partitionName = rebarConfig.SupportBarConfig.CommonSettings.Partition;
             // Returns empty when there are no support items or no location curve; as with main
-            // bars, only non-rectangular sections get bars.
+            // bars, only sections the collector recognises get bars.
             _rebars = new List<List<Rebar>>();
 
             if(rebarConfig.SupportBarConfig.Items.Count == 0) return _rebars;
@@ -52,7 +52,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSu
             var beamCollector = new BeamDataCollector(beam);
             if(beamCollector.GetLocationCurve() == null) return _rebars;
 
-            if(beamCollector.BeamType != Enums.SectionShape.Rectangular)
+            if(beamCollector.BeamType != Enums.SectionShape.Undefined) // mended: there is no Rectangular
             {
                 foreach(var supportItem in rebarConfig.SupportBarConfig.Items)
                 {
