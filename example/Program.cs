@@ -17,6 +17,7 @@ using SybeMex.Revit.ReinforcementTools.RebarHost;
 using SybeMex.Revit.ReinforcementTools.RebarHost.ViewModelHybrid;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Beam;
+using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Column;
 
 namespace ExampleHost
 {
@@ -205,7 +206,6 @@ Steps, run in order:
                         break;
                     case FamilyInstance instance when instance.Host != null:
                         Console.WriteLine($"    in \"{instance.Host.Name}\" at {Mm(((LocationPoint)instance.Location).Point)} mm");
-                        PrintReinforcement(instance);
                         break;
                     case FamilyInstance beam when beam.Location is LocationCurve line:
                         Console.WriteLine($"    location line {Mm(line.Curve.GetEndPoint(0))} -> {Mm(line.Curve.GetEndPoint(1))} mm");
@@ -254,6 +254,8 @@ Steps, run in order:
                 Console.WriteLine($"    record: layer {info.LayerInfo?.Number} \"{info.WallReinforcementConfiguration?.ConfigurationName}\", {Owners(info.RebarTypeAndIds)}");
             foreach (var info in new BeamReinforcementSchemaProvider().Provide().GetInfo(host)?.BeamReinforcementData ?? new List<BeamReinforcementInfo>())
                 Console.WriteLine($"    record: \"{info.BeamRebarConfiguration?.ConfigurationName}\", {Owners(info.RebarTypeAndIds)}");
+            foreach (var info in new ColumnReinforcementSchemaProvider().Provide().GetInfo(host)?.ColumnReinforcementData ?? new List<ColumnReinforcementInfo>())
+                Console.WriteLine($"    record: \"{info.ColumnRebarConfiguration?.ConfigurationName}\", {Owners(info.RebarTypeAndIds)}");
         }
     }
 }

@@ -4,7 +4,7 @@
 //   <Level Name Elevation/>   <Material Name/>   <View Name Type Level Active/>   <DimensionType Name/>
 //   <WallType Name Kind> <Layer Function Width Material Core/>... </WallType>   (Kind: Basic or Curtain)
 //   <Wall Name Type Level Start End Height BaseOffset Flipped Mark ExteriorCover InteriorCover OtherCover/>
-//   <FamilySymbol Family Name Category Section/>   <FamilyInstance Type="Family:Name" Point Host Level/>
+//   <FamilySymbol Family Name Category Section StructuralMaterial/>   <FamilyInstance Type="Family:Name" Point Host Level/>
 //   <FamilyInstance Type Start End Level/> (framing along a line)   <FamilyInstance Type Point Level TopLevel/> (a column)
 //   <Space Name Number Min Max/>
 //   <RebarBarType Name Diameter StandardBend StirrupBend/>   <RebarHookType Name Style Angle/>
@@ -17,7 +17,8 @@
 // (any number when not given). Rebar couplers are family symbols of Category="Coupler".
 // A StructuralFraming or StructuralColumns type may carry a Section (Rectangle, L, InvertedT, Round)
 // sized by its Length parameters (see FamilySymbol.Section); its instances are that section swept
-// from Start to End, or from their point on Level up to TopLevel.
+// from Start to End, or from their point on Level up to TopLevel. A Corbel type's instance hosted
+// by a column stands out of the column face nearest its Point, the middle of its top at the face.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -107,7 +108,8 @@ namespace Autodesk.Revit.ApplicationServices
                         string familyName = (string)x.Attribute("Family");
                         var family = _doc.AllElements.OfType<Family>().FirstOrDefault(f => f.Name == familyName)
                                      ?? _doc.AddElement(new Family { Name = familyName, Category = Category.Of(category) });
-                        e = Put(new FamilySymbol { Family = family, FamilyName = familyName, Section = (string)x.Attribute("Section") }, x, category);
+                        e = Put(new FamilySymbol { Family = family, FamilyName = familyName, Section = (string)x.Attribute("Section"),
+                            StructuralMaterial = (StructuralMaterialType)Enum.Parse(typeof(StructuralMaterialType), (string)x.Attribute("StructuralMaterial") ?? "Undefined") }, x, category);
                         break;
                     case "FamilyInstance":
                         string[] names = ((string)x.Attribute("Type")).Split(':');
@@ -127,6 +129,7 @@ namespace Autodesk.Revit.ApplicationServices
                             instance.HandOrientation = along;
                             instance.FacingOrientation = XYZ.BasisZ.CrossProduct(along).Normalize();
                         }
+                        instance.PlaceOnHost();
                         if (x.Attribute("TopLevel") != null)
                         {
                             Level bottom = LevelOf(x), top = Named<Level>((string)x.Attribute("TopLevel"));

@@ -80,7 +80,7 @@ namespace Autodesk.Revit.DB
     /// outward FaceNormal and holes clockwise. Its parameters are lengths along XVector and YVector
     /// from Origin (a corner of the outer loop); a face of a vertical plane has YVector up.
     /// </summary>
-    public class PlanarFace : Face
+    public partial class PlanarFace : Face
     {
         private readonly List<List<UV>> _uvLoops;
 
@@ -132,7 +132,7 @@ namespace Autodesk.Revit.DB
             foreach (var loop in Loops)
             {
                 var curveLoop = new CurveLoop();
-                for (int i = 0; i < loop.Count; i++) curveLoop.Append(Line.CreateBoundUnchecked(loop[i], loop[(i + 1) % loop.Count]));
+                foreach (Curve edge in EdgeCurves(loop)) curveLoop.Append(edge);
                 result.Add(curveLoop);
             }
             return result;

@@ -44,5 +44,15 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors
         public bool BendAtStart { get; set; }
 
         public bool BendAtEnd { get; set; }
+
+        /// <summary>
+        /// Whether a column main bar's ends take the added offset, and whether it is the first or
+        /// the last bar of its row.
+        /// </summary>
+        public bool AddOffset { get; set; }
+
+        public bool IsFirst { get; set; }
+
+        public bool IsLast { get; set; }
     }
 }

@@ -96,7 +96,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
                     GlobalToolHelper.CheckPts = new List<ColumnCheckPoint>();
                     foreach (var mainBarItem in rebarConfig.MainBarConfig.Items)
                     {
-                        if (mainBarItem.RowPos != RowPosition.Undefined)
+                        if (mainBarItem.RowPos != RowPosition.None)
                         {
                             var idStartCoupler = "-1";
                             var idEndCoupler = "-1";
@@ -173,7 +173,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
 
                                 // Every recorded row carries shouldBeExcluded as false, since
                                 // nothing in this method sets it.
-                                if (mainBarItem.RowPos != RowPosition.Undefined)
+                                if (mainBarItem.RowPos != RowPosition.None)
                                 {
                                     _mainBarDataByRowPos.Add((mainBarItem.RowPos, mainBarItem.Count, arrayLength, shouldBeExcluded,
                                                               mainBarItem.HorPos, mainBarItem.VerPos, mainBarItem.VerDist, rebarBarType));
@@ -348,7 +348,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
             var rebarList = new List<Rebar>();
             // Each group's count and spacing come from the curve sets; index i of Nums and
             // Spacings must match index i of curvesList.
-            var groupData = CurveShapeGenerator.GetCurvesGroupData(curvesList);
+            (List<int> Nums, List<double> Spacings) groupData = CurveShapeGenerator.GetCurvesGroupData(curvesList); // mended: the callee's elements have no names
             RebarCreator.CheckForExistingRebarGroupInElement(column, curvesList, groupData.Nums, groupData.Spacings);
             bool isLayoutDirect;
             // Bars laid out from the right use the opposite layout side to those from the left.

@@ -68,7 +68,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
 
 
             //> Shape type rectangle or round
-            if (sectionType == SectionShape.UnknownShape)
+            if (sectionType == SectionShape.Undefined)
                 return result;
 
 
