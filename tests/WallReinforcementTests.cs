@@ -68,12 +68,13 @@ namespace SybeMex.Tests
         private List<Rebar> Bars(string wall) =>
             RebarHostData.GetRebarHostData(_doc.Named<Wall>(wall)).GetRebarsInHost().ToList();
 
-        /// <summary>A bar's first curve in millimetres: x0, y, z0, x1, z1.</summary>
+        /// <summary>A bar's first curve in millimetres, its ends in increasing order: x0, y, z0, x1, z1.</summary>
         private static (double X0, double Y, double Z0, double X1, double Z1) Mm(Rebar bar)
         {
             Curve c = bar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0)[0];
             double R(double feet) => Math.Round(feet * 304.8, 1);
-            return (R(c.GetEndPoint(0).X), R(c.GetEndPoint(0).Y), R(c.GetEndPoint(0).Z), R(c.GetEndPoint(1).X), R(c.GetEndPoint(1).Z));
+            XYZ a = c.GetEndPoint(0), b = c.GetEndPoint(1);
+            return (R(Math.Min(a.X, b.X)), R(a.Y), R(Math.Min(a.Z, b.Z)), R(Math.Max(a.X, b.X)), R(Math.Max(a.Z, b.Z)));
         }
 
         private static string Dialogs(Action action)
@@ -100,22 +101,24 @@ namespace SybeMex.Tests
 
             Assert.Equal(Result.Succeeded, Run<CreateWallReinforcementCommand>("Wall A"));
 
+            // Wall B runs through the corner, so Wall A ends at its face, at 5890 mm. The exterior
+            // face is at y = -110 mm: horizontal bars outside at -110 + 30 + 6, vertical bars inside them.
             var bars = Bars("Wall A").Select(Mm).ToList();
-            // Exterior face at y = 110 mm: horizontal bars outside at 110 - 30 - 6, vertical bars inside them.
-            var exteriorVertical = bars.Where(b => b.Y == 62).ToList();
-            var interiorHorizontal = bars.Where(b => b.Y == -54).ToList();
-            Assert.Equal(new[] { 74.0, 62.0, -42.0, -54.0 }, bars.Select(b => b.Y).Distinct().OrderByDescending(y => y));
-            Assert.Equal(Enumerable.Range(0, 29).Select(i => 150.0 + 200 * i).Concat(new[] { 5850.0 }),
+            var exteriorVertical = bars.Where(b => b.Y == -62).ToList();
+            var interiorHorizontal = bars.Where(b => b.Y == 54).ToList();
+            Assert.Equal(new[] { -74.0, -62.0, 42.0, 54.0 }, bars.Select(b => b.Y).Distinct().OrderBy(y => y));
+            // From 150 mm off the start of the exterior face (the corner) every 200 mm, the last 150 mm off its end.
+            Assert.Equal(new[] { 150.0 }.Concat(Enumerable.Range(0, 28).Select(i => 340.0 + 200 * i)),
                 exteriorVertical.Select(b => b.X0).Distinct().OrderBy(x => x));
-            // 30 verticals, the 6 under and over the window in two pieces, the 5 over the door in one.
-            Assert.Equal(36, exteriorVertical.Count);
-            Assert.Contains((1350.0, 62.0, 15.0, 1350.0, 885.0), exteriorVertical);
-            Assert.Contains((1350.0, 62.0, 2415.0, 1350.0, 2985.0), exteriorVertical);
-            Assert.Contains((3950.0, 62.0, 2115.0, 3950.0, 2985.0), exteriorVertical);
+            // 29 verticals; the 6 under and over the window in two pieces, the 4 over the door in one.
+            Assert.Equal(35, exteriorVertical.Count);
+            Assert.Contains((1340.0, -62.0, 15.0, 1340.0, 885.0), exteriorVertical);
+            Assert.Contains((1340.0, -62.0, 2415.0, 1340.0, 2985.0), exteriorVertical);
+            Assert.Contains((3940.0, -62.0, 2115.0, 3940.0, 2985.0), exteriorVertical);
             // 15 heights; 6 cut by both openings, 4 by the door, 2 by the window.
             Assert.Equal(33, interiorHorizontal.Count);
-            Assert.Contains((2415.0, -54.0, 950.0, 3735.0, 950.0), interiorHorizontal);
-            Assert.Contains((15.0, -54.0, 2850.0, 5985.0, 2850.0), interiorHorizontal);
+            Assert.Contains((2415.0, 54.0, 950.0, 3735.0, 950.0), interiorHorizontal);
+            Assert.Contains((15.0, 54.0, 2850.0, 5875.0, 2850.0), interiorHorizontal);
 
             var record = Assert.Single(new ReinforcementPersistanceSchemaProvider().Provide().GetInfo(_doc.Named<Wall>("Wall A")).WallReinforcementData);
             Assert.Equal("Main bars", record.WallReinforcementConfiguration.ConfigurationName);

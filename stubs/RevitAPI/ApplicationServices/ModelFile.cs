@@ -4,6 +4,8 @@
 //   <Level Name Elevation/>   <Material Name/>   <View Name Type Level Active/>   <DimensionType Name/>
 //   <WallType Name Kind> <Layer Function Width Material Core/>... </WallType>   (Kind: Basic or Curtain)
 //   <Wall Name Type Level Start End Height BaseOffset Flipped Mark ExteriorCover InteriorCover OtherCover/>
+//     (where two walls' ends meet at an angle, the later one runs through the corner and the
+//      earlier one stops at its face)
 //   <FamilySymbol Family Name Category/>   <FamilyInstance Type="Family:Name" Point Host Level/>
 //   <Space Name Number Min Max/>
 //   <RebarBarType Name Diameter StandardBend StirrupBend/>   <RebarHookType Name Style Angle/>

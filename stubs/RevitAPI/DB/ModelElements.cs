@@ -95,13 +95,17 @@ namespace Autodesk.Revit.DB
         public bool Flipped { get; internal set; }
         public StructuralWallUsage StructuralUsage { get; set; } = StructuralWallUsage.Bearing;
 
-        /// <summary>The exterior side of the wall: left of its location line, seen from above, unless flipped.</summary>
+        /// <summary>
+        /// The exterior side of the wall: right of its location line, seen from above, unless
+        /// flipped. Looking at the exterior face, the wall then starts on the left, which is how the
+        /// add-in's tools name the ends of a wall's outline.
+        /// </summary>
         public XYZ Orientation
         {
             get
             {
                 XYZ d = ((Location as LocationCurve).Curve as Line).Direction;
-                XYZ o = new XYZ(-d.Y, d.X, 0).Normalize();
+                XYZ o = new XYZ(d.Y, -d.X, 0).Normalize();
                 return Flipped ? o.Negate() : o;
             }
         }

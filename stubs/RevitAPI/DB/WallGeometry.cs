@@ -12,7 +12,10 @@ namespace Autodesk.Revit.DB
         /// unconnected height. Each hosted insert with a "Width" and a "Height" (its own or its
         /// type's) cuts a rectangular opening through the whole thickness: centred along the wall
         /// on its location point, from the wall's base plus its "Sill Height" (0 when it has none)
-        /// up by its height. Every face refers to the wall.
+        /// up by its height. Every face refers to the wall. At an end that meets the end of another
+        /// wall at an angle, the walls are joined: the later wall of the model runs on through the
+        /// corner by half the earlier one's width, and the earlier one stops short by half the later
+        /// one's width, at its face.
         /// </summary>
         internal override IEnumerable<GeometryObject> BuildGeometry(Options options)
         {
@@ -24,7 +27,9 @@ namespace Autodesk.Revit.DB
             XYZ start = line.GetEndPoint(0);
             XYZ along = new XYZ(line.Direction.X, line.Direction.Y, 0).Normalize();
             if (along.IsZeroLength()) yield break;
-            double length = (line.GetEndPoint(1) - start).DotProduct(along);
+            double extension0 = JoinExtension(line.GetEndPoint(0), along), extension1 = JoinExtension(line.GetEndPoint(1), along);
+            start -= along * extension0;
+            double length = (line.GetEndPoint(1) - start).DotProduct(along) + extension1;
             XYZ across = XYZ.BasisZ.CrossProduct(along);
             XYZ up = XYZ.BasisZ;
             double baseZ = start.Z;
@@ -51,6 +56,19 @@ namespace Autodesk.Revit.DB
             foreach (PlanarFace face in body.PlanarFaces)
                 face.Reference = new Reference(Id) { ElementReferenceType = ReferenceType.REFERENCE_TYPE_SURFACE, Point = face.Origin, Geometry = face };
             yield return body;
+        }
+
+        /// <summary>
+        /// How far the body runs past the end: back by half the width of a later wall whose end meets
+        /// this one at an angle, else on by half the width of such an earlier wall, else 0.
+        /// </summary>
+        private double JoinExtension(XYZ end, XYZ along)
+        {
+            var joined = Document.AllElements.OfType<Wall>().Where(w => w.Id != Id && w.Location is LocationCurve c && c.Curve is Line l
+                    && (l.GetEndPoint(0).IsAlmostEqualTo(end, 1e-3) || l.GetEndPoint(1).IsAlmostEqualTo(end, 1e-3))
+                    && !l.Direction.CrossProduct(along).IsZeroLength()).ToList();
+            var later = joined.Where(w => w.Id.IntegerValue > Id.IntegerValue).ToList();
+            return later.Count > 0 ? -later.Max(w => w.Width) / 2 : joined.Select(w => w.Width / 2).DefaultIfEmpty(0).Max();
         }
 
         private static double Length(FamilyInstance insert, string name) =>

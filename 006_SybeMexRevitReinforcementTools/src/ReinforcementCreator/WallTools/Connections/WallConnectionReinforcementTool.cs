@@ -138,6 +138,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Connec
 
         Rebar connRebar = RebarCreator.CreateSingleRebar(_doc,
           rebarData, _layoutDirection);
+        if (connRebar == null) continue;
 
         // Only the first curve list of each set is drawn as one bar; the count and spacing then
         // spread it into the set.

@@ -596,6 +596,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallMa
                     hookRotationAtStart, hookRotationAtEnd);
 
                 var newRebar = RebarCreator.CreateSingleRebar(_doc, rebarData, layoutDirect);
+                if (newRebar == null) continue;
 
 
                 // A set holding one curve list stays a single bar. Its recorded spacing of 0.0 is
