@@ -218,11 +218,14 @@ Steps, run in order:
         private static void PrintReinforcement(Element host)
         {
             RebarHostData hostData = RebarHostData.GetRebarHostData(host);
+            var record = new ReinforcementPersistanceSchemaProvider().Provide().GetInfo(host);
+            var kinds = (record?.WallReinforcementData ?? new List<SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.WallReinforcementInfo>())
+                .SelectMany(x => x.RebarTypeAndIds).GroupBy(x => x.Key).ToDictionary(g => g.Key, g => g.First().Value.ToString());
             foreach (Rebar rebar in hostData.GetRebarsInHost())
             {
                 string spacing = rebar.NumberOfBarPositions > 1 ? $" @ {Mm(rebar.ArrayLength / (rebar.NumberOfBarPositions - 1))} mm" : "";
                 Console.WriteLine($"    rebar {rebar.Id}: \"{host.Document.GetElement(rebar.GetTypeId())?.Name}\" {(host.Document.GetElement(rebar.GetShapeId()) as RebarShape)?.RebarStyle}, " +
-                                  $"{rebar.NumberOfBarPositions} bar(s){spacing}, {rebar.LayoutRule}");
+                                  $"{rebar.NumberOfBarPositions} bar(s){spacing}, {rebar.LayoutRule}{(kinds.TryGetValue(rebar.Id.IntegerValue, out var kind) ? ", " + kind : "")}");
                 foreach (Curve curve in rebar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0))
                     Console.WriteLine($"        {Mm(curve.GetEndPoint(0))} -> {Mm(curve.GetEndPoint(1))}");
             }
@@ -230,7 +233,6 @@ Steps, run in order:
             foreach (FabricArea area in hostData.GetFabricAreasInHost())
                 Console.WriteLine($"    fabric area {area.Id}: \"{host.Document.GetElement(area.GetTypeId())?.Name}\" {area.FabricLocation}");
 
-            var record = new ReinforcementPersistanceSchemaProvider().Provide().GetInfo(host);
             foreach (var info in record?.WallReinforcementData ?? new List<SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.WallReinforcementInfo>())
                 Console.WriteLine($"    record: layer {info.LayerInfo?.Number} \"{info.WallReinforcementConfiguration?.ConfigurationName}\", " +
                                   $"{info.RebarTypeAndIds.Count} element(s): {string.Join(", ", info.RebarTypeAndIds.GroupBy(x => x.Value).Select(g => $"{g.Count()} {g.Key}"))}");

@@ -69,7 +69,7 @@ namespace SybeMex.Tests
             RebarHostData.GetRebarHostData(_doc.Named<Wall>(wall)).GetRebarsInHost().ToList();
 
         /// <summary>A bar's first curve in millimetres, its ends in increasing order: x0, y, z0, x1, z1.</summary>
-        private static (double X0, double Y, double Z0, double X1, double Z1) Mm(Rebar bar)
+        internal static (double X0, double Y, double Z0, double X1, double Z1) Mm(Rebar bar)
         {
             Curve c = bar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0)[0];
             double R(double feet) => Math.Round(feet * 304.8, 1);
@@ -77,7 +77,7 @@ namespace SybeMex.Tests
             return (R(Math.Min(a.X, b.X)), R(a.Y), R(Math.Min(a.Z, b.Z)), R(Math.Max(a.X, b.X)), R(Math.Max(a.Z, b.Z)));
         }
 
-        private static string Dialogs(Action action)
+        internal static string Dialogs(Action action)
         {
             var output = new StringWriter();
             TextWriter console = Console.Out;

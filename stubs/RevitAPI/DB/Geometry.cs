@@ -48,7 +48,6 @@ namespace Autodesk.Revit.DB
         public double AngleOnPlaneTo(XYZ right, XYZ normal)
         {
             double a = Math.Atan2(normal.DotProduct(CrossProduct(right)), DotProduct(right));
-            a = -a;
             return a < 0 ? a + 2 * Math.PI : a;
         }
         public bool IsAlmostEqualTo(XYZ o) => IsAlmostEqualTo(o, Tolerance);

@@ -40,6 +40,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
         private readonly XYZ _wallHorDirection;
         private readonly XYZ _wallNormal;
         private readonly XYZ _wallVerDirection;
+        private List<ProfileCurveModel> _openingProfiles = new List<ProfileCurveModel>();
 
         public OpeningUOStirrupCurvesCreator(WallDataCollector elementData, OneSideUStirrupSettings config,
             PositionName openingSide, RebarBarType rebarBarType, CommonSettings commonSettings, double minOpeningWidth,
@@ -126,6 +127,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
             // 鏍规嵁pls鍙傛暟绛涢夊嚭绗﹀悎璁剧疆杞粨绾跨殑濞栭パ
             CurveShapeGenerator.FilterProfileCurveModelsByWidth(openingProfiles, _wallHorDirection, _minSearchDist,
                 _maxSearchDist);
+            _openingProfiles = openingProfiles;
 
             // This is the leg length across the wall thickness. Example: layer 300, exterior cover
             // 40 and interior cover 40 give 220.
@@ -248,11 +250,14 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
         /// <returns></returns>
         private List<List<List<Curve>>> GetOpenMultipleUOriginCurves()
         {
-            List<List<Curve>> openingCurves = _elementData.GetOpeningsCurvesOnPlaneByPositionName(_openingSide,
-                _planeDist);
-            List<IEnumerable<double>> uRange = GetUOStirrupCopyRange(openingCurves, _step, _minDistance);
-
             List<List<Curve>> openUOriginalCurves = GetOpenUOriginCurves();
+
+            // The side curves come from the openings that GetOpenUOriginCurves kept, in its order,
+            // so that each opening's copy range is read by its own index.
+            List<List<Curve>> openingCurves = _openingProfiles.Select(x => _openingSide == PositionName.Top ? x.TopCurves
+                : _openingSide == PositionName.Bottom ? x.BottomCurves
+                : _openingSide == PositionName.Left ? x.LeftSideCurves : x.RightSideCurves).ToList();
+            List<IEnumerable<double>> uRange = GetUOStirrupCopyRange(openingCurves, _step, _minDistance);
 
             // Bars on the top or bottom sides are spaced along the wall horizontal; bars on the
             // left and right sides are spaced along the vertical.

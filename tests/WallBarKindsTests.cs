@@ -1,0 +1,163 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
+using Autodesk.Revit.UI;
+using SybeMex.Revit.ReinforcementTools.Commands;
+using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
+using SybeMex.Revit.ReinforcementTools.Enums;
+using SybeMex.Revit.ReinforcementTools.RebarHost.ViewModelHybrid;
+using SybeMex.Revit.ReinforcementTools.ReinforcementParameters;
+using Xunit;
+
+namespace SybeMex.Tests
+{
+    /// <summary>
+    /// Every kind of wall bar, made by the create command with the example's "All bars"
+    /// configuration on the example's Wall A: 6000 x 3000 mm, a window (1200 x 1500, sill 900, at
+    /// 1800), a door (900 x 2100, at 3600), an opening (500 x 600, sill 1500, at 5000) and a notch
+    /// in its top (500 wide, from 2600 up, at 600); Wall B meets its end at an L-corner.
+    /// </summary>
+    public class WallBarKindsTests : IClassFixture<WallBarKindsTests.AllBars>
+    {
+        private readonly AllBars _allBars;
+
+        public WallBarKindsTests(AllBars allBars) => _allBars = allBars;
+
+        public sealed class AllBars : IDisposable
+        {
+            private readonly TempAppData _appData = new TempAppData();
+            public readonly UIApplication UiApp = Open("All bars");
+            public Document Doc => UiApp.ActiveUIDocument.Document;
+
+            public AllBars() => Run<CreateWallReinforcementCommand>(UiApp, "Wall A");
+
+            public void Dispose() => _appData.Dispose();
+        }
+
+        /// <summary>Opens the example model with both example configurations in place, Wall A's type linked to one of them.</summary>
+        private static UIApplication Open(string configuration)
+        {
+            var uiApp = TestModel.Open("example.xml");
+            foreach (string file in new[] { "All bars.xml", "Main bars both faces.xml" })
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", file), Path.Combine(WallReinforcementRepository.GetPathToConfigs(), file), true);
+            Link(uiApp.ActiveUIDocument.Document, configuration);
+            return uiApp;
+        }
+
+        private static void Link(Document doc, string configuration)
+        {
+            var links = new ReinforcementHostTypesConfig(doc);
+            var layer = links.First(x => x.ReinforcementHostTypeInfo.Name == "Concrete 200 + plaster").LayerInfo[0];
+            layer.ConfigurationGUID = links.Configurations.First(x => x.Name == configuration).Id;
+            links.Persist();
+        }
+
+        private static Result Run<T>(UIApplication uiApp, string wall) where T : IExternalCommand, new()
+        {
+            Document doc = uiApp.ActiveUIDocument.Document;
+            uiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { doc.Named<Wall>(wall).Id });
+            string message = "";
+            return new T().Execute(new ExternalCommandData(uiApp), ref message, new ElementSet());
+        }
+
+        /// <summary>Wall A's bars by the kind that its record gives them.</summary>
+        private static ILookup<OwnerProperty, Element> Kinds(Document doc)
+        {
+            var record = new ReinforcementPersistanceSchemaProvider().Provide().GetInfo(doc.Named<Wall>("Wall A"));
+            return record.WallReinforcementData.SelectMany(x => x.RebarTypeAndIds)
+                .ToLookup(x => x.Value, x => doc.GetElement(new ElementId(x.Key)));
+        }
+
+        /// <summary>Wall A's bars as kind and first curve (see WallReinforcementTests.Mm), in order.</summary>
+        private static List<string> Layout(Document doc) =>
+            Kinds(doc).SelectMany(k => k.OfType<Rebar>().Select(b => $"{k.Key} {WallReinforcementTests.Mm(b)}")).OrderBy(x => x).ToList();
+
+        /// <summary>
+        /// The number of each kind, and the first curve of the bar first by x, z and y. Edge bars
+        /// run 600 mm past an opening's corners, 30 + 8 mm off its edge; diagonal bars are 600 mm
+        /// long, at 45 degrees, 44 mm beyond the corner; the U-stirrups' legs are 396 mm, their first
+        /// 50 mm from the opening's corner, then every 400 mm and the last half a bar off the far corner.
+        /// </summary>
+        [Theory]
+        [InlineData(OwnerProperty.ExternalLayerVerticalBar, 38, 150, -62, 15, 150, 2985)]
+        [InlineData(OwnerProperty.InternalLayerHorizontalBar, 38, 15, 54, 150, 3135, 150)]
+        [InlineData(OwnerProperty.OpeningEdge, 2, 4150, -42, 1454, 5850, 1454)]
+        [InlineData(OwnerProperty.DoorEdge, 2, 2550, -42, 2146, 4650, 2146)]
+        [InlineData(OwnerProperty.WindowEdge, 2, 600, -42, 854, 3000, 854)]
+        [InlineData(OwnerProperty.PerimeterEdge, 26, 38, -26, 2554, 1450, 2554)]
+        [InlineData(OwnerProperty.AdditionalEdge, 4, 38, -42, 46, 3112, 46)]
+        [InlineData(OwnerProperty.OpeningDiagonal, 4, 4506.8, -44, 1919, 4931, 2343.2)]
+        [InlineData(OwnerProperty.DoorDiagonal, 4, 2906.8, -44, 1919, 3331, 2343.2)]
+        [InlineData(OwnerProperty.WindowDiagonal, 4, 956.8, -44, 2219, 1381, 2643.2)]
+        [InlineData(OwnerProperty.PerimeterDiagonal, 4, 106.8, -44, 2356.8, 531, 2781)]
+        [InlineData(OwnerProperty.TopOpeningUStirrup, 3, 4756, -66, 2136, 4756, 2532)]
+        [InlineData(OwnerProperty.BottomOpeningUStirrup, 3, 4756, -66, 1068, 4756, 1464)]
+        [InlineData(OwnerProperty.LeftOpeningUStirrup, 3, 5286, -66, 1550, 5682, 1550)]
+        [InlineData(OwnerProperty.RightOpeningUStirrup, 3, 4318, -66, 1550, 4714, 1550)]
+        [InlineData(OwnerProperty.VerticalPerimeterUStirrup, 30, 42, -66, 36, 42, 432)]
+        [InlineData(OwnerProperty.HorizontalPerimeterUStirrup, 18, 36, -66, 50, 432, 50)]
+        [InlineData(OwnerProperty.LInner, 21, 5896, 59, 0, 6090, 0)]
+        public void Each_kind_of_bar_is_made_where_the_configuration_says(OwnerProperty kind, int count, double x0, double y, double z0, double x1, double z1)
+        {
+            var bars = Kinds(_allBars.Doc)[kind].Cast<Rebar>().Select(WallReinforcementTests.Mm).OrderBy(b => b.X0).ThenBy(b => b.Z0).ThenBy(b => b.Y).ToList();
+
+            Assert.Equal(count, bars.Count);
+            Assert.Equal((x0, y, z0, x1, z1), bars[0]);
+        }
+
+        [Fact]
+        public void Additional_bars_and_a_fabric_area_are_made_too()
+        {
+            var kinds = Kinds(_allBars.Doc);
+
+            Assert.IsType<Rebar>(Assert.Single(kinds[OwnerProperty.AdditionalBar]));
+            Assert.IsType<FabricArea>(Assert.Single(kinds[OwnerProperty.StructuralFabricArea]));
+        }
+
+        [Fact]
+        public void Update_rebuilds_the_bars_deleted_by_hand_and_reports_the_bars_the_tool_did_not_make()
+        {
+            using (new TempAppData())
+            {
+                var uiApp = Open("All bars");
+                Document doc = uiApp.ActiveUIDocument.Document;
+                Run<CreateWallReinforcementCommand>(uiApp, "Wall A");
+                var kinds = Kinds(doc);
+                Rebar foreign = null;
+                doc.InTransaction(() =>
+                {
+                    doc.Delete(kinds[OwnerProperty.OpeningDiagonal].Concat(kinds[OwnerProperty.ExternalLayerVerticalBar].Take(5)).Select(x => x.Id).ToList());
+                    foreign = Rebar.CreateFromCurves(doc, RebarStyle.Standard, doc.Named<RebarBarType>("16M"), null, null, doc.Named<Wall>("Wall A"),
+                        XYZ.BasisY, new List<Curve> { Line.CreateBound(new XYZ(1, 0, 1), new XYZ(1, 0, 5)) }, RebarHookOrientation.Left, RebarHookOrientation.Left, true, true);
+                });
+
+                string dialogs = WallReinforcementTests.Dialogs(() => Assert.Equal(Result.Succeeded, Run<UpdateWallReinforcementCommand>(uiApp, "Wall A")));
+
+                Assert.Contains("Reinforcement won't update", dialogs);
+                Assert.Equal(Layout(_allBars.Doc), Layout(doc));
+                Assert.True(foreign.IsValidObject);
+            }
+        }
+
+        [Fact]
+        public void Update_by_link_rebuilds_the_bars_from_the_configuration_the_type_now_links()
+        {
+            using (new TempAppData())
+            {
+                var uiApp = Open("Main bars both faces");
+                Document doc = uiApp.ActiveUIDocument.Document;
+                Run<CreateWallReinforcementCommand>(uiApp, "Wall A");
+                Link(doc, "All bars");
+
+                Assert.Equal(Result.Succeeded, Run<UpdateWallReinforcementByLinkCommand>(uiApp, "Wall A"));
+
+                Assert.Equal(Layout(_allBars.Doc), Layout(doc));
+                var record = new ReinforcementPersistanceSchemaProvider().Provide().GetInfo(doc.Named<Wall>("Wall A"));
+                Assert.Equal("All bars", Assert.Single(record.WallReinforcementData).WallReinforcementConfiguration.ConfigurationName);
+            }
+        }
+    }
+}
