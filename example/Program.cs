@@ -13,6 +13,9 @@ using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 using SybeMex.Revit.ReinforcementTools.Enums;
+using SybeMex.Revit.ReinforcementTools.ExternalEventHandlers;
+using SybeMex.Revit.ReinforcementTools.Forms.WallReinforcement.SelectHideIsolate.ViewModel;
+using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools;
 using SybeMex.Revit.ReinforcementTools.RebarHost;
 using SybeMex.Revit.ReinforcementTools.RebarHost.ViewModelHybrid;
 
@@ -31,6 +34,9 @@ Steps, run in order:
   pick=<name>              queue a pick of an element by name or id; finish ends a multiple pick
   answer=<Yes|No|Ok|Cancel|Close>  queue a dialog answer; tick ticks the next dialog's check box
   run=<command>            run a command of a loaded manifest, by its text or class name
+  shi=<Select|Hide|Isolate>,<AllInView|BySelectedHosts|SelectedRebars>,<criterion>[,temporary][,host][,hosted]
+                           choose the settings of the select, hide and isolate window and press its
+                           action (the window cannot open here); criterion: a RebarSelectBy value
   idle                     let the host run the external events raised so far
   print                    print the model (it is also printed at the end)";
 
@@ -62,6 +68,7 @@ Steps, run in order:
                     case "answer": TaskDialog.QueuedAnswers.Enqueue((TaskDialogResult)Enum.Parse(typeof(TaskDialogResult), value, true)); break;
                     case "tick": TaskDialog.QueuedVerifications.Enqueue(true); break;
                     case "run": Run(uiApp, value); break;
+                    case "shi": SelectHideIsolate(uiApp, value); break;
                     case "idle": Console.WriteLine($"[Idle] {uiApp.Idle()} external event(s) run"); break;
                     case "print": Print(uiDoc.Document); break;
                     default:
@@ -114,6 +121,25 @@ Steps, run in order:
             string message = "";
             var result = ((IExternalCommand)Activator.CreateInstance(entry.Type)).Execute(new ExternalCommandData(uiApp), ref message, new ElementSet());
             Console.WriteLine($"[Run] {entry.Text}: {result}{(message.Length > 0 ? " " + message : "")}");
+        }
+
+        /// <summary>Sets the select, hide and isolate window's settings and raises its event, as its buttons do.</summary>
+        private static void SelectHideIsolate(UIApplication uiApp, string value)
+        {
+            string[] parts = value.Split(',');
+            var handler = new SelectHideIsolateHandler();
+            var viewModel = new SelectHideIsolateVM
+            {
+                WallReinforcementCreator = new WallReinforcementCreator(uiApp),
+                ExternalEvent = ExternalEvent.Create(handler),
+                ExternalEventHandler = handler,
+                RebarSelectBy = (RebarSelectBy)Enum.Parse(typeof(RebarSelectBy), parts[2], true)
+            };
+            viewModel.Model.SelectRebars = (SelectRebars)Enum.Parse(typeof(SelectRebars), parts[1], true);
+            viewModel.Model.Temporary = parts.Contains("temporary");
+            viewModel.Model.IncludeHost = parts.Contains("host");
+            viewModel.Model.IncludeHostedElements = parts.Contains("hosted");
+            Console.WriteLine($"[Raise] {value}: {viewModel.Run((RebarAction)Enum.Parse(typeof(RebarAction), parts[0], true))}");
         }
 
         /// <summary>Copies a configuration file where the tools keep the configurations of its kind.</summary>
@@ -173,6 +199,8 @@ Steps, run in order:
         public static void Print(Document doc)
         {
             Console.WriteLine($"Model: {doc.Title}");
+            var selection = new UIDocument(doc).Selection.GetElementIds();
+            Console.WriteLine($"Selection: {(selection.Count == 0 ? "none" : string.Join(", ", selection))}");
             foreach (Element e in new FilteredElementCollector(doc))
             {
                 if (e is Rebar || e is FabricArea || e is Part)
@@ -181,7 +209,7 @@ Steps, run in order:
                 }
 
                 string type = doc.GetElement(e.GetTypeId())?.Name;
-                Console.WriteLine($"{e.Id} {e.GetType().Name} \"{e.Name}\"{(type == null ? "" : $" type \"{type}\"")}");
+                Console.WriteLine($"{e.Id} {e.GetType().Name} \"{e.Name}\"{(type == null ? "" : $" type \"{type}\"")}{Hidden(e)}");
                 switch (e)
                 {
                     case Level level:
@@ -208,6 +236,9 @@ Steps, run in order:
             }
         }
 
+        /// <summary>Whether the element is hidden in the active view, for good or for now.</summary>
+        private static string Hidden(Element e) => e.Document.ActiveView?.IsHidden(e.Id) == true ? ", hidden in the active view" : "";
+
         private static void PrintLink(WallType wallType)
         {
             var link = new ReinforcementLinkPersistanceSchemaProvider().Provide().GetInfo(wallType);
@@ -225,7 +256,7 @@ Steps, run in order:
             {
                 string spacing = rebar.NumberOfBarPositions > 1 ? $" @ {Mm(rebar.ArrayLength / (rebar.NumberOfBarPositions - 1))} mm" : "";
                 Console.WriteLine($"    rebar {rebar.Id}: \"{host.Document.GetElement(rebar.GetTypeId())?.Name}\" {(host.Document.GetElement(rebar.GetShapeId()) as RebarShape)?.RebarStyle}, " +
-                                  $"{rebar.NumberOfBarPositions} bar(s){spacing}, {rebar.LayoutRule}{(kinds.TryGetValue(rebar.Id.IntegerValue, out var kind) ? ", " + kind : "")}");
+                                  $"{rebar.NumberOfBarPositions} bar(s){spacing}, {rebar.LayoutRule}{(kinds.TryGetValue(rebar.Id.IntegerValue, out var kind) ? ", " + kind : "")}{Hidden(rebar)}");
                 foreach (Curve curve in rebar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0))
                     Console.WriteLine($"        {Mm(curve.GetEndPoint(0))} -> {Mm(curve.GetEndPoint(1))}");
             }
