@@ -1,3 +1,6 @@
+using System.IO;
+using SybeMex.CommonControls.Services;
+
 namespace SybeMex.Revit.FramingExtensions4D
 {
     public static class GLOBAL_PARAMETERS
@@ -6,5 +9,21 @@ namespace SybeMex.Revit.FramingExtensions4D
         /// The sub-folder of the configurations that this version of the tools reads and writes.
         /// </summary>
         public const string CONF_PREFIX = "D21";
+
+        /// <summary>
+        /// The folder of the part configurations, by which single-layer parts are split.
+        /// </summary>
+        public static string GetSplitPartsConfigPath()
+        {
+            return Path.Combine(ConfigurePathsUtils.GetConfigurationsFolderPath(CONF_PREFIX), "Part Configurations");
+        }
+
+        /// <summary>
+        /// The folder of the sheathing configurations, by which the sheathing parts are split.
+        /// </summary>
+        public static string GetSplitSheathingPartsConfigPath()
+        {
+            return Path.Combine(ConfigurePathsUtils.GetConfigurationsFolderPath(CONF_PREFIX), "Sheathing Configurations");
+        }
     }
 }

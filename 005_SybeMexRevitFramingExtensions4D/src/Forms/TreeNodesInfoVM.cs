@@ -2,7 +2,6 @@ using SybeMex.Revit.FramingExtensions4D.Classes.Mark;
 using SybeMex.Revit.FramingExtensions4D.Classes.Utils;
 using SybeMex.Revit.WPFStyles.ObservableCollections;
 using Autodesk.Revit.DB.Structure;
-using Prism.Mvvm;
 using System;
 using System.Linq;
 using System.Windows;
@@ -16,11 +15,9 @@ namespace SybeMex.Revit.FramingExtensions4D.Forms
     using SybeMex.Revit.FramingExtensions4D.Classes.DataClasses.DefaultConfig.ViewModel;
     using SybeMex.Revit.FramingExtensions4D.Classes.DataClasses.DefaultConfig.ViewModel.Noggings;
     using SybeMex.Revit.FramingExtensions4D.Classes.DataClasses.DefaultConfig.ViewModel.Openings;
-    using SybeMex.Revit.FramingExtensions4D.Classes.DataClasses.GlobalSettings;
     using SybeMex.Revit.FramingExtensions4D.Classes.Utils;
     using SybeMex.Revit.FramingExtensions4D.Forms.TAB.LIST;
     using SybeMex.Revit.WPFStyles.ObservableCollections;
-    using Prism.Mvvm;
     using DefaultConfig = SybeMex.Revit.FramingExtensions4D.Classes.DataClasses.DefaultConfig;
 
     #endregion Using Directives
@@ -58,7 +55,8 @@ namespace SybeMex.Revit.FramingExtensions4D.Forms
 
         private TreeNodeInfoVM _windowFraming = new(
             FramingLocalizationUtils.GetString("globalCaptionWindowFraming"),
-            "pack://application:,,,/SybeMex.Revit.FramingExtensions4D;component\\Forms\\Resources\\Images\\Tree\\Window_Framing.png", "WindowFraming", "pack://application:,,,/SybeMex.Revit.FramingExtensions4D;component\\Forms\\Resources\\Images\\Tree\\Window_Framing.png");
+            // The preview is named by a key, as every other node's is, not by the icon's URI.
+            "pack://application:,,,/SybeMex.Revit.FramingExtensions4D;component\\Forms\\Resources\\Images\\Tree\\Window_Framing.png", "WindowFraming", "WindowFraming");
 
         private TreeNodeInfoVM _doorFraming = new(
             FramingLocalizationUtils.GetString("globalCaptionDoorFraming"),
@@ -405,7 +403,8 @@ namespace SybeMex.Revit.FramingExtensions4D.Forms
             nodeInfoVM.Nogging.PreviewResourceImage = prefix + nodeInfoVM.Nogging.PreviewResourceImage;
             nodeInfoVM.Nogging2.PreviewResourceImage = prefix + nodeInfoVM.Nogging2.PreviewResourceImage;
             nodeInfoVM.VerticalNogging.PreviewResourceImage = prefix + nodeInfoVM.VerticalNogging.PreviewResourceImage;
-            nodeInfoVM.Brace.PreviewResourceImage = nodeInfoVM.Brace.PreviewResourceImage;
+            // The brace's preview takes the prefix too; it was assigned to itself.
+            nodeInfoVM.Brace.PreviewResourceImage = prefix + nodeInfoVM.Brace.PreviewResourceImage;
             return nodeInfoVM;
         }
 

@@ -50,6 +50,7 @@ namespace Autodesk.Revit.DB
         OST_FamilyTag_Beams = -2005130,
         OST_GenericAnnotation = -2000150,
         OST_Coupler = -2009012,
+        OST_DivisionProfiles = -2000467,
     }
 
     public enum BuiltInParameter
@@ -272,6 +273,9 @@ namespace Autodesk.Revit.DB
     {
         public string FamilyName { get; internal set; } = "";
         public bool CanBeDeleted => true;
+
+        /// <summary>The type's preview picture; the stand-in's types have none.</summary>
+        public System.Drawing.Bitmap GetPreviewImage(System.Drawing.Size size) => null;
     }
 
     public abstract class Location { }

@@ -8,6 +8,9 @@ namespace Autodesk.Revit.DB.Structure
 {
     public enum RebarStyle { Standard = 0, StirrupTie = 1 }
 
+    /// <summary>The material a structural element is made of; stored as its number.</summary>
+    public enum StructuralMaterialType { Undefined = 0, Steel = 1, Concrete = 2, Wood = 3 }
+
     public enum RebarHookOrientation { Right = -1, Left = 1 }
 
     public enum FabricLapSplicePosition { Aligned, MajorHalfwayStagger, MinorHalfwayStagger, MinorPassingStagger }

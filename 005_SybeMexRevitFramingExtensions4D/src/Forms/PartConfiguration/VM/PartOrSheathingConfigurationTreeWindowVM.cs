@@ -11,7 +11,6 @@ using SybeMex.CommonControls.UI.TreeConfiguration.Classes.Interfaces;
 using SybeMex.Revit.WPFStyles.ObservableCollections;
 using SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM.Tabs.Layout;
 using SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM.Tabs.L;
-using SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM.Tabs.T;
 using SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM.Tabs.F;
 
 namespace SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM
@@ -85,7 +84,7 @@ namespace SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM
         {
             get
             {
-                if (GLOBAL_STATE.FRAME_HOST_TYPE != FrameHostType.Wall)
+                if (GLOBAL_STATE.FRAME_HOST_TYPE != FrameHostType.WallFrame)
                 {
                     if (GLOBAL_STATE.IsSteelTool())
                     {
@@ -119,7 +118,7 @@ namespace SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM
         {
             get
             {
-                if (GLOBAL_STATE.FRAME_HOST_TYPE != FrameHostType.Wall)
+                if (GLOBAL_STATE.FRAME_HOST_TYPE != FrameHostType.WallFrame)
                 {
                     if (GLOBAL_STATE.IsSteelTool())
                     {
@@ -154,7 +153,7 @@ namespace SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM
             {
                 // On floors, the L, V and T connection nodes and the start-end connection tabs are
                 // hidden unless OPEN_ALL_TREE is set. On walls they are always shown.
-                if (GLOBAL_STATE.FRAME_HOST_TYPE != FrameHostType.Wall && !GLOBAL_SETTINGS.OPEN_ALL_TREE)
+                if (GLOBAL_STATE.FRAME_HOST_TYPE != FrameHostType.WallFrame && !GLOBAL_SETTINGS.OPEN_ALL_TREE)
                 {
                     isVisibleTreeOrTab = false;
                 }

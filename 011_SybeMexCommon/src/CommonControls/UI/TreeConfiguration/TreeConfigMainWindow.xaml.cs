@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -70,7 +71,7 @@ namespace SybeMex.CommonControls.UI.TreeConfiguration
             tc.Items.Clear();
             if (listBox.SelectedItem is TreeViewNodeProvider node)
             {
-                foreach (var tab in node.TabsProvider)
+                foreach (var tab in node.TabsProvider.Where(x => !(x is TreeViewTabProviderBase t) || t.IsVisible))
                 {
                     var item = new TabItem { Header = tab.DisplayName, Content = tab.Data };
                     item.SetResourceReference(ContentControl.ContentTemplateProperty, tab.TAG);

@@ -100,6 +100,15 @@ namespace SybeMex.Repository.Repositories.Implementations
             return true;
         }
 
+        /// <summary>
+        /// Keeps a configuration that was edited for one use; here, as any other. A repository of
+        /// such copies decides by plsOnlyInstances whether a configuration of its own may be kept.
+        /// </summary>
+        public virtual bool SaveConfigurationWithInstanceLogic(T config, bool plsOnlyInstances = false)
+        {
+            return InsertToConfigurationsPartOrSheathing(config);
+        }
+
         private static object Read(string file)
         {
             try

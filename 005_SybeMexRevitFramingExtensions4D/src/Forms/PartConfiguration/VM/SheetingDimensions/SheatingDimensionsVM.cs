@@ -1,5 +1,4 @@
 using SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.View;
-using SybeMex.Revit.FramingExtensions4D.Interfaces;
 using SybeMex.Utilities;
 using System.Xml.Serialization;
 

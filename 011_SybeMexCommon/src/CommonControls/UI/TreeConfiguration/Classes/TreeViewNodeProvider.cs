@@ -30,5 +30,10 @@ namespace SybeMex.CommonControls.UI.TreeConfiguration.Classes
         public string ImageResourceName { get; set; }
 
         public object Data { get; set; }
+
+        /// <summary>
+        /// A hidden node is left out of the window's tree.
+        /// </summary>
+        public bool IsVisible { get; set; } = true;
     }
 }

@@ -13,6 +13,16 @@ namespace SybeMex.CommonControls.UI.TreeConfiguration.Classes
 
         public string DisplayName { get; set; }
 
+        /// <summary>
+        /// The caption of the group box that frames the tab's content.
+        /// </summary>
+        public string GroupBoxDisplayName { get; set; }
+
+        /// <summary>
+        /// A hidden tab is left out of its node's tabs.
+        /// </summary>
+        public bool IsVisible { get; set; } = true;
+
         public string TAG { get; set; }
 
         public object Data { get; set; }
