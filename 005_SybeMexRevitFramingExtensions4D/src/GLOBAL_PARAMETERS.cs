@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using Autodesk.Revit.DB;
 using SybeMex.CommonControls.Services;
 
 namespace SybeMex.Revit.FramingExtensions4D
@@ -9,6 +11,15 @@ namespace SybeMex.Revit.FramingExtensions4D
         /// The sub-folder of the configurations that this version of the tools reads and writes.
         /// </summary>
         public const string CONF_PREFIX = "D21";
+
+        /// <summary>
+        /// The categories that framing members are placed in.
+        /// </summary>
+        public static readonly ICollection<int> allowedCategoriesInt = new[]
+        {
+            (int)BuiltInCategory.OST_StructuralFraming,
+            (int)BuiltInCategory.OST_StructuralColumns
+        };
 
         /// <summary>
         /// The folder of the part configurations, by which single-layer parts are split.

@@ -32,6 +32,9 @@ namespace Prism.Events
         internal Delegate Action { get; }
     }
 
+    /// <summary>An event without a payload.</summary>
+    public class PubSubEvent : EventBase { }
+
     public class PubSubEvent<TPayload> : EventBase
     {
         private readonly List<SubscriptionToken> _subscribers = new List<SubscriptionToken>();

@@ -19,7 +19,7 @@ namespace SybeMex.Revit.FramingExtensions4D.Commands
         /// user closes it with OK. The document is the tools' document while the window is open.
         /// </summary>
         public static Result Show<TVm>(ExternalCommandData commandData, string windowGuid, string title,
-            Func<TreeConfigMainWindow, Document, object> createManager) where TVm : TreeWindowVM
+            Func<TreeConfigMainWindow, Document, object> createManager, Action<TreeConfigMainWindow> addTemplates = null) where TVm : TreeWindowVM
         {
             Document doc = commandData.Application.ActiveUIDocument.Document;
             GLOBAL_SETTINGS.DocumentStatic = doc;
@@ -30,6 +30,7 @@ namespace SybeMex.Revit.FramingExtensions4D.Commands
             }
 
             TreeConfigWindowHelper.SetTemplateDictionaries(shower.Form);
+            addTemplates?.Invoke(shower.Form);
             shower.ConfigManager = createManager(shower.Form, doc);
             shower.Form.Title = title;
             shower.Form.TreeConfigCreateNewMenuItem.Visibility = Visibility.Visible;

@@ -17,6 +17,18 @@ namespace Autodesk.Revit.DB
         private readonly HashSet<ElementId> _hidden = new HashSet<ElementId>();
 
         public ViewType ViewType { get; internal set; } = ViewType.FloorPlan;
+
+        /// <summary>A view's name is its own in the document: a name that another view has is refused.</summary>
+        public override string Name
+        {
+            get => base.Name;
+            set
+            {
+                if (Document != null && Document.AllElements.OfType<View>().Any(v => v != this && v.Name == value))
+                    throw new Exceptions.ArgumentException($"The name \"{value}\" is already in use.");
+                base.Name = value;
+            }
+        }
         public XYZ ViewDirection { get; internal set; } = XYZ.BasisZ;
         public XYZ RightDirection { get; internal set; } = XYZ.BasisX;
         public XYZ UpDirection { get; internal set; } = XYZ.BasisY;

@@ -32,6 +32,9 @@ namespace Autodesk.Revit.DB
         }
 
         public Application Application { get; }
+
+        /// <summary>The document's settings: its categories.</summary>
+        public Settings Settings { get; } = new Settings();
         public Creation.Document Create { get; }
         public string Title { get; set; } = "";
         public string PathName { get; set; } = "";
@@ -203,6 +206,20 @@ namespace Autodesk.Revit.DB
     }
 
     public class FailureMessageKey { }
+
+    public class Settings
+    {
+        internal Settings() { }
+
+        public Categories Categories { get; } = new Categories();
+    }
+
+    public class Categories
+    {
+        internal Categories() { }
+
+        public Category this[BuiltInCategory category] => Category.Of(category);
+    }
 
     public class DocumentVersion
     {

@@ -1,16 +1,12 @@
 using Autodesk.Revit.DB;
-using Autodesk.Revit.DB.Electrical;
 using Autodesk.Revit.DB.Structure;
 
-using SybeMex.GlobalConstants;
 using SybeMex.Geometry;
 using SybeMex.Repository;
 using SybeMex.ElementExtentions;
 using SybeMex.ElementUtils;
 using SybeMex.Revit.Extentions;
-using SybeMex.Revit.FramingExtensions4D.Classes.Parameters;
 using SybeMex.Revit.FramingExtensions4D.Forms.AssemblyErrorReport;
-using SybeMex.Revit.FramingExtensions4D.Forms.Settings;
 using SybeMex.Revit.FramingExtensions4D.Resources.ML;
 
 namespace SybeMex.Revit.FramingExtensions4D.Classes.WorkShop

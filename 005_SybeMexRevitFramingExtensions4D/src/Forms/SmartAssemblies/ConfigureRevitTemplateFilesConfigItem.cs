@@ -1,9 +1,7 @@
 using Autodesk.Revit.UI;
 using SybeMex.Revit.UnitUtilities;
-using SybeMex.Revit.UnitUtilities.Types;
 using SybeMex.Revit.WPFStyles;
 using SybeMex.Revit.WPFStyles.Base;
-using SybeMex.BimCore.Services;
 using System;
 using System.ComponentModel;
 using System.Xml.Serialization;

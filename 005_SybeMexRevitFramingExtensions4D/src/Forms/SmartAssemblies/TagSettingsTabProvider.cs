@@ -1,7 +1,6 @@
 using Autodesk.Revit.DB;
 using SybeMex.Revit.FramingExtensions4D;
 using Autodesk.Revit.DB.Structure;
-using SybeMex.Utilities.ElementExtentions;
 
 using SybeMex.Repository;
 using SybeMex.CommonControls.UI.DimensioningConfig;
@@ -9,7 +8,6 @@ using SybeMex.CommonControls.UI.DimensioningConfig;
 
 using System.Windows;
 using SybeMex.CommonControls.UI.TreeConfiguration.Classes;
-using SybeMex.Revit.FramingExtensions4D.Classes.Extentions;
 using SybeMex.Utilities;
 using SybeMex.Revit.FramingExtensions4D.Classes.WorkShop;
 using SybeMex.Revit.FramingExtensions4D.Classes.WorkShop.VM;

@@ -4,7 +4,6 @@ using System.Linq;
 using SybeMex.Revit.MenuBuilder.Attributes;
 using SybeMex.Revit.MenuBuilder.Persistable;
 using SybeMex.Revit.FramingExtensions4D.Classes.Mark.Numbering.ViewModels;
-using SybeMex.Revit.FramingExtensions4D.Classes.Utilities;
 
 namespace SybeMex.Revit.FramingExtensions4D.Classes.Mark.Numbering
 {

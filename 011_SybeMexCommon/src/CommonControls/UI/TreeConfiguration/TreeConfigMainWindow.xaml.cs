@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
@@ -66,19 +68,47 @@ namespace SybeMex.CommonControls.UI.TreeConfiguration
             }
         }
 
+        private TreeViewNodeProvider _shownNode;
+
         private void OnNodeSelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            tc.Items.Clear();
-            if (listBox.SelectedItem is TreeViewNodeProvider node)
+            if (_shownNode != null)
             {
-                foreach (var tab in node.TabsProvider.Where(x => !(x is TreeViewTabProviderBase t) || t.IsVisible))
+                _shownNode.TabsProvider.CollectionChanged -= OnTabsChanged;
+            }
+
+            _shownNode = listBox.SelectedItem as TreeViewNodeProvider;
+            if (_shownNode != null)
+            {
+                _shownNode.TabsProvider.CollectionChanged += OnTabsChanged;
+            }
+
+            ShowTabs(0);
+        }
+
+        /// <summary>
+        /// A tab added or removed by the node's own tabs shows at once; the same place stays chosen.
+        /// </summary>
+        private void OnTabsChanged(object sender, NotifyCollectionChangedEventArgs e)
+        {
+            ShowTabs(tc.SelectedIndex);
+        }
+
+        private void ShowTabs(int selected)
+        {
+            tc.Items.Clear();
+            if (_shownNode != null)
+            {
+                foreach (var tab in _shownNode.TabsProvider.Where(x => !(x is TreeViewTabProviderBase t) || t.IsVisible))
                 {
-                    var item = new TabItem { Header = tab.DisplayName, Content = tab.Data };
+                    // The tab itself is the item's data context, for a template that offers the tab's
+                    // own commands.
+                    var item = new TabItem { Header = tab.DisplayName, Content = tab.Data, DataContext = tab };
                     item.SetResourceReference(ContentControl.ContentTemplateProperty, tab.TAG);
                     tc.Items.Add(item);
                 }
 
-                tc.SelectedIndex = 0;
+                tc.SelectedIndex = Math.Max(0, Math.Min(selected, tc.Items.Count - 1));
             }
         }
     }

@@ -1,5 +1,5 @@
 using Ac.Mui;
-using SybeMex.Revit.FramingExtensions4D.Classes.ViewModel;
+using SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM.Tabs;
 using SybeMex.Revit.FramingExtensions4D.Classes.Utils;
 using System.Runtime.InteropServices;
 

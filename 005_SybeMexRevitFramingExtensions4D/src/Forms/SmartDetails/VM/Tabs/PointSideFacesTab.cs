@@ -1,6 +1,6 @@
 using Ac.Mui;
 using SybeMex.Revit.FramingExtensions4D.Classes.Utils;
-using SybeMex.Revit.FramingExtensions4D.Classes.ViewModel;
+using SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM.Tabs;
 using System.Runtime.InteropServices;
 
 namespace SybeMex.Revit.FramingExtensions4D.Forms.SmartDetails.VM.Tabs

@@ -1,4 +1,5 @@
 using Autodesk.Revit.DB;
+using SybeMex.Revit.FramingExtensions4D.Classes.DataClasses.DefaultConfig;
 
 namespace SybeMex.Revit.FramingExtensions4D.Classes.DataClasses.DefaultConfig.OpeningModel.Configurations.LayeredTypes
 {
@@ -39,5 +40,10 @@ namespace SybeMex.Revit.FramingExtensions4D.Classes.DataClasses.DefaultConfig.Op
         }
 
         public double Depth { get; set; }
+
+        public CommonTypeInfoBase ToCommonTypeInfoBase()
+        {
+            return new CommonTypeInfoBase { TypeName = TypeName, TypeUID = TypeUID, Depth = Depth };
+        }
     }
 }
