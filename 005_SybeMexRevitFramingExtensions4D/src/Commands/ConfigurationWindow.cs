@@ -5,6 +5,9 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using SybeMex.CommonControls.UI.TreeConfiguration;
 using SybeMex.CommonControls.UI.TreeConfiguration.Classes;
+using SybeMex.CommonControls.UI.TreeConfiguration.Configuration;
+using SybeMex.Repository.Configuration;
+using SybeMex.Repository.Repositories.Implementations;
 
 namespace SybeMex.Revit.FramingExtensions4D.Commands
 {
@@ -36,5 +39,15 @@ namespace SybeMex.Revit.FramingExtensions4D.Commands
             shower.Form.TreeConfigCreateNewMenuItem.Visibility = Visibility.Visible;
             return shower.Form.ShowDialog() == true ? Result.Succeeded : Result.Cancelled;
         }
+
+        /// <summary>
+        /// The window of the configurations that the repository reads, each shown as the tree that
+        /// createVm builds for it in the document.
+        /// </summary>
+        public static Result Show<TConfig, TVm>(ExternalCommandData commandData, string windowGuid, string title,
+            Func<GenericRepository<TConfig>> repository, Func<TConfig, Document, TVm> createVm)
+            where TConfig : class, IXmlConfigurationWithPersistance<TConfig>, new() where TVm : TreeWindowVM =>
+            Show<TVm>(commandData, windowGuid, title,
+                (form, doc) => new GenericConfigManager<TConfig, TVm>(repository(), x => createVm(x, doc), form, doc, ""));
     }
 }

@@ -1,7 +1,6 @@
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using SybeMex.CommonControls.UI.TreeConfiguration.Configuration;
 using SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM;
 
 namespace SybeMex.Revit.FramingExtensions4D.Commands
@@ -13,11 +12,10 @@ namespace SybeMex.Revit.FramingExtensions4D.Commands
     public class PartConfigurationCommand : IExternalCommand
     {
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements) =>
-            ConfigurationWindow.Show<PartOrSheathingConfigurationTreeWindowVM<PartConfigurationVM>>(commandData,
-                "0B5E1B64-5C38-4E0A-9A57-2F4B1C1E8D31", Ac.Mui.Localization.GetString("globalCaptionPartConfiguration", "Part Configuration"),
-                (form, doc) => new GenericConfigManager<PartConfigurationVM, PartOrSheathingConfigurationTreeWindowVM<PartConfigurationVM>>(
-                    new PartOrSheathingConfigurationVmRepository<PartConfigurationVM>(),
-                    x => new PartOrSheathingConfigurationTreeWindowVM<PartConfigurationVM>(x), form, doc, ""));
+            ConfigurationWindow.Show(commandData, "0B5E1B64-5C38-4E0A-9A57-2F4B1C1E8D31",
+                Ac.Mui.Localization.GetString("globalCaptionPartConfiguration", "Part Configuration"),
+                () => new PartOrSheathingConfigurationVmRepository<PartConfigurationVM>(),
+                (x, doc) => new PartOrSheathingConfigurationTreeWindowVM<PartConfigurationVM>(x));
     }
 
     /// <summary>
@@ -28,10 +26,9 @@ namespace SybeMex.Revit.FramingExtensions4D.Commands
     public class SheathingConfigurationCommand : IExternalCommand
     {
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements) =>
-            ConfigurationWindow.Show<PartOrSheathingConfigurationTreeWindowVM<SheathingConfigurationVM>>(commandData,
-                "5D9C2F7A-1E84-4B6F-8C3D-7A0E6B2F9C45", Ac.Mui.Localization.GetString("globalCaptionSheathingConfiguration", "Sheathing Configuration"),
-                (form, doc) => new GenericConfigManager<SheathingConfigurationVM, PartOrSheathingConfigurationTreeWindowVM<SheathingConfigurationVM>>(
-                    new PartOrSheathingConfigurationVmRepository<SheathingConfigurationVM>(),
-                    x => new PartOrSheathingConfigurationTreeWindowVM<SheathingConfigurationVM>(x), form, doc, ""));
+            ConfigurationWindow.Show(commandData, "5D9C2F7A-1E84-4B6F-8C3D-7A0E6B2F9C45",
+                Ac.Mui.Localization.GetString("globalCaptionSheathingConfiguration", "Sheathing Configuration"),
+                () => new PartOrSheathingConfigurationVmRepository<SheathingConfigurationVM>(),
+                (x, doc) => new PartOrSheathingConfigurationTreeWindowVM<SheathingConfigurationVM>(x));
     }
 }

@@ -2,7 +2,6 @@ using Ac.Revit.Framing4D.UI.Helpers;
 using Autodesk.Revit.Attributes;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
-using SybeMex.CommonControls.UI.TreeConfiguration.Configuration;
 using SybeMex.Repository.Repositories.Implementations;
 using SybeMex.Revit.FramingExtensions4D.Classes.CNC.ExportConfig;
 using SybeMex.Revit.FramingExtensions4D.Classes.CNC.MarkingConfig;
@@ -19,10 +18,9 @@ namespace SybeMex.Revit.FramingExtensions4D.Commands
     public class CncMarkingConfigurationCommand : IExternalCommand
     {
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements) =>
-            ConfigurationWindow.Show<CncMarkingConfigTreeWindowVM>(commandData, "2C7D5E13-8A46-4F9B-B1E0-6D3F8A2C5E74",
+            ConfigurationWindow.Show(commandData, "2C7D5E13-8A46-4F9B-B1E0-6D3F8A2C5E74",
                 Ac.Mui.Localization.GetString("globalCaptionCncMarkingConfiguration", "CNC Marking Configuration"),
-                (form, doc) => new GenericConfigManager<MarkingConfigVM, CncMarkingConfigTreeWindowVM>(new FolderXmlConfigurationRepository<MarkingConfigVM>(),
-                    x => new CncMarkingConfigTreeWindowVM(x, new MarkingConfigUISettings()), form, doc, ""));
+                () => new FolderXmlConfigurationRepository<MarkingConfigVM>(), (x, doc) => new CncMarkingConfigTreeWindowVM(x, new MarkingConfigUISettings()));
     }
 
     /// <summary>
@@ -32,10 +30,9 @@ namespace SybeMex.Revit.FramingExtensions4D.Commands
     public class CncExportConfigurationCommand : IExternalCommand
     {
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements) =>
-            ConfigurationWindow.Show<CncExportConfigTreeWindowVM>(commandData, "8F1B3D56-2E97-4C0A-9D74-B5E26C1A3F08",
+            ConfigurationWindow.Show(commandData, "8F1B3D56-2E97-4C0A-9D74-B5E26C1A3F08",
                 Ac.Mui.Localization.GetString("globalCaptionCncExportConfiguration", "CNC Export Configuration"),
-                (form, doc) => new GenericConfigManager<AdvancedConfigVM, CncExportConfigTreeWindowVM>(new FolderXmlConfigurationRepository<AdvancedConfigVM>(),
-                    x => new CncExportConfigTreeWindowVM(x), form, doc, ""));
+                () => new FolderXmlConfigurationRepository<AdvancedConfigVM>(), (x, doc) => new CncExportConfigTreeWindowVM(x));
     }
 
     /// <summary>
@@ -45,10 +42,9 @@ namespace SybeMex.Revit.FramingExtensions4D.Commands
     public class SmartAssembliesSettingsCommand : IExternalCommand
     {
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements) =>
-            ConfigurationWindow.Show<SmartAssembliesSettingsTreeWindowVM>(commandData, "4A9E6C82-1D35-4B7F-A0C9-E3F5172B8D46",
+            ConfigurationWindow.Show(commandData, "4A9E6C82-1D35-4B7F-A0C9-E3F5172B8D46",
                 Ac.Mui.Localization.GetString("globalCaptionSmartAssembliesSettings", "Smart Assemblies Settings"),
-                (form, doc) => new GenericConfigManager<SmartAssembliesSettingsVM, SmartAssembliesSettingsTreeWindowVM>(new FolderXmlConfigurationRepository<SmartAssembliesSettingsVM>(),
-                    x => new SmartAssembliesSettingsTreeWindowVM(x, doc), form, doc, ""));
+                () => new FolderXmlConfigurationRepository<SmartAssembliesSettingsVM>(), (x, doc) => new SmartAssembliesSettingsTreeWindowVM(x, doc));
     }
 
     /// <summary>
@@ -58,10 +54,9 @@ namespace SybeMex.Revit.FramingExtensions4D.Commands
     public class SmartDetailsConfigurationCommand : IExternalCommand
     {
         public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements) =>
-            ConfigurationWindow.Show<SmartDetailsTreeWindowVM>(commandData, "D5E8B1A7-6C24-4F93-8E0B-1A7C3D9F5B62",
+            ConfigurationWindow.Show(commandData, "D5E8B1A7-6C24-4F93-8E0B-1A7C3D9F5B62",
                 Ac.Mui.Localization.GetString("globalCaptionSmartDetailsConfiguration", "Smart Details Configuration"),
-                (form, doc) => new GenericConfigManager<SmartDetailsConfiguration, SmartDetailsTreeWindowVM>(new FolderXmlConfigurationRepository<SmartDetailsConfiguration>(),
-                    x => new SmartDetailsTreeWindowVM(x), form, doc, ""));
+                () => new FolderXmlConfigurationRepository<SmartDetailsConfiguration>(), (x, doc) => new SmartDetailsTreeWindowVM(x));
     }
 
     /// <summary>
