@@ -157,8 +157,3 @@ namespace Autodesk.Revit.DB
         }
     }
 }
-
-namespace Autodesk.Revit.DB.Structure
-{
-    public enum StructuralMaterialType { Undefined, Concrete, PrecastConcrete }
-}
