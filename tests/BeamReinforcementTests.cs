@@ -218,6 +218,22 @@ namespace SybeMex.Tests
         }
 
         [Fact]
+        public void Main_bars_from_the_right_are_laid_out_leftwards_and_stay_so_as_a_fixed_number()
+        {
+            var config = Config("R", SectionShape.Rect, RowPosition.Top1);
+            config.MainBarConfig.Items[0].HorPos = HorizontalPosition.FromRight;
+            config.Persist();
+            Link("300x500", config);
+
+            Run<CreateBeamReinforcementCommand>("Beam R");
+
+            var bar = RebarHostData.GetRebarHostData(_doc.Named<Element>("Beam R")).GetRebarsInHost()[0];
+            Assert.Equal(new[] { -101.0, 0, 101 }, Enumerable.Range(0, 3).Select(i =>
+                Math.Round(bar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, i)[0].GetEndPoint(0).Y * 304.8)));
+            Assert.Equal(RebarLayoutRule.FixedNumber, bar.LayoutRule);
+        }
+
+        [Fact]
         public void One_step_stirrups_fill_between_the_end_zones_and_close_with_a_bar_at_the_end()
         {
             var config = Config("R", SectionShape.Rect, RowPosition.Top1);

@@ -137,7 +137,6 @@ namespace Autodesk.Revit.ApplicationServices
                             Level bottom = LevelOf(x), top = Named<Level>((string)x.Attribute("TopLevel"));
                             XYZ p = ((LocationPoint)instance.Location).Point;
                             instance.Location = new LocationPoint(new XYZ(p.X, p.Y, bottom.Elevation));
-                            instance.AddParameter("Top Level", StorageType.ElementId, top.Id);
                             instance.AddParameter("Top Offset", StorageType.Double, 0.0, BuiltInParameter.FAMILY_TOP_LEVEL_OFFSET_PARAM);
                             instance.AddParameter("Length", StorageType.Double, top.Elevation - bottom.Elevation, BuiltInParameter.INSTANCE_LENGTH_PARAM, true);
                             instance.AddParameter("Column Location Mark", StorageType.String, "", BuiltInParameter.COLUMN_LOCATION_MARK, true);

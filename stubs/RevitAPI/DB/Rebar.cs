@@ -131,6 +131,7 @@ namespace Autodesk.Revit.DB.Structure
         public double MaxSpacing => _layout.MaxSpacing;
         /// <summary>The distance from the first to the last bar position.</summary>
         public double ArrayLength => _layout.Spacing * (_layout.Count - 1);
+        internal bool BarsOnNormalSide => _layout.NormalSide;
 
         /// <summary>
         /// The centreline of the bar at the given position: the curves it was made from, moved
@@ -182,6 +183,9 @@ namespace Autodesk.Revit.DB.Structure
     {
         private readonly Rebar _rebar;
         internal RebarShapeDrivenAccessor(Rebar rebar) { _rebar = rebar; }
+
+        /// <summary>Whether the positions after the first lie along the normal, or against it.</summary>
+        public bool BarsOnNormalSide => _rebar.BarsOnNormalSide;
 
         public void SetLayoutAsSingle() => _rebar.SetLayout(Rebar.Layout.Single);
 

@@ -756,7 +756,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.CommonTools
                             // at 0.5 give 4 * 0.5 = 2.0.
                             var length = rebar.MaxSpacing * (count - 1);
 
-                            SetLayoutFixedNumber(rebar, count, length, false);
+                            // Mended: the set keeps its side; a fixed false turned sets laid out
+                            // along the normal (main bars from the right) out of the beam.
+                            SetLayoutFixedNumber(rebar, count, length, rebar.GetShapeDrivenAccessor().BarsOnNormalSide);
                         }
                     }
                 }
