@@ -4,7 +4,8 @@
 //   <Level Name Elevation/>   <Material Name/>   <View Name Type Level Active/>   <DimensionType Name/>
 //   <WallType Name Kind> <Layer Function Width Material Core/>... </WallType>   (Kind: Basic or Curtain)
 //   <Wall Name Type Level Start End Height BaseOffset Flipped Mark ExteriorCover InteriorCover OtherCover/>
-//     (where two walls' ends meet at an angle, the later one runs through the corner and the
+//     (the exterior is on the right of the line from Start to End, on the left when Flipped;
+//      where two walls' ends meet at an angle, the later one runs through the corner and the
 //      earlier one stops at its face)
 //   <FamilySymbol Family Name Category/>   <FamilyInstance Type="Family:Name" Point Host Level/>
 //   <Space Name Number Min Max/>
@@ -12,6 +13,9 @@
 //   <RebarCoverType Name Distance/>   <EndTreatmentType Name/>   <RebarShape Name Style Segments/>
 //   <FabricWireType Name Diameter/>   <FabricAreaType Name/>
 //   <FabricSheetType Name MajorWire MinorWire MajorSpacing MinorSpacing Width Length/>
+// A FamilyInstance hosted in a wall, with a Width and a Height (its own or its type's), cuts an
+// opening through the wall, centred at its Point, from its Sill Height up (a notch where it
+// reaches past the wall's top).
 // Any element may hold <Parameter Name Value Type="String|Integer|Length"/> children.
 // A wall's three covers name rebar cover types given before it; one not given is the first cover
 // type given before the wall, or none. A rebar shape fits bars of its style with Segments curves
