@@ -23,27 +23,11 @@ namespace SybeMex.Tests
     /// side and a 200 mm flange, along y = 3000; T, 600 x 600 inverted T with a 300 mm web and a
     /// 200 mm flange, along y = 6000.
     /// </summary>
-    public class BeamReinforcementTests : IDisposable
+    public class BeamReinforcementTests : CommandTestBase
     {
-        private readonly TempAppData _appData = new TempAppData();
-        private readonly UIApplication _uiApp;
-        private readonly Document _doc;
-
-        public BeamReinforcementTests()
+        public BeamReinforcementTests() : base("beams.xml")
         {
-            _uiApp = TestModel.Open("beams.xml");
-            _doc = _uiApp.ActiveUIDocument.Document;
         }
-
-        public void Dispose()
-        {
-            TaskDialog.QueuedAnswers.Clear();
-            _appData.Dispose();
-        }
-
-        private static double Ft(double mm) => mm / 304.8;
-
-        private static PersistModel Type(string name) => new PersistModel { Id = "-1", Name = name };
 
         /// <summary>
         /// Covers 25 mm; 3 16M bars at the bottom and 2 12M at the top, inside the stirrups; 8M
@@ -72,27 +56,14 @@ namespace SybeMex.Tests
             return config;
         }
 
-        private void Link(string type, BeamReinforcementConfig config)
-        {
-            var links = new RebarHostTypesConfig(_doc, ToolType.BeamReinforcement);
-            var item = links.First(x => x.RebartHostTypeInfo.Name == type);
-            item.ConfigInfo.Configuration.Id = config.GUID;
-            item.ConfigInfo.Configuration.Name = config.ConfigurationName;
-            links.Persist();
-        }
+        private void Link(string type, BeamReinforcementConfig config) =>
+            Link(ToolType.BeamReinforcement, type, config.GUID, config.ConfigurationName);
 
         private void LinkAll()
         {
             Link("300x500", Config("R", SectionShape.Rect, RowPosition.Top1));
             Link("500x600", Config("L", SectionShape.LRight, RowPosition.None));
             Link("600x600", Config("T", SectionShape.TInvertSym, RowPosition.None));
-        }
-
-        private Result Run<T>(params string[] selected) where T : IExternalCommand, new()
-        {
-            _uiApp.ActiveUIDocument.Selection.SetElementIds(selected.Select(x => _doc.Named<Element>(x).Id).ToList());
-            string message = "";
-            return new T().Execute(new ExternalCommandData(_uiApp), ref message, new ElementSet());
         }
 
         /// <summary>Each bar as "type count@spacing x0 y0 z0 > x1 y1 z1" (its first curve, in millimetres).</summary>
@@ -107,22 +78,6 @@ namespace SybeMex.Tests
         private BeamReinforcementInfo Record(string beam) =>
             new BeamReinforcementSchemaProvider().Provide().GetInfo(_doc.Named<Element>(beam))?.BeamReinforcementData.Single();
 
-        private static string Dialogs(Action action)
-        {
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-
-            return output.ToString();
-        }
 
         [Fact]
         public void Create_places_main_bars_stirrups_and_support_bars_as_each_section_says_and_records_them()

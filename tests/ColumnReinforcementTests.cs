@@ -21,27 +21,11 @@ namespace SybeMex.Tests
     /// origin, with a corbel on its +y face (300 mm out, 400 mm high at the column, 200 mm at the
     /// front, 400 mm long, its top at 2500 mm); R, round, 400 mm across, at x = 3000.
     /// </summary>
-    public class ColumnReinforcementTests : IDisposable
+    public class ColumnReinforcementTests : CommandTestBase
     {
-        private readonly TempAppData _appData = new TempAppData();
-        private readonly UIApplication _uiApp;
-        private readonly Document _doc;
-
-        public ColumnReinforcementTests()
+        public ColumnReinforcementTests() : base("columns.xml")
         {
-            _uiApp = TestModel.Open("columns.xml");
-            _doc = _uiApp.ActiveUIDocument.Document;
         }
-
-        public void Dispose()
-        {
-            TaskDialog.QueuedAnswers.Clear();
-            _appData.Dispose();
-        }
-
-        private static double Ft(double mm) => mm / 304.8;
-
-        private static PersistModel Type(string name) => new PersistModel { Id = "-1", Name = name };
 
         /// <summary>
         /// Covers 30 mm; 16M main bars 25 mm short of the ends: 3 on each face and 2 in the middle
@@ -80,21 +64,8 @@ namespace SybeMex.Tests
             return config;
         }
 
-        private void Link(string type, ColumnReinforcementConfig config)
-        {
-            var links = new RebarHostTypesConfig(_doc, ToolType.ColumnReinforcement);
-            var item = links.First(x => x.RebartHostTypeInfo.Name == type);
-            item.ConfigInfo.Configuration.Id = config.GUID;
-            item.ConfigInfo.Configuration.Name = config.ConfigurationName;
-            links.Persist();
-        }
-
-        private Result Run(params string[] selected)
-        {
-            _uiApp.ActiveUIDocument.Selection.SetElementIds(selected.Select(x => _doc.Named<Element>(x).Id).ToList());
-            string message = "";
-            return new CreateColumnReinforcementCommand().Execute(new ExternalCommandData(_uiApp), ref message, new ElementSet());
-        }
+        private void Link(string type, ColumnReinforcementConfig config) =>
+            Link(ToolType.ColumnReinforcement, type, config.GUID, config.ConfigurationName);
 
         /// <summary>Each bar as "type count@spacing" and its curves' points (in millimetres, x y z).</summary>
         private List<string> Bars(string column) =>
@@ -112,7 +83,7 @@ namespace SybeMex.Tests
             Link("400x400", Config("C", SectionShape.Rect));
             Link("D400", Config("R", SectionShape.Round));
 
-            Assert.Equal(Result.Succeeded, Run("Column C", "Column R"));
+            Assert.Equal(Result.Succeeded, Run<CreateColumnReinforcementCommand>("Column C", "Column R"));
 
             // Face bars 30 + 8 + 16 (half the stirrup bend) in, the middle row 30 + 8 + 8; the
             // stirrups 34 mm in, 8, 7 and 8 of them from 50 mm up, the middle ones 150 mm clear of
@@ -162,24 +133,14 @@ namespace SybeMex.Tests
         [Fact]
         public void Without_a_link_the_empty_configuration_dialog_shows_and_a_missing_bar_type_rolls_the_column_back()
         {
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                Assert.Equal(Result.Succeeded, Run("Column C"));
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
+            string dialogs = Dialogs(() => Assert.Equal(Result.Succeeded, Run<CreateColumnReinforcementCommand>("Column C")));
 
-            Assert.Contains("Empty Configuration", output.ToString());
-            Assert.Equal(Result.Cancelled, Run());
+            Assert.Contains("Empty Configuration", dialogs);
+            Assert.Equal(Result.Cancelled, Run<CreateColumnReinforcementCommand>());
 
             Link("400x400", Config("C", SectionShape.Rect));
             _doc.InTransaction(() => _doc.Delete(new FilteredElementCollector(_doc).OfClass(typeof(RebarBarType)).ToElementIds()));
-            Assert.Equal(Result.Succeeded, Run("Column C"));
+            Assert.Equal(Result.Succeeded, Run<CreateColumnReinforcementCommand>("Column C"));
             Assert.Empty(Bars("Column C"));
             Assert.Null(new ColumnReinforcementSchemaProvider().Provide().GetInfo(_doc.Named<Element>("Column C")));
         }

@@ -1,8 +1,12 @@
 using System;
 using System.IO;
+using System.Linq;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
+using SybeMex.Revit.ReinforcementTools.Enums;
+using SybeMex.Revit.ReinforcementTools.RebarHost;
+using SybeMex.Revit.ReinforcementTools.ReinforcementParameters;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -44,6 +48,15 @@ namespace SybeMex.Tests
             throw new ArgumentException(name);
         }
 
+        /// <summary>Selects the named elements and runs the command, as the host does.</summary>
+        public static Result Run<T>(this UIApplication uiApp, params string[] selected) where T : IExternalCommand, new()
+        {
+            Document doc = uiApp.ActiveUIDocument.Document;
+            uiApp.ActiveUIDocument.Selection.SetElementIds(selected.Select(x => doc.Named<Element>(x).Id).ToList());
+            string message = "";
+            return new T().Execute(new ExternalCommandData(uiApp), ref message, new ElementSet());
+        }
+
         public static void InTransaction(this Document doc, Action action)
         {
             using (var t = new Transaction(doc, "test"))
@@ -52,6 +65,60 @@ namespace SybeMex.Tests
                 action();
                 t.Commit();
             }
+        }
+    }
+
+    /// <summary>A test model opened in a new application-data folder, and commands run on it as the host runs them.</summary>
+    public abstract class CommandTestBase : IDisposable
+    {
+        private readonly TempAppData _appData = new TempAppData();
+        protected readonly UIApplication _uiApp;
+        protected readonly Document _doc;
+
+        protected CommandTestBase(string model)
+        {
+            _uiApp = TestModel.Open(model);
+            _doc = _uiApp.ActiveUIDocument.Document;
+        }
+
+        public void Dispose()
+        {
+            TaskDialog.QueuedAnswers.Clear();
+            _appData.Dispose();
+        }
+
+        protected static double Ft(double mm) => mm / 304.8;
+
+        protected static PersistModel Type(string name) => new PersistModel { Id = "-1", Name = name };
+
+        protected Result Run<T>(params string[] selected) where T : IExternalCommand, new() => _uiApp.Run<T>(selected);
+
+        /// <summary>Links a beam or column type to a configuration through the link window's view model.</summary>
+        protected void Link(ToolType tool, string type, string guid, string name)
+        {
+            var links = new RebarHostTypesConfig(_doc, tool);
+            var item = links.First(x => x.RebartHostTypeInfo.Name == type);
+            item.ConfigInfo.Configuration.Id = guid;
+            item.ConfigInfo.Configuration.Name = name;
+            links.Persist();
+        }
+
+        /// <summary>What the action printed: the host's dialogs.</summary>
+        internal static string Dialogs(Action action)
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+
+            return output.ToString();
         }
     }
 }

@@ -32,7 +32,7 @@ namespace SybeMex.Tests
             public readonly UIApplication UiApp = Open("All bars");
             public Document Doc => UiApp.ActiveUIDocument.Document;
 
-            public AllBars() => Run<CreateWallReinforcementCommand>(UiApp, "Wall A");
+            public AllBars() => UiApp.Run<CreateWallReinforcementCommand>("Wall A");
 
             public void Dispose() => _appData.Dispose();
         }
@@ -53,14 +53,6 @@ namespace SybeMex.Tests
             var layer = links.First(x => x.ReinforcementHostTypeInfo.Name == "Concrete 200 + plaster").LayerInfo[0];
             layer.ConfigurationGUID = links.Configurations.First(x => x.Name == configuration).Id;
             links.Persist();
-        }
-
-        private static Result Run<T>(UIApplication uiApp, string wall) where T : IExternalCommand, new()
-        {
-            Document doc = uiApp.ActiveUIDocument.Document;
-            uiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { doc.Named<Wall>(wall).Id });
-            string message = "";
-            return new T().Execute(new ExternalCommandData(uiApp), ref message, new ElementSet());
         }
 
         /// <summary>Wall A's bars by the kind that its record gives them.</summary>
@@ -124,7 +116,7 @@ namespace SybeMex.Tests
             {
                 var uiApp = Open("All bars");
                 Document doc = uiApp.ActiveUIDocument.Document;
-                Run<CreateWallReinforcementCommand>(uiApp, "Wall A");
+                uiApp.Run<CreateWallReinforcementCommand>("Wall A");
                 var kinds = Kinds(doc);
                 Rebar foreign = null;
                 doc.InTransaction(() =>
@@ -134,7 +126,7 @@ namespace SybeMex.Tests
                         XYZ.BasisY, new List<Curve> { Line.CreateBound(new XYZ(1, 0, 1), new XYZ(1, 0, 5)) }, RebarHookOrientation.Left, RebarHookOrientation.Left, true, true);
                 });
 
-                string dialogs = WallReinforcementTests.Dialogs(() => Assert.Equal(Result.Succeeded, Run<UpdateWallReinforcementCommand>(uiApp, "Wall A")));
+                string dialogs = CommandTestBase.Dialogs(() => Assert.Equal(Result.Succeeded, uiApp.Run<UpdateWallReinforcementCommand>("Wall A")));
 
                 Assert.Contains("Reinforcement won't update", dialogs);
                 Assert.Equal(Layout(_allBars.Doc), Layout(doc));
@@ -149,10 +141,10 @@ namespace SybeMex.Tests
             {
                 var uiApp = Open("Main bars both faces");
                 Document doc = uiApp.ActiveUIDocument.Document;
-                Run<CreateWallReinforcementCommand>(uiApp, "Wall A");
+                uiApp.Run<CreateWallReinforcementCommand>("Wall A");
                 Link(doc, "All bars");
 
-                Assert.Equal(Result.Succeeded, Run<UpdateWallReinforcementByLinkCommand>(uiApp, "Wall A"));
+                Assert.Equal(Result.Succeeded, uiApp.Run<UpdateWallReinforcementByLinkCommand>("Wall A"));
 
                 Assert.Equal(Layout(_allBars.Doc), Layout(doc));
                 var record = new ReinforcementPersistanceSchemaProvider().Provide().GetInfo(doc.Named<Wall>("Wall A"));

@@ -20,22 +20,10 @@ namespace SybeMex.Tests
     /// 900 mm, centred at 1800 mm) and a door (900 x 2100 mm, centred at 4200 mm); the wall is
     /// 6000 x 3000 mm, with a 200 mm structural layer on its exterior side and 20 mm of plaster.
     /// </summary>
-    public class WallReinforcementTests : IDisposable
+    public class WallReinforcementTests : CommandTestBase
     {
-        private readonly TempAppData _appData = new TempAppData();
-        private readonly UIApplication _uiApp;
-        private readonly Document _doc;
-
-        public WallReinforcementTests()
+        public WallReinforcementTests() : base("walls.xml")
         {
-            _uiApp = TestModel.Open("walls.xml");
-            _doc = _uiApp.ActiveUIDocument.Document;
-        }
-
-        public void Dispose()
-        {
-            TaskDialog.QueuedAnswers.Clear();
-            _appData.Dispose();
         }
 
         /// <summary>A configuration with 12M main bars every 200 mm on both faces, linked to the structural layer.</summary>
@@ -58,13 +46,6 @@ namespace SybeMex.Tests
             return config;
         }
 
-        private Result Run<T>(params string[] selected) where T : IExternalCommand, new()
-        {
-            _uiApp.ActiveUIDocument.Selection.SetElementIds(selected.Select(x => _doc.Named<Element>(x).Id).ToList());
-            string message = "";
-            return new T().Execute(new ExternalCommandData(_uiApp), ref message, new ElementSet());
-        }
-
         private List<Rebar> Bars(string wall) =>
             RebarHostData.GetRebarHostData(_doc.Named<Wall>(wall)).GetRebarsInHost().ToList();
 
@@ -77,22 +58,6 @@ namespace SybeMex.Tests
             return (R(Math.Min(a.X, b.X)), R(a.Y), R(Math.Min(a.Z, b.Z)), R(Math.Max(a.X, b.X)), R(Math.Max(a.Z, b.Z)));
         }
 
-        internal static string Dialogs(Action action)
-        {
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-
-            return output.ToString();
-        }
 
         [Fact]
         public void Main_bars_start_150_mm_from_the_edges_every_200_mm_and_stop_at_the_openings()

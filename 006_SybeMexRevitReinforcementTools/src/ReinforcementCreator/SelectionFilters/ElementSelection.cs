@@ -3,6 +3,7 @@ using System.Linq;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.UI.Selection;
+using SybeMex.ElementUtils;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.SelectionFilters
 {
@@ -32,5 +33,19 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.SelectionFilters
                 return new List<Element>();
             }
         }
+    }
+
+    /// <summary>
+    /// Allows the family instances of one structural category.
+    /// </summary>
+    public abstract class StructuralInstanceSelectionFilter : ISelectionFilter
+    {
+        private readonly BuiltInCategory _category;
+
+        protected StructuralInstanceSelectionFilter(BuiltInCategory category) => _category = category;
+
+        public bool AllowElement(Element element) => element is FamilyInstance && element.IsElementOfCategory(_category);
+
+        public bool AllowReference(Reference reference, XYZ position) => false;
     }
 }
