@@ -34,8 +34,8 @@ namespace Ac.ProgressBar
 {
     public static class Progress
     {
-        public static bool CancelButtonVisible { get; private set; } = true;
-        public static void HideCancelButton() => CancelButtonVisible = false;
+        /// <summary>There is no progress bar here, so there is no cancel button to hide.</summary>
+        public static void HideCancelButton() { }
     }
 }
 

@@ -26,31 +26,23 @@ namespace Prism.Events
 
     public abstract class EventBase { }
 
-    public class SubscriptionToken
-    {
-        internal SubscriptionToken(Delegate action) { Action = action; }
-        internal Delegate Action { get; }
-    }
-
     /// <summary>An event without a payload.</summary>
     public class PubSubEvent : EventBase { }
 
     public class PubSubEvent<TPayload> : EventBase
     {
-        private readonly List<SubscriptionToken> _subscribers = new List<SubscriptionToken>();
+        private readonly List<Action<TPayload>> _subscribers = new List<Action<TPayload>>();
 
-        public SubscriptionToken Subscribe(Action<TPayload> action)
+        public void Subscribe(Action<TPayload> action)
         {
-            var token = new SubscriptionToken(action);
-            lock (_subscribers) _subscribers.Add(token);
-            return token;
+            lock (_subscribers) _subscribers.Add(action);
         }
 
         public void Publish(TPayload payload)
         {
-            List<SubscriptionToken> subscribers;
-            lock (_subscribers) subscribers = new List<SubscriptionToken>(_subscribers);
-            foreach (var s in subscribers) ((Action<TPayload>)s.Action)(payload);
+            List<Action<TPayload>> subscribers;
+            lock (_subscribers) subscribers = new List<Action<TPayload>>(_subscribers);
+            foreach (var s in subscribers) s(payload);
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Revit.DB;
 using SybeMex.CompoundStructureExtensions.Classes;
+using SybeMex.Geometry;
 
 namespace SybeMex.CompoundStructureExtensions.Utilities
 {
@@ -24,8 +25,8 @@ namespace SybeMex.CompoundStructureExtensions.Utilities
         public static List<Tuple<CompoundStructureLayerInfo, List<Part>>> BindLayersWithParts(
             this List<CompoundStructureLayerInfo> layers, List<Part> parts, XYZ upDirection)
         {
-            var centroids = parts.Select(x => (part: x, centroid: x.get_Geometry(new Options()).OfType<Solid>()
-                .Where(s => s.Volume > 0).Select(s => s.ComputeCentroid()).FirstOrDefault())).Where(x => x.centroid != null).ToList();
+            var centroids = parts.Select(x => (part: x, centroid: x.GetSolids(false)
+                .Select(s => s.ComputeCentroid()).FirstOrDefault())).Where(x => x.centroid != null).ToList();
             var result = new List<Tuple<CompoundStructureLayerInfo, List<Part>>>();
             foreach (CompoundStructureLayerInfo layer in layers.Where(x => x.CenterCurve != null))
             {
