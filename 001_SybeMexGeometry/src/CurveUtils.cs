@@ -33,13 +33,11 @@ namespace SybeMex.Geometry
         }
 
         /// <summary>
-        /// An arc lengthened along its circle, backwards from its start by atStart and forwards
-        /// from its end by atEnd (arc lengths; negative values shorten); any other curve is
-        /// lengthened as LenthenCurve does.
+        /// The curve lengthened as LenthenCurve does: an arc along its circle, by arc lengths.
         /// </summary>
         public static Curve LenthenCurveArc(Curve arc, double atStart, double atEnd)
         {
-            return arc is Arc circular ? LengthenArc(circular, atStart, atEnd) : arc.LenthenCurve(atStart, atEnd);
+            return arc.LenthenCurve(atStart, atEnd);
         }
 
         private static Arc LengthenArc(Arc arc, double atStart, double atEnd)
@@ -132,7 +130,7 @@ namespace SybeMex.Geometry
         /// <summary>
         /// The foot of the point on the unbounded line that carries the curve.
         /// </summary>
-        private static XYZ FootOnLine(Curve curve, XYZ point)
+        internal static XYZ FootOnLine(Curve curve, XYZ point)
         {
             XYZ origin = PointOn(curve);
             XYZ direction = curve.GetVectorOfCurve();

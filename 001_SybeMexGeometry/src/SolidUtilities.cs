@@ -70,7 +70,7 @@ namespace SybeMex.Geometry
         /// Twice the area of the loop as a vector square to its plane, pointing to the side from
         /// which the loop runs counterclockwise.
         /// </summary>
-        internal static XYZ AreaVector(IEnumerable<Curve> curves)
+        public static XYZ AreaVector(IEnumerable<Curve> curves)
         {
             var points = new List<XYZ>();
             foreach (Curve curve in curves)

@@ -7,7 +7,7 @@ namespace SybeMex.Geometry.Extensions
         /// <summary>The line moved sideways so that it passes through the point; direction and extent along it are kept.</summary>
         public static Line MoveTo(this Line line, XYZ point)
         {
-            XYZ onLine = line.Origin + line.Direction * (point - line.Origin).DotProduct(line.Direction);
+            XYZ onLine = CurveUtils.FootOnLine(line, point);
             return (Line)line.CreateTransformed(Transform.CreateTranslation(point - onLine));
         }
     }

@@ -182,18 +182,7 @@ namespace SybeMex.GeometryAnalyzer.Analyzers
         /// </summary>
         private static double EnclosedArea(List<Curve> loop)
         {
-            var points = new List<XYZ>();
-            foreach (Curve curve in loop)
-            {
-                IList<XYZ> tessellated = curve.Tessellate();
-                for (int i = 0; i < tessellated.Count - 1; i++)
-                    points.Add(tessellated[i]);
-            }
-
-            XYZ sum = XYZ.Zero;
-            for (int i = 0; i < points.Count; i++)
-                sum += points[i].CrossProduct(points[(i + 1) % points.Count]);
-            return sum.GetLength() / 2;
+            return SolidUtilities.AreaVector(loop).GetLength() / 2;
         }
 
         /// <summary>

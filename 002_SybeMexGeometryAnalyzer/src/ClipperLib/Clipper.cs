@@ -15,21 +15,16 @@ namespace SybeMex.GeometryAnalyzer.ClipperLib
         private readonly Clipper64 _clipper = new Clipper64 { PreserveCollinear = false };
 
         /// <summary>
-        /// Adds a polygon as a subject or a clip. Open paths can only be subjects. False, and
+        /// Adds a closed polygon as a subject or a clip (every caller passes closed). False, and
         /// nothing added, when the path has too few points to bound anything.
         /// </summary>
         public bool AddPath(List<IntPoint> path, PolyType polyType, bool closed)
         {
-            if (!closed && polyType == PolyType.ptClip)
-                throw new ArgumentException("An open path can only be a subject.", nameof(closed));
-
             var points = new Path64(path.Select(p => new Point64(p.X, p.Y)));
-            if (points.Count < (closed ? 3 : 2))
+            if (points.Count < 3)
                 return false;
 
-            if (!closed)
-                _clipper.AddOpenSubject(points);
-            else if (polyType == PolyType.ptSubject)
+            if (polyType == PolyType.ptSubject)
                 _clipper.AddSubject(points);
             else
                 _clipper.AddClip(points);
