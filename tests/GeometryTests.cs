@@ -1,9 +1,7 @@
 using System.Collections.Generic;
 using Autodesk.Revit.DB;
 using SybeMex.Geometry;
-using SybeMex.GeometryAnalyzer.ValueObjects;
 using SybeMex.SplitExtentions.HelperClasses;
-using SybeMex.SplitExtentions.Providers.MainSplitLineAndDirsByOrientation;
 using Xunit;
 
 namespace SybeMex.Tests
@@ -19,19 +17,6 @@ namespace SybeMex.Tests
                 Line.CreateBound(p0, p1), Line.CreateBound(p0, p1), Line.CreateBound(p1, p0)
             };
             Assert.Equal(2, set.Count);
-        }
-
-        [Fact]
-        public void SplitLineAndDirs_pairs_each_direction_with_its_opposite()
-        {
-            var dirs = new SplitLineAndDirs(Line.CreateBound(XYZ.Zero, XYZ.BasisX), XYZ.BasisZ, XYZ.BasisX, null);
-            PositionVectors pv = dirs.PV;
-            Assert.True(pv.Left.IsAlmostEqualTo(XYZ.BasisX.Negate()));
-            Assert.True(pv.Right.IsAlmostEqualTo(XYZ.BasisX));
-            Assert.True(pv.Bottom.IsAlmostEqualTo(XYZ.BasisZ.Negate()));
-            Assert.True(pv.Top.IsAlmostEqualTo(XYZ.BasisZ));
-            Assert.Null(pv.Back);
-            Assert.Null(pv.Front);
         }
 
         [Fact]

@@ -90,20 +90,13 @@ namespace SybeMex.Tests
         [Fact]
         public void Help_opens_only_a_set_link()
         {
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
+            string output = CommandTestBase.Dialogs(() =>
             {
                 ConfigAppDomain.ShowHelp();
                 ConfigAppDomain.InitAppDomain("en", "P", "S", "http://help");
                 ConfigAppDomain.ShowHelp();
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
-            Assert.Equal("[OpenLink] http://help" + Environment.NewLine, output.ToString());
+            });
+            Assert.Equal("[OpenLink] http://help" + Environment.NewLine, output);
         }
 
         [Fact]

@@ -34,7 +34,7 @@ namespace SybeMex.Tests
             foreach (var bars in new[] { layer.VerticalBarSettings, layer.HorizontalBarSettings })
             {
                 bars.CreateRebar = true;
-                bars.RebarBar.RebarBarType = new PersistModel { Id = "-1", Name = "12M" };
+                bars.RebarBar.RebarBarType = Type("12M");
                 bars.MainBarLength.Step = 200 / 304.8;
             }
 
@@ -177,12 +177,9 @@ namespace SybeMex.Tests
         public void Without_rebar_shapes_the_user_is_offered_to_load_them_and_nothing_runs()
         {
             var uiApp = TestModel.Open("noshapes.xml");
-            Document doc = uiApp.ActiveUIDocument.Document;
-            uiApp.ActiveUIDocument.Selection.SetElementIds(new List<ElementId> { doc.Named<Wall>("Wall A").Id });
             TaskDialog.QueuedAnswers.Enqueue(TaskDialogResult.Yes);
 
-            string message = "";
-            var result = new CreateWallReinforcementCommand().Execute(new ExternalCommandData(uiApp), ref message, new ElementSet());
+            var result = uiApp.Run<CreateWallReinforcementCommand>("Wall A");
 
             Assert.Equal(Result.Cancelled, result);
             Assert.Equal("LoadShapes", Assert.Single(uiApp.PostedCommands).Name);
