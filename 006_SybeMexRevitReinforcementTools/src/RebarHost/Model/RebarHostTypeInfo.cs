@@ -7,10 +7,6 @@ namespace SybeMex.Revit.ReinforcementTools.RebarHost.Model
     /// </summary>
     public class RebarHostTypeInfo
     {
-        public RebarHostTypeInfo()
-        {
-        }
-
         public RebarHostTypeInfo(ElementType type)
         {
             Id = type.UniqueId;

@@ -1,16 +1,13 @@
 using System;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using SybeMex.Common.UI;
 using SybeMex.CommonControls.UI.TreeConfiguration;
 using SybeMex.ElementExtentions;
-using SybeMex.Repository.Repositories.Implementations;
 using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 using SybeMex.Revit.ReinforcementTools.Converters;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.DataCollectors;
-using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Column;
 using SybeMex.Revit.ReinforcementTools.Services;
 using SybeMex.Utilities.AppDomainUtils;
 using Ac.Gui.Forms;
@@ -20,9 +17,7 @@ using Autodesk.Revit.UI;
 namespace SybeMex.Revit.ReinforcementTools.View.Column
 {
     /// <summary>
-    /// The column reinforcement configuration window, on the model of the beam one: create mode
-    /// lists the folder's configurations of one section shape, chosen above the list; modify mode
-    /// edits one placed column's configuration in place.
+    /// The column reinforcement configuration window, on the model of the beam one.
     /// </summary>
     public class ColumnReinforcementView : TMainWindow2Shower<ColumnReinforcementViewVm>
     {
@@ -35,13 +30,13 @@ namespace SybeMex.Revit.ReinforcementTools.View.Column
         private static TMainWindow2Shower<ColumnReinforcementViewVm> _shower;
 
         /// <summary>
+        /// Lists the repository's configurations of one section shape, chosen above the list.
         /// Returns the dialog result, or null when setup or display throws.
         /// </summary>
-        public static bool? ShowForm(UIApplication uiApp, string caption,
-            GenericRepository<ColumnReinforcementConfig> reinfConfigRepo = null, bool okToSave = true, bool isModify = false, OwnerProperty rebarType = OwnerProperty.NotSet)
+        public static bool? ShowForm(UIApplication uiApp, string caption, ColumnReinforcementRepository repository)
         {
             MessageGenerator.PreviewConigurationName = string.Empty;
-            _shower = new TMainWindow2Shower<ColumnReinforcementViewVm>(WindowGuid, okToSave);
+            _shower = new TMainWindow2Shower<ColumnReinforcementViewVm>(WindowGuid, true);
             Document doc = uiApp.ActiveUIDocument.Document;
             try
             {
@@ -61,44 +56,21 @@ namespace SybeMex.Revit.ReinforcementTools.View.Column
                 _shower.Form.TreeConfigSaveAsMenuItem.Header = Ac.Mui.Localization.GetString("labelSaveAs", "Save As");
                 _shower.Form.buttonOk.Content = Ac.Mui.Localization.GetString("labelSaveAndClose", "Save & Close");
 
-                if (isModify && reinfConfigRepo != null)
+                var config = repository.GetDefaultConfig().Item;
+                repository.SetFilter(config.BType);
+                _shower.ConfigManager = new ColumnReinforcementConfigurationManager(_shower.Form, doc, repository);
+                foreach (var shape in new[] { SectionShape.Rect, SectionShape.Round })
                 {
-                    _shower.ConfigManager = new ColumnReinforcementConfigurationManager(_shower.Form, doc, reinfConfigRepo);
-                    _shower.Form.btSaveA.Visibility = Visibility.Hidden;
-                    _shower.Form.TreeConfigSaveAsMenuItem.Visibility = Visibility.Hidden;
-                    _shower.Form.TreeConfigRenameMenuItem.Visibility = Visibility.Hidden;
-                    _shower.Form.TreeConfigDeleteMenuItem.Visibility = Visibility.Hidden;
-
-                    // The node of the picked bar's owner is chosen by its tag.
-                    string tag = rebarType == OwnerProperty.ColumnMainBar ? "Main"
-                        : rebarType == OwnerProperty.ColumnStirrup ? "Stirrup"
-                        : rebarType == OwnerProperty.ColumnCorbel ? "Corbel"
-                        : null;
-                    var node = _shower.Form.Nodes?.TreeNodes.FirstOrDefault(x => x.TAG == tag);
-                    if (node != null)
+                    var button = new RadioButton
                     {
-                        _shower.Form.listBox.SelectedIndex = _shower.Form.Nodes.TreeNodes.IndexOf(node);
-                    }
-                }
-                else
-                {
-                    var repository = ColumnReinforcementRepository.GetRepository(doc);
-                    var config = repository.GetDefaultConfig().Item;
-                    repository.SetFilter(config.BType);
-                    _shower.ConfigManager = new ColumnReinforcementConfigurationManager(_shower.Form, doc, repository);
-                    foreach (var shape in new[] { SectionShape.Rect, SectionShape.Round })
-                    {
-                        var button = new RadioButton
-                        {
-                            Content = TranslateEnum.GetDescription(shape),
-                            GroupName = nameof(SectionShape),
-                            IsChecked = config.BType == shape,
-                            Margin = new Thickness(5),
-                            VerticalAlignment = VerticalAlignment.Center
-                        };
-                        button.Checked += (sender, e) => (_shower.ConfigManager as ColumnReinforcementConfigurationManager).SetFilter(shape);
-                        _shower.Form.FirstRowDockPlaceholder.Children.Add(button);
-                    }
+                        Content = TranslateEnum.GetDescription(shape),
+                        GroupName = nameof(SectionShape),
+                        IsChecked = config.BType == shape,
+                        Margin = new Thickness(5),
+                        VerticalAlignment = VerticalAlignment.Center
+                    };
+                    button.Checked += (sender, e) => (_shower.ConfigManager as ColumnReinforcementConfigurationManager).SetFilter(shape);
+                    _shower.Form.FirstRowDockPlaceholder.Children.Add(button);
                 }
 
                 ConfigurabelWindowSettingsAutomatic.BindWindowSettingsToFile(_shower.Form, "ColumnReinforcementParametersTree.xml");

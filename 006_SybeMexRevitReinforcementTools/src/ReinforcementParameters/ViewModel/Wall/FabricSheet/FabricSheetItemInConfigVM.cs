@@ -30,8 +30,6 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Wal
 
         public OptionProvider OptionsCollection { get; }
 
-        public List<MajorRebar> MajorBars { get; } = new List<MajorRebar> { MajorRebar.Vertical, MajorRebar.Horizontal };
-
         public OwnerProperty Owner
         {
             get => _owner;

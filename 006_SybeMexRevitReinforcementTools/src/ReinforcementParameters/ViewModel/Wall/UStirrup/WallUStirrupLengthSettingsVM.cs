@@ -13,13 +13,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Wal
     {
         public WallUStirrupLengthSettingsVM(WallUStirrupLengthSettings model, OwnerProperty owner) : base(model)
         {
-            Owner = owner;
         }
-
-        /// <summary>
-        /// The side whose stirrups these settings are for.
-        /// </summary>
-        public OwnerProperty Owner { get; }
 
         public DistanceOption DistOption
         {
