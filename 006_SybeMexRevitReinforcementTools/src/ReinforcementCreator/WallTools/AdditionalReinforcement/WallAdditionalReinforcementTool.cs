@@ -8,6 +8,7 @@ using SybeMex.Geometry;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.CommonTools;
 using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors;
+using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUOStirrupsReinforcement;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Common;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Additional;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModelHybrid;
@@ -111,7 +112,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Additi
                 SetClosedShapeSettings(item);
                 GetRebar(curves.Item2, commonSettings.AdditionalSet, rebarIds);
 
-                AssignPartition(rebarIds);
+                WallUOStirrupReinforcementTool.AssignPartition(_rebarNrSchema, _partitionName, rebarIds);
             }
 
             if (_additionalRebar.Any())
@@ -138,30 +139,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Additi
 
             if (useSet)
             {
-                var groupData = CurveShapeGenerator.GetCurvesGroupData(curveGroups);
-                RebarCreator.CheckForExistingRebarGroupInElement(_wall, curveGroups, groupData.Item1, groupData.Item2);
-
-                for (int i = 0; i < curveGroups.Count; i++)
-                {
-                    var firstBar = curveGroups[i].FirstOrDefault();
-                    if (firstBar == null || firstBar.Count == 0) continue;
-
-                    var normal = GetBarNormal(firstBar);
-                    RebarCreatorData rebarData = new RebarCreatorData(_wall, firstBar, _rebarStyle, _rebarBarType,
-                        _rebarStartHookType, _rebarEndHookType, _rebarHookOrient, _rebarHookOrient, 0, 0);
-
-                    Rebar rebar = RebarCreator.CreateSingleRebar(_doc, rebarData, normal);
-                    if (rebar == null) continue;
-
-                    if (groupData.Item1[i] > 1)
-                    {
-                        var toSecond = curveGroups[i][1][0].GetEndPoint(0) - firstBar[0].GetEndPoint(0);
-                        RebarCreator.SetLayoutNumberWithSpacing(rebar, groupData.Item1[i], groupData.Item2[i],
-                            toSecond.DotProduct(normal) > 0);
-                    }
-
-                    rebars.Add(rebar);
-                }
+                rebars = WallUOStirrupReinforcementTool.CreateRebarSets(_doc, _wall, curveGroups, GetBarNormal,
+                    x => new RebarCreatorData(_wall, x, _rebarStyle, _rebarBarType,
+                        _rebarStartHookType, _rebarEndHookType, _rebarHookOrient, _rebarHookOrient, 0, 0));
             }
             else
             {
@@ -242,20 +222,6 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Additi
             {
                 _rebarStartHookType = RebarCreator.GetRebarStirrupHookType(_doc, item.StartRebarHookType);
                 _rebarEndHookType = RebarCreator.GetRebarStirrupHookType(_doc, item.EndRebarHookType);
-            }
-        }
-
-        /// <summary>
-        /// Puts the bars in the partition when its name is set and valid.
-        /// </summary>
-        private static void AssignPartition(ISet<ElementId> rebarIds)
-        {
-            string status = Localization.GetString("labelInvalidName", "Invalid name");
-
-            if (rebarIds.Count != 0 && !string.IsNullOrWhiteSpace(_partitionName) &&
-                NumberingSchema.IsValidPartitionName(_partitionName, out status))
-            {
-                _rebarNrSchema.AssignElementsToSequence(rebarIds, _partitionName);
             }
         }
 

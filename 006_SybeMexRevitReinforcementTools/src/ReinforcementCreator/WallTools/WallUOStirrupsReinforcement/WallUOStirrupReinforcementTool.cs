@@ -155,7 +155,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
             var rebarIds = new HashSet<ElementId>();
             CreateOpeningStirrups(settings, side, createU, createO, minOpeningWidth, maxOpeningWidth,
                 commonSettings, commonSettings.OpenStirrupSet, owner, rebarIds);
-            AssignPartition(rebarIds);
+            AssignPartition(_rebarNrSchema, _partitionName, rebarIds);
 
             return Result.Succeeded;
         }
@@ -188,7 +188,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
                         commonSettings, useSet, owner, rebarIds);
                 }
 
-                AssignPartition(rebarIds);
+                AssignPartition(_rebarNrSchema, _partitionName, rebarIds);
             }
 
             return Result.Succeeded;
@@ -275,7 +275,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
                 else GetPerimeterRebar(curves.Item4, rebarIds, OwnerProperty.HorizontalPerimeterUStirrup);
             }
 
-            AssignPartition(rebarIds);
+            AssignPartition(_rebarNrSchema, _partitionName, rebarIds);
 
             return Result.Succeeded;
         }
@@ -354,33 +354,44 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
         }
 
         /// <summary>
-        /// One bar per set, made from the set's first stirrup and laid out as many times as the set
-        /// holds stirrups, at their spacing, towards the second one.
+        /// One bar per set of stirrups; each stirrup's plane is square to its first leg and the
+        /// wall normal.
         /// </summary>
         private static void GetRebarGroup(List<List<List<Curve>>> curveGroups, ISet<ElementId> rebarIds, OwnerProperty owner)
         {
+            var rebars = CreateRebarSets(_doc, _wall, curveGroups, x => x[0].GetVectorOfCurve().CrossProduct(_wallNormal),
+                x => new RebarCreatorData(_wall, x, _rebarStyle, _rebarBarType,
+                    _rebarStartHookType, _rebarEndHookType, _rebarStartHookOrient, _rebarEndHookOrient,
+                    _hookRotationAtStart, _hookRotationAtEnd));
+
+            AddRebar(rebars, rebarIds, owner);
+        }
+
+        /// <summary>
+        /// One bar per set, made from the set's first bar in the plane of the given normal and laid
+        /// out as many times as the set holds bars, at their spacing, towards the second one. The
+        /// additional bars are laid out in sets the same way.
+        /// </summary>
+        internal static List<Rebar> CreateRebarSets(Document doc, Element wall, List<List<List<Curve>>> curveGroups,
+            Func<List<Curve>, XYZ> getNormal, Func<List<Curve>, RebarCreatorData> getRebarData)
+        {
             var groupData = CurveShapeGenerator.GetCurvesGroupData(curveGroups);
-            RebarCreator.CheckForExistingRebarGroupInElement(_wall, curveGroups, groupData.Item1, groupData.Item2);
+            RebarCreator.CheckForExistingRebarGroupInElement(wall, curveGroups, groupData.Item1, groupData.Item2);
 
             var rebars = new List<Rebar>();
             for (int i = 0; i < curveGroups.Count; i++)
             {
-                var firstStirrup = curveGroups[i].FirstOrDefault();
-                if (firstStirrup == null || firstStirrup.Count == 0) continue;
+                var firstBar = curveGroups[i].FirstOrDefault();
+                if (firstBar == null || firstBar.Count == 0) continue;
 
-                // The stirrup's plane is square to its first leg and the wall normal.
-                var normal = firstStirrup[0].GetVectorOfCurve().CrossProduct(_wallNormal);
+                var normal = getNormal(firstBar);
 
-                RebarCreatorData rebarData = new RebarCreatorData(_wall, firstStirrup, _rebarStyle, _rebarBarType,
-                    _rebarStartHookType, _rebarEndHookType, _rebarStartHookOrient, _rebarEndHookOrient,
-                    _hookRotationAtStart, _hookRotationAtEnd);
-
-                Rebar rebar = RebarCreator.CreateSingleRebar(_doc, rebarData, normal);
+                Rebar rebar = RebarCreator.CreateSingleRebar(doc, getRebarData(firstBar), normal);
                 if (rebar == null) continue;
 
                 if (groupData.Item1[i] > 1)
                 {
-                    var toSecond = curveGroups[i][1][0].GetEndPoint(0) - firstStirrup[0].GetEndPoint(0);
+                    var toSecond = curveGroups[i][1][0].GetEndPoint(0) - firstBar[0].GetEndPoint(0);
                     RebarCreator.SetLayoutNumberWithSpacing(rebar, groupData.Item1[i], groupData.Item2[i],
                         toSecond.DotProduct(normal) > 0);
                 }
@@ -388,7 +399,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
                 rebars.Add(rebar);
             }
 
-            AddRebar(rebars, rebarIds, owner);
+            return rebars;
         }
 
         /// <summary>
@@ -405,16 +416,16 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
         }
 
         /// <summary>
-        /// Puts the bars in the partition when its name is set and valid.
+        /// Puts the bars in the partition when its name is set and valid; the additional bars too.
         /// </summary>
-        private static void AssignPartition(ISet<ElementId> rebarIds)
+        internal static void AssignPartition(NumberingSchema rebarNrSchema, string partitionName, ISet<ElementId> rebarIds)
         {
             string status = Localization.GetString("labelInvalidName", "Invalid name");
 
-            if (rebarIds.Count != 0 && !string.IsNullOrWhiteSpace(_partitionName) &&
-                NumberingSchema.IsValidPartitionName(_partitionName, out status))
+            if (rebarIds.Count != 0 && !string.IsNullOrWhiteSpace(partitionName) &&
+                NumberingSchema.IsValidPartitionName(partitionName, out status))
             {
-                _rebarNrSchema.AssignElementsToSequence(rebarIds, _partitionName);
+                rebarNrSchema.AssignElementsToSequence(rebarIds, partitionName);
             }
         }
 
