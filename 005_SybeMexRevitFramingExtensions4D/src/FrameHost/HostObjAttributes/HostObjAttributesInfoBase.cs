@@ -1,7 +1,7 @@
 namespace SybeMex.Revit.FramingExtensions4D.FrameHost.HostObjAttributes
 {
     /// <summary>
-    /// A host type (wall, floor or roof type) as a configuration keeps it: by name and unique id.
+    /// The base of what a window shows of a host type (wall, floor or roof type).
     /// </summary>
     public class HostObjAttributesInfoBase
     {
@@ -11,12 +11,6 @@ namespace SybeMex.Revit.FramingExtensions4D.FrameHost.HostObjAttributes
 
         public HostObjAttributesInfoBase(Autodesk.Revit.DB.HostObjAttributes hostType)
         {
-            Name = hostType.Name;
-            UniqueId = hostType.UniqueId;
         }
-
-        public string Name { get; set; }
-
-        public string UniqueId { get; set; }
     }
 }
