@@ -3,21 +3,11 @@ using System;
 
 namespace Autodesk.Revit.Attributes
 {
-    public enum TransactionMode { Automatic, Manual, ReadOnly }
-
-    public enum RegenerationOption { Automatic, Manual }
+    public enum TransactionMode { Manual, ReadOnly }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class TransactionAttribute : Attribute
     {
-        public TransactionAttribute(TransactionMode mode) { Mode = mode; }
-        public TransactionMode Mode { get; }
-    }
-
-    [AttributeUsage(AttributeTargets.Class)]
-    public class RegenerationAttribute : Attribute
-    {
-        public RegenerationAttribute(RegenerationOption option) { Option = option; }
-        public RegenerationOption Option { get; }
+        public TransactionAttribute(TransactionMode mode) { }
     }
 }

@@ -39,11 +39,6 @@ namespace Autodesk.Revit.Exceptions
         public ModificationOutsideTransactionException() : base("Attempt to modify the model outside of transaction.") { }
     }
 
-    public class InvalidObjectException : ApplicationException
-    {
-        public InvalidObjectException() : base("The referenced object is not valid.") { }
-    }
-
     /// <summary>Thrown when the user cancels a pick (Esc).</summary>
     public class OperationCanceledException : ApplicationException
     {

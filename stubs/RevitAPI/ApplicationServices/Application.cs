@@ -10,9 +10,6 @@ namespace Autodesk.Revit.ApplicationServices
         internal readonly Dictionary<string, string> LibraryPaths = new Dictionary<string, string>();
 
         public string VersionNumber => "2021";
-        public string VersionName => "Stand-in 2021";
-        public string Language => "English_USA";
-        public string Username { get; set; } = System.Environment.UserName;
 
         /// <summary>Opens a model file of the stand-in's XML format (see ModelFile).</summary>
         public Document OpenDocumentFile(string path) => ModelFile.Read(this, path);

@@ -9,11 +9,11 @@
 //      earlier one stops at its face)
 //   <FamilySymbol Family Name Category Section StructuralMaterial/>   <FamilyInstance Type="Family:Name" Point Host Level/>
 //   <FamilyInstance Type Start End Level/> (framing along a line)   <FamilyInstance Type Point Level TopLevel/> (a column)
-//   <Space Name Number Min Max/>
-//   <RebarBarType Name Diameter StandardBend StirrupBend/>   <RebarHookType Name Style Angle/>
+//   <Space Name Min Max/>
+//   <RebarBarType Name Diameter StandardBend StirrupBend/>   <RebarHookType Name Style/>
 //   <RebarCoverType Name Distance/>   <EndTreatmentType Name/>   <RebarShape Name Style Segments/>
 //   <FabricWireType Name Diameter/>   <FabricAreaType Name/>
-//   <FabricSheetType Name MajorWire MinorWire MajorSpacing MinorSpacing Width Length/>
+//   <FabricSheetType Name MajorWire MinorWire Width Length/>
 // A FamilyInstance hosted in a wall, with a Width and a Height (its own or its type's), cuts an
 // opening through the wall, centred at its Point, from its Sill Height up (a notch where it
 // reaches past the wall's top).
@@ -45,8 +45,7 @@ namespace Autodesk.Revit.ApplicationServices
             XElement root = XDocument.Load(path).Root;
             var document = new Document(application)
             {
-                Title = (string)root.Attribute("Title") ?? System.IO.Path.GetFileNameWithoutExtension(path),
-                PathName = path
+                Title = (string)root.Attribute("Title") ?? System.IO.Path.GetFileNameWithoutExtension(path)
             };
             var reader = new Reader(document);
             document.Load(() =>
@@ -99,7 +98,6 @@ namespace Autodesk.Revit.ApplicationServices
                         View view = type == ViewType.ThreeD ? new View3D { ViewDirection = new XYZ(-1, 1, -1).Normalize() } :
                             type == ViewType.FloorPlan ? new ViewPlan() : new View();
                         view.ViewType = type;
-                        view.GenLevel = LevelOf(x);
                         e = Put(view, x, BuiltInCategory.OST_Views);
                         if ((bool?)x.Attribute("Active") == true || _doc.ActiveView == null) _doc.ActiveView = view;
                         break;
@@ -149,8 +147,7 @@ namespace Autodesk.Revit.ApplicationServices
                     case "Space":
                         var space = new DB.Mechanical.Space
                         {
-                            Box = new Outline(Point((string)x.Attribute("Min")), Point((string)x.Attribute("Max"))),
-                            Number = (string)x.Attribute("Number") ?? ""
+                            Box = new Outline(Point((string)x.Attribute("Min")), Point((string)x.Attribute("Max")))
                         };
                         e = Put(space, x, BuiltInCategory.OST_MEPSpaces);
                         break;
@@ -159,7 +156,6 @@ namespace Autodesk.Revit.ApplicationServices
                         e = Put(new RebarBarType
                         {
                             BarModelDiameter = diameter,
-                            BarNominalDiameter = diameter,
                             StandardBendDiameter = x.Attribute("StandardBend") == null ? 4 * diameter : Length((string)x.Attribute("StandardBend")),
                             StirrupTieBendDiameter = x.Attribute("StirrupBend") == null ? 4 * diameter : Length((string)x.Attribute("StirrupBend"))
                         }, x, BuiltInCategory.OST_Rebar);
@@ -167,8 +163,7 @@ namespace Autodesk.Revit.ApplicationServices
                     case "RebarHookType":
                         e = Put(new RebarHookType
                         {
-                            Style = (RebarStyle)Enum.Parse(typeof(RebarStyle), (string)x.Attribute("Style") ?? "Standard"),
-                            HookAngle = double.Parse((string)x.Attribute("Angle") ?? "90", CultureInfo.InvariantCulture) * Math.PI / 180
+                            Style = (RebarStyle)Enum.Parse(typeof(RebarStyle), (string)x.Attribute("Style") ?? "Standard")
                         }, x, BuiltInCategory.OST_Rebar);
                         break;
                     case "RebarCoverType":
@@ -195,8 +190,6 @@ namespace Autodesk.Revit.ApplicationServices
                         {
                             MajorDirectionWireType = Named<FabricWireType>((string)x.Attribute("MajorWire")).Id,
                             MinorDirectionWireType = Named<FabricWireType>((string)x.Attribute("MinorWire")).Id,
-                            MajorSpacing = Length((string)x.Attribute("MajorSpacing")),
-                            MinorSpacing = Length((string)x.Attribute("MinorSpacing")),
                             OverallWidth = Length((string)x.Attribute("Width")),
                             OverallLength = Length((string)x.Attribute("Length"))
                         }, x, BuiltInCategory.OST_FabricReinforcement);

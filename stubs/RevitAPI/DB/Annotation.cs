@@ -8,8 +8,6 @@ namespace Autodesk.Revit.DB
 {
     public enum ViewType { Undefined, FloorPlan, CeilingPlan, Elevation, ThreeD, Section, DraftingView, Detail }
 
-    public enum ViewDetailLevel { Undefined, Coarse, Medium, Fine }
-
     public enum TemporaryViewMode { TemporaryHideIsolate }
 
     public class View : Element
@@ -30,13 +28,7 @@ namespace Autodesk.Revit.DB
             }
         }
         public XYZ ViewDirection { get; internal set; } = XYZ.BasisZ;
-        public XYZ RightDirection { get; internal set; } = XYZ.BasisX;
-        public XYZ UpDirection { get; internal set; } = XYZ.BasisY;
-        public XYZ Origin { get; internal set; } = XYZ.Zero;
         public int Scale { get; set; } = 100;
-        public bool IsTemplate => false;
-        public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Coarse;
-        public Level GenLevel { get; internal set; }
 
         /// <summary>Temporary hiding and isolation: display state, not part of the model, so no transaction undoes it.</summary>
         private readonly HashSet<ElementId> _temporaryHidden = new HashSet<ElementId>();
@@ -75,9 +67,6 @@ namespace Autodesk.Revit.DB
 
     public class ViewPlan : View { }
     public class View3D : View { }
-    public class ViewSection : View { }
-
-    public enum ReferenceType { REFERENCE_TYPE_NONE, REFERENCE_TYPE_LINEAR, REFERENCE_TYPE_SURFACE, REFERENCE_TYPE_FOREIGN, REFERENCE_TYPE_INSTANCE, REFERENCE_TYPE_CUT_EDGE, REFERENCE_TYPE_MESH }
 
     public class Reference
     {
@@ -85,10 +74,6 @@ namespace Autodesk.Revit.DB
         internal Reference(ElementId id) { ElementId = id; }
 
         public ElementId ElementId { get; }
-        public ElementId LinkedElementId => ElementId.InvalidElementId;
-        public ReferenceType ElementReferenceType { get; internal set; } = ReferenceType.REFERENCE_TYPE_NONE;
-        public XYZ GlobalPoint { get; internal set; }
-        public UV UVPoint { get; internal set; }
         /// <summary>The point that a dimension measures from: an end point or a point of the face.</summary>
         internal XYZ Point { get; set; }
         internal GeometryObject Geometry { get; set; }
@@ -98,10 +83,7 @@ namespace Autodesk.Revit.DB
 
     public class ReferenceArray : List<Reference>
     {
-        public int Size => Count;
-        public bool IsEmpty => Count == 0;
         public void Append(Reference reference) => Add(reference);
-        public Reference get_Item(int index) => this[index];
     }
 
     public class DimensionType : ElementType { }
@@ -110,9 +92,6 @@ namespace Autodesk.Revit.DB
     {
         public Curve Curve { get; internal set; }
         public ReferenceArray References { get; internal set; }
-        public DimensionType DimensionType => Document.GetElement(GetTypeId()) as DimensionType;
-        public View View => Document.GetElement(OwnerViewId) as View;
-        public int NumberOfSegments => References.Count > 2 ? References.Count - 1 : 0;
 
         /// <summary>The measured distance along the dimension line; null for a multi-segment dimension.</summary>
         public double? Value => References.Count == 2 ? SegmentValue(0) : (double?)null;
@@ -124,11 +103,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class IndependentTag : Element
-    {
-        public ElementId TaggedLocalElementId { get; internal set; } = ElementId.InvalidElementId;
-        public XYZ TagHeadPosition { get; set; }
-    }
+    public class IndependentTag : Element { }
 }
 
 namespace Autodesk.Revit.Creation

@@ -8,10 +8,7 @@ namespace Autodesk.Revit.DB
 {
     public class CurveArray : List<Curve>
     {
-        public int Size => Count;
-        public bool IsEmpty => Count == 0;
         public void Append(Curve curve) => Add(curve);
-        public Curve get_Item(int index) => this[index];
     }
 
     /// <summary>A chain of bound curves, each starting where the one before it ends; closed when the last ends at the first's start.</summary>

@@ -19,10 +19,7 @@ namespace Autodesk.Revit.DB
 
         internal readonly List<FailureMessage> PostedFailures = new List<FailureMessage>();
         internal readonly HashSet<ElementId> Added = new HashSet<ElementId>();
-        internal readonly HashSet<ElementId> Modified = new HashSet<ElementId>();
-        internal readonly HashSet<ElementId> Deleted = new HashSet<ElementId>();
-        /// <summary>The deleted elements as they were, and the parameters changed on each modified element.</summary>
-        internal readonly Dictionary<ElementId, Element> DeletedElements = new Dictionary<ElementId, Element>();
+        /// <summary>The parameters changed on each modified element.</summary>
         internal readonly Dictionary<ElementId, HashSet<ElementId>> ChangedParameters = new Dictionary<ElementId, HashSet<ElementId>>();
 
         public Document(Application application = null)
@@ -37,9 +34,6 @@ namespace Autodesk.Revit.DB
         public Settings Settings { get; } = new Settings();
         public Creation.Document Create { get; }
         public string Title { get; set; } = "";
-        public string PathName { get; set; } = "";
-        public bool IsFamilyDocument => false;
-        public bool IsReadOnly => false;
         public bool IsModifiable => _transactionOpen;
         public View ActiveView { get; set; }
 
@@ -63,7 +57,7 @@ namespace Autodesk.Revit.DB
             int id = _nextId++;
             element.Document = this;
             element.Id = new ElementId(id);
-            if (element.Location is LocationCurve lc) lc.Curve.Reference = new Reference(element.Id) { ElementReferenceType = ReferenceType.REFERENCE_TYPE_LINEAR };
+            if (element.Location is LocationCurve lc) lc.Curve.Reference = new Reference(element.Id);
             Modify(() =>
             {
                 _elements.Remove(id);
@@ -91,13 +85,9 @@ namespace Autodesk.Revit.DB
                 {
                     _elements[id.IntegerValue] = e;
                     _byUniqueId[e.UniqueId] = e;
-                    Deleted.Remove(id);
-                    DeletedElements.Remove(id);
                 });
                 _elements.Remove(id.IntegerValue);
                 _byUniqueId.Remove(e.UniqueId);
-                Deleted.Add(id);
-                DeletedElements[id] = e;
                 deleted.Add(id);
                 foreach (Element dependent in _elements.Values.Where(x => x.DependsOn(id)).ToList()) queue.Enqueue(dependent.Id);
             }
@@ -132,18 +122,14 @@ namespace Autodesk.Revit.DB
             _undoLog.Add(undo);
         }
 
-        internal void NoteModified(ElementId id, ElementId parameterId = null)
+        internal void NoteModified(ElementId id, ElementId parameterId)
         {
             if (_loading || Added.Contains(id)) return;
-            Modified.Add(id);
-            if (parameterId == null) return;
             if (!ChangedParameters.TryGetValue(id, out var set)) ChangedParameters[id] = set = new HashSet<ElementId>();
             set.Add(parameterId);
         }
 
         internal class UndoMark { public int Position; }
-
-        internal bool TransactionOpen => _transactionOpen;
 
         internal void BeginTransaction()
         {
@@ -188,9 +174,6 @@ namespace Autodesk.Revit.DB
         {
             PostedFailures.Clear();
             Added.Clear();
-            Modified.Clear();
-            Deleted.Clear();
-            DeletedElements.Clear();
             ChangedParameters.Clear();
         }
 
@@ -233,38 +216,24 @@ namespace Autodesk.Revit.DB
         internal virtual bool DependsOn(ElementId id) => false;
     }
 
-    public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed, Pending, Error, Proceed }
+    public enum TransactionStatus { Uninitialized, Started, RolledBack, Committed }
 
     public class Transaction : IDisposable
     {
         private readonly Document _document;
         private FailureHandlingOptions _options = new FailureHandlingOptions();
         private TransactionStatus _status = TransactionStatus.Uninitialized;
-        private string _name;
 
-        public Transaction(Document document) : this(document, "") { }
+        public Transaction(Document document) { _document = document; }
 
-        public Transaction(Document document, string name)
-        {
-            _document = document;
-            _name = name;
-        }
+        public Transaction(Document document, string name) : this(document) { }
 
-        public string GetName() => _name;
-        public void SetName(string name) => _name = name;
-        public TransactionStatus GetStatus() => _status;
         public bool HasStarted() => _status == TransactionStatus.Started;
-        public bool HasEnded() => _status == TransactionStatus.Committed || _status == TransactionStatus.RolledBack;
-        public bool IsValidObject => true;
 
         public FailureHandlingOptions GetFailureHandlingOptions() => _options;
         public void SetFailureHandlingOptions(FailureHandlingOptions options) => _options = options;
 
-        public TransactionStatus Start(string name)
-        {
-            _name = name;
-            return Start();
-        }
+        public TransactionStatus Start(string name) => Start();
 
         public TransactionStatus Start()
         {
@@ -313,7 +282,6 @@ namespace Autodesk.Revit.DB
 
         public SubTransaction(Document document) { _document = document; }
 
-        public TransactionStatus GetStatus() => _status;
         public bool HasStarted() => _status == TransactionStatus.Started;
 
         public TransactionStatus Start()
@@ -356,11 +324,6 @@ namespace Autodesk.Revit.DB
                 && !(document.GetElement(viewId) is View v && v.IsHidden(e.Id)));
         }
 
-        public FilteredElementCollector(Document document, ICollection<ElementId> ids)
-        {
-            _elements = ids.Select(document.GetElement).Where(e => e != null).ToList();
-        }
-
         private FilteredElementCollector Where(Func<Element, bool> predicate)
         {
             _elements = _elements.Where(predicate);
@@ -369,17 +332,11 @@ namespace Autodesk.Revit.DB
 
         public FilteredElementCollector OfClass(Type type) => Where(type.IsInstanceOfType);
         public FilteredElementCollector OfCategory(BuiltInCategory category) => Where(e => e.Category?.BuiltInCategory == category);
-        public FilteredElementCollector OfCategoryId(ElementId categoryId) => Where(e => e.Category != null && e.Category.Id == categoryId);
-        public FilteredElementCollector WhereElementIsElementType() => Where(e => e is ElementType);
-        public FilteredElementCollector WhereElementIsNotElementType() => Where(e => !(e is ElementType));
         public FilteredElementCollector WherePasses(ElementFilter filter) => Where(filter.PassesFilter);
-        public FilteredElementCollector Excluding(ICollection<ElementId> ids) => Where(e => !ids.Contains(e.Id));
 
         public IList<Element> ToElements() => _elements.ToList();
         public ICollection<ElementId> ToElementIds() => _elements.Select(e => e.Id).ToList();
-        public Element FirstElement() => _elements.FirstOrDefault();
-        public ElementId FirstElementId() => FirstElement()?.Id ?? ElementId.InvalidElementId;
-        public int GetElementCount() => _elements.Count();
+        public ElementId FirstElementId() => _elements.FirstOrDefault()?.Id ?? ElementId.InvalidElementId;
 
         public void Dispose() { }
 
@@ -406,32 +363,10 @@ namespace Autodesk.Revit.DB
         public override bool PassesFilter(Element element) => element.Category?.BuiltInCategory == _category;
     }
 
-    public class ElementMulticategoryFilter : ElementFilter
-    {
-        private readonly ICollection<BuiltInCategory> _categories;
-        public ElementMulticategoryFilter(ICollection<BuiltInCategory> categories) { _categories = categories; }
-        public override bool PassesFilter(Element element) => element.Category != null && _categories.Contains(element.Category.BuiltInCategory);
-    }
-
-    public class LogicalOrFilter : ElementFilter
-    {
-        private readonly ElementFilter[] _filters;
-        public LogicalOrFilter(ElementFilter a, ElementFilter b) { _filters = new[] { a, b }; }
-        public LogicalOrFilter(IList<ElementFilter> filters) { _filters = filters.ToArray(); }
-        public override bool PassesFilter(Element element) => _filters.Any(f => f.PassesFilter(element));
-    }
-
     public class ExclusionFilter : ElementFilter
     {
         private readonly HashSet<ElementId> _ids;
         public ExclusionFilter(ICollection<ElementId> ids) { _ids = new HashSet<ElementId>(ids); }
         public override bool PassesFilter(Element element) => !_ids.Contains(element.Id);
-    }
-
-    public class LogicalAndFilter : ElementFilter
-    {
-        private readonly ElementFilter[] _filters;
-        public LogicalAndFilter(ElementFilter a, ElementFilter b) { _filters = new[] { a, b }; }
-        public override bool PassesFilter(Element element) => _filters.All(f => f.PassesFilter(element));
     }
 }

@@ -23,7 +23,6 @@ namespace Autodesk.Revit.DB
                     return;
             }
             document.Modify(() => element.Location = old);
-            document.NoteModified(elementId);
         }
     }
 }

@@ -48,7 +48,6 @@ namespace Autodesk.Revit.DB
         OST_FamilyTag_Rebars = -2009010,
         OST_FamilyTag_FabricSheets = -2009011,
         OST_FamilyTag_Beams = -2005130,
-        OST_GenericAnnotation = -2000150,
         OST_Coupler = -2009012,
         OST_DivisionProfiles = -2000467,
     }
@@ -56,9 +55,7 @@ namespace Autodesk.Revit.DB
     public enum BuiltInParameter
     {
         INVALID = -1,
-        ELEM_TYPE_PARAM = -1002052,
         ALL_MODEL_MARK = -1001203,
-        ALL_MODEL_INSTANCE_COMMENTS = -1010106,
         WALL_USER_HEIGHT_PARAM = -1001006,
         WALL_BASE_OFFSET = -1001105,
         WALL_BASE_CONSTRAINT = -1001107,
@@ -75,7 +72,6 @@ namespace Autodesk.Revit.DB
         FAMILY_STRUCTURAL_USAGE_PARAM = -1001601,
         STRUCTURAL_FRAMING_USAGE = -1001613,
         COLUMN_LOCATION_MARK = -1001611,
-        SYMBOL_NAME_PARAM = -1002002,
     }
 
     public class Category
@@ -93,9 +89,6 @@ namespace Autodesk.Revit.DB
         public string Name { get; }
         public BuiltInCategory BuiltInCategory { get; }
 
-        public static Category GetCategory(Document document, BuiltInCategory category) => Of(category);
-        public static Category GetCategory(Document document, ElementId categoryId) => Of((BuiltInCategory)categoryId.IntegerValue);
-
         internal static Category Of(BuiltInCategory category)
         {
             lock (Known)
@@ -106,7 +99,7 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public enum StorageType { None, Integer, Double, String, ElementId }
+    public enum StorageType { Integer, Double, String, ElementId }
 
     public class Definition
     {
@@ -133,7 +126,6 @@ namespace Autodesk.Revit.DB
         public Definition Definition { get; }
         public StorageType StorageType { get; }
         public bool IsReadOnly { get; internal set; }
-        public bool HasValue => _value != null;
         internal BuiltInParameter BuiltInParameter { get; }
         public ElementId Id => new ElementId((int)BuiltInParameter);
 
@@ -142,15 +134,6 @@ namespace Autodesk.Revit.DB
         public string AsString() => _value as string;
         public ElementId AsElementId() => _value as ElementId ?? ElementId.InvalidElementId;
 
-        public string AsValueString() => StorageType switch
-        {
-            StorageType.Double => Math.Round(AsDouble() * 304.8, 2).ToString(System.Globalization.CultureInfo.InvariantCulture),
-            StorageType.ElementId => Element.Document.GetElement(AsElementId())?.Name,
-            _ => _value?.ToString()
-        };
-
-        public bool Set(double value) => Assign(StorageType.Double, value);
-        public bool Set(int value) => Assign(StorageType.Integer, value);
         public bool Set(string value) => Assign(StorageType.String, value);
         public bool Set(ElementId value) => Assign(StorageType.ElementId, value);
 
@@ -171,12 +154,6 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public class ParameterSet : List<Parameter>
-    {
-        public int Size => Count;
-        public bool IsEmpty => Count == 0;
-    }
-
     public partial class Element
     {
         private static int _uniqueCounter;
@@ -193,7 +170,6 @@ namespace Autodesk.Revit.DB
         public ElementId LevelId { get; internal set; } = ElementId.InvalidElementId;
         public ElementId OwnerViewId { get; internal set; } = ElementId.InvalidElementId;
         public bool IsValidObject => Document != null && Document.GetElement(Id) == this;
-        public bool Pinned { get; set; }
 
         public ElementId GetTypeId() => _typeId;
 
@@ -204,31 +180,10 @@ namespace Autodesk.Revit.DB
             _typeId = typeId;
         }
 
-        /// <summary>Records how to undo a change of this element and notes it as modified.</summary>
-        internal void Record(Action undo)
-        {
-            Document.Modify(undo);
-            Document.NoteModified(Id);
-        }
-
-        public ParameterSet Parameters
-        {
-            get
-            {
-                var set = new ParameterSet();
-                set.AddRange(_parameters);
-                return set;
-            }
-        }
-
-        public IList<Parameter> GetOrderedParameters() => _parameters.ToList();
-
         public Parameter get_Parameter(BuiltInParameter parameter) =>
             _parameters.FirstOrDefault(p => p.BuiltInParameter == parameter && parameter != BuiltInParameter.INVALID);
 
         public Parameter LookupParameter(string name) => _parameters.FirstOrDefault(p => p.Definition.Name == name);
-
-        public IList<Parameter> GetParameters(string name) => _parameters.Where(p => p.Definition.Name == name).ToList();
 
         /// <summary>Adds a parameter to this element (the stand-in's way of giving elements their data).</summary>
         public Parameter AddParameter(string name, StorageType type, object value,
@@ -238,8 +193,6 @@ namespace Autodesk.Revit.DB
             _parameters.Add(p);
             return p;
         }
-
-        public virtual BoundingBoxXYZ get_BoundingBox(View view) => null;
 
         #region Extensible storage
 
@@ -253,7 +206,6 @@ namespace Autodesk.Revit.DB
             _entities.TryGetValue(key, out var old);
             Document.Modify(() => { if (old == null) _entities.Remove(key); else _entities[key] = old; });
             _entities[key] = entity.Copy();
-            Document.NoteModified(Id);
         }
 
         public bool DeleteEntity(Schema schema)
@@ -261,11 +213,8 @@ namespace Autodesk.Revit.DB
             if (!_entities.TryGetValue(schema.GUID, out var old)) return false;
             Document.Modify(() => _entities[schema.GUID] = old);
             _entities.Remove(schema.GUID);
-            Document.NoteModified(Id);
             return true;
         }
-
-        public IList<Guid> GetEntitySchemaGuids() => _entities.Keys.ToList();
 
         #endregion
     }
@@ -273,7 +222,6 @@ namespace Autodesk.Revit.DB
     public class ElementType : Element
     {
         public string FamilyName { get; internal set; } = "";
-        public bool CanBeDeleted => true;
 
         /// <summary>The type's preview picture; the stand-in's types have none.</summary>
         public System.Drawing.Bitmap GetPreviewImage(System.Drawing.Size size) => null;
@@ -298,8 +246,6 @@ namespace Autodesk.Revit.DB
     {
         public XYZ Min { get; set; } = XYZ.Zero;
         public XYZ Max { get; set; } = XYZ.Zero;
-        public Transform Transform { get; set; } = Transform.Identity;
-        public bool Enabled { get; set; } = true;
     }
 
     public class Outline
@@ -307,14 +253,6 @@ namespace Autodesk.Revit.DB
         public Outline(XYZ minimumPoint, XYZ maximumPoint) { MinimumPoint = minimumPoint; MaximumPoint = maximumPoint; }
         public XYZ MinimumPoint { get; set; }
         public XYZ MaximumPoint { get; set; }
-        public bool IsEmpty => MinimumPoint.X > MaximumPoint.X || MinimumPoint.Y > MaximumPoint.Y || MinimumPoint.Z > MaximumPoint.Z;
-
-        public void AddPoint(XYZ p)
-        {
-            MinimumPoint = new XYZ(Math.Min(MinimumPoint.X, p.X), Math.Min(MinimumPoint.Y, p.Y), Math.Min(MinimumPoint.Z, p.Z));
-            MaximumPoint = new XYZ(Math.Max(MaximumPoint.X, p.X), Math.Max(MaximumPoint.Y, p.Y), Math.Max(MaximumPoint.Z, p.Z));
-        }
-
         public bool Contains(XYZ p, double tolerance) =>
             p.X >= MinimumPoint.X - tolerance && p.Y >= MinimumPoint.Y - tolerance && p.Z >= MinimumPoint.Z - tolerance &&
             p.X <= MaximumPoint.X + tolerance && p.Y <= MaximumPoint.Y + tolerance && p.Z <= MaximumPoint.Z + tolerance;

@@ -7,9 +7,9 @@ using System.Linq;
 
 namespace Autodesk.Revit.DB.ExtensibleStorage
 {
-    public enum AccessLevel { Public, Vendor, Application }
+    public enum AccessLevel { Public }
 
-    public enum ContainerType { Simple, Array, Map }
+    public enum ContainerType { Simple, Map }
 
     public class Schema
     {
@@ -21,19 +21,10 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public Guid GUID { get; }
         public string SchemaName { get; internal set; } = "";
         public string VendorId { get; internal set; } = "";
-        public string Documentation { get; internal set; } = "";
-        public AccessLevel ReadAccessLevel { get; internal set; }
-        public AccessLevel WriteAccessLevel { get; internal set; }
-        public bool IsValidObject => true;
 
         public static Schema Lookup(Guid guid)
         {
             lock (Registered) return Registered.TryGetValue(guid, out var s) ? s : null;
-        }
-
-        public static IList<Schema> ListSchemas()
-        {
-            lock (Registered) return Registered.Values.ToList();
         }
 
         internal static void Register(Schema schema)
@@ -41,34 +32,26 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             lock (Registered) Registered.Add(schema.GUID, schema);
         }
 
-        public IList<Field> ListFields() => Fields.ToList();
         public Field GetField(string name) => Fields.FirstOrDefault(f => f.FieldName == name);
-        public bool ReadAccessGranted() => true;
-        public bool WriteAccessGranted() => true;
     }
 
     public class Field
     {
-        internal Field(Schema schema, string name, ContainerType container, Type keyType, Type valueType)
+        internal Field(string name, ContainerType container, Type keyType, Type valueType)
         {
-            Schema = schema; FieldName = name; ContainerType = container; KeyType = keyType; ValueType = valueType;
+            FieldName = name; ContainerType = container; KeyType = keyType; ValueType = valueType;
         }
 
-        public Schema Schema { get; }
         public string FieldName { get; }
         public ContainerType ContainerType { get; }
         public Type KeyType { get; }
         public Type ValueType { get; }
-        public string Documentation { get; internal set; } = "";
-        public bool IsValidObject => true;
     }
 
     public class FieldBuilder
     {
-        private readonly Field _field;
-        internal FieldBuilder(Field field) { _field = field; }
-        public FieldBuilder SetDocumentation(string documentation) { _field.Documentation = documentation; return this; }
-        public bool NeedsUnits() => _field.ValueType == typeof(double) || _field.ValueType == typeof(XYZ) || _field.ValueType == typeof(UV);
+        internal FieldBuilder() { }
+        public FieldBuilder SetDocumentation(string documentation) => this;
     }
 
     public class SchemaBuilder
@@ -90,13 +73,11 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
         public bool Ready() => _schema != null && _schema.SchemaName.Length > 0;
         public SchemaBuilder SetSchemaName(string name) { _schema.SchemaName = name; return this; }
         public SchemaBuilder SetVendorId(string vendorId) { _schema.VendorId = vendorId; return this; }
-        public SchemaBuilder SetDocumentation(string documentation) { _schema.Documentation = documentation; return this; }
-        public SchemaBuilder SetReadAccessLevel(AccessLevel level) { _schema.ReadAccessLevel = level; return this; }
-        public SchemaBuilder SetWriteAccessLevel(AccessLevel level) { _schema.WriteAccessLevel = level; return this; }
-        public SchemaBuilder SetApplicationGUID(Guid guid) => this;
+        public SchemaBuilder SetDocumentation(string documentation) => this;
+        public SchemaBuilder SetReadAccessLevel(AccessLevel level) => this;
+        public SchemaBuilder SetWriteAccessLevel(AccessLevel level) => this;
 
         public FieldBuilder AddSimpleField(string name, Type type) => Add(name, ContainerType.Simple, null, type);
-        public FieldBuilder AddArrayField(string name, Type type) => Add(name, ContainerType.Array, null, type);
         public FieldBuilder AddMapField(string name, Type keyType, Type valueType) => Add(name, ContainerType.Map, keyType, valueType);
 
         private FieldBuilder Add(string name, ContainerType container, Type keyType, Type valueType)
@@ -104,9 +85,8 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             if (!Allowed.Contains(valueType) || keyType != null && !Allowed.Contains(keyType))
                 throw new Exceptions.ArgumentException($"The type {valueType} cannot be stored in a field.");
             if (_schema.GetField(name) != null) throw new Exceptions.ArgumentException($"The field {name} already exists.");
-            var field = new Field(_schema, name, container, keyType, valueType);
-            _schema.Fields.Add(field);
-            return new FieldBuilder(field);
+            _schema.Fields.Add(new Field(name, container, keyType, valueType));
+            return new FieldBuilder();
         }
 
         public Schema Finish()
@@ -125,16 +105,12 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
 
         public Entity() { }
         public Entity(Schema schema) { Schema = schema; }
-        public Entity(Guid schemaGuid) { Schema = Schema.Lookup(schemaGuid); }
 
         public Schema Schema { get; private set; }
         public Guid SchemaGUID => Schema?.GUID ?? Guid.Empty;
         public bool IsValid() => Schema != null;
-        public bool IsValidObject => true;
 
         public T Get<T>(string fieldName) => Get<T>(FieldOf(fieldName));
-        public T Get<T>(string fieldName, object unit) => Get<T>(fieldName);
-        public T Get<T>(Field field, object unit) => Get<T>(field);
 
         public T Get<T>(Field field)
         {
@@ -142,23 +118,17 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
             if (typeof(T) == typeof(string)) return (T)(object)"";
             if (field.ContainerType == ContainerType.Map)
                 return (T)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(field.KeyType, field.ValueType));
-            if (field.ContainerType == ContainerType.Array)
-                return (T)Activator.CreateInstance(typeof(List<>).MakeGenericType(field.ValueType));
             if (typeof(T) == typeof(ElementId)) return (T)(object)ElementId.InvalidElementId;
             return default;
         }
 
         public void Set<T>(string fieldName, T value) => Set(FieldOf(fieldName), value);
-        public void Set<T>(string fieldName, T value, object unit) => Set(fieldName, value);
-        public void Set<T>(Field field, T value, object unit) => Set(field, value);
 
         public void Set<T>(Field field, T value)
         {
             if (value == null) throw new Exceptions.ArgumentNullException(field.FieldName);
             _values[field.FieldName] = CopyValue(value);
         }
-
-        public void Clear(string fieldName) => _values.Remove(fieldName);
 
         internal Entity Copy()
         {
@@ -182,10 +152,6 @@ namespace Autodesk.Revit.DB.ExtensibleStorage
                     var dict = (IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(d.GetType().GetGenericArguments()));
                     foreach (DictionaryEntry kv in d) dict[kv.Key] = CopyValue(kv.Value);
                     return dict;
-                case IList l when !(value is string):
-                    var list = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(l.GetType().GetGenericArguments()));
-                    foreach (var item in l) list.Add(CopyValue(item));
-                    return list;
                 default: return value;
             }
         }

@@ -68,7 +68,7 @@ namespace Autodesk.Revit.DB.Structure
         {
             Settings old = _settings, changed = old.Copy();
             apply(changed);
-            Record(() => _settings = old);
+            Document.Modify(() => _settings = old);
             _settings = changed;
         }
 

@@ -30,11 +30,11 @@ namespace Autodesk.Revit.DB
         }
     }
 
-    public enum FailureSeverity { None, Warning, Error, DocumentCorruption }
+    public enum FailureSeverity { Warning, Error }
 
-    public enum FailureProcessingResult { Continue, ProceedWithCommit, WaitForUserInput, ProceedWithRollBack }
+    public enum FailureProcessingResult { Continue, ProceedWithRollBack }
 
-    public enum FailureResolutionType { Invalid, Default, CreateElements, DeleteElements, SkipElements, MoveElements, FixElements, DetachElements, QuitEditMode, UnlockConstraints, SetValue, SaveDocument, ShowElements, Others }
+    public enum FailureResolutionType { }
 
     public class FailureMessage
     {
@@ -42,12 +42,9 @@ namespace Autodesk.Revit.DB
         internal FailureDefinitionId DefinitionId { get; }
         internal FailureSeverity Severity { get; private set; } = FailureSeverity.Warning;
         internal string Text { get; private set; } = "";
-        internal List<ElementId> FailingElements { get; } = new List<ElementId>();
 
         public FailureMessage SetSeverity(FailureSeverity severity) { Severity = severity; return this; }
         public FailureMessage SetDescriptionText(string text) { Text = text; return this; }
-        public FailureMessage SetFailingElement(ElementId id) { FailingElements.Add(id); return this; }
-        public FailureMessage SetFailingElements(ICollection<ElementId> ids) { FailingElements.AddRange(ids); return this; }
     }
 
     public class FailureMessageAccessor
@@ -55,46 +52,20 @@ namespace Autodesk.Revit.DB
         internal FailureMessageAccessor(FailureMessage message) { Message = message; }
         internal FailureMessage Message { get; }
         public FailureDefinitionId GetFailureDefinitionId() => Message.DefinitionId;
-        public FailureSeverity GetSeverity() => Message.Severity;
-        public string GetDescriptionText() => Message.Text;
-        public ICollection<ElementId> GetFailingElementIds() => Message.FailingElements.ToList();
     }
 
     public class FailuresAccessor
     {
-        private readonly Document _document;
         private readonly List<FailureMessageAccessor> _messages;
 
         internal FailuresAccessor(Document document)
         {
-            _document = document;
             _messages = document.PostedFailures.Select(m => new FailureMessageAccessor(m)).ToList();
         }
 
-        public Document GetDocument() => _document;
         public IList<FailureMessageAccessor> GetFailureMessages() => _messages.ToList();
-        public IList<FailureMessageAccessor> GetFailureMessages(FailureSeverity severity) => _messages.Where(m => m.GetSeverity() == severity).ToList();
         /// <summary>The stand-in resolves nothing on its own, so no resolution was ever attempted.</summary>
         public IList<FailureResolutionType> GetAttemptedResolutionTypes(FailureMessageAccessor message) => new List<FailureResolutionType>();
-        public FailureSeverity GetSeverity() => _messages.Select(m => m.GetSeverity()).DefaultIfEmpty(FailureSeverity.None).Max();
-
-        public void DeleteWarning(FailureMessageAccessor message)
-        {
-            if (message.GetSeverity() == FailureSeverity.Warning) Remove(message);
-        }
-
-        public void DeleteAllWarnings()
-        {
-            foreach (var m in _messages.Where(m => m.GetSeverity() == FailureSeverity.Warning).ToList()) Remove(m);
-        }
-
-        public void ResolveFailure(FailureMessageAccessor message) => Remove(message);
-
-        private void Remove(FailureMessageAccessor message)
-        {
-            _messages.Remove(message);
-            _document.PostedFailures.Remove(message.Message);
-        }
     }
 
     public interface IFailuresPreprocessor
@@ -106,9 +77,6 @@ namespace Autodesk.Revit.DB
     {
         internal IFailuresPreprocessor Preprocessor { get; private set; }
         public FailureHandlingOptions SetFailuresPreprocessor(IFailuresPreprocessor preprocessor) { Preprocessor = preprocessor; return this; }
-        public FailureHandlingOptions SetClearAfterRollback(bool clear) => this;
-        public FailureHandlingOptions SetForcedModalHandling(bool forced) => this;
-        public FailureHandlingOptions SetDelayedMiniWarnings(bool delayed) => this;
     }
 
     internal static class FailureProcessing

@@ -10,13 +10,11 @@ namespace Autodesk.Revit.DB
     {
         internal const double Tolerance = 1e-9;
 
-        public XYZ() { }
         public XYZ(double x, double y, double z) { X = x; Y = y; Z = z; }
 
         public double X { get; }
         public double Y { get; }
         public double Z { get; }
-        public double this[int i] => i == 0 ? X : i == 1 ? Y : Z;
 
         public static XYZ Zero => new XYZ(0, 0, 0);
         public static XYZ BasisX => new XYZ(1, 0, 0);
@@ -40,11 +38,6 @@ namespace Autodesk.Revit.DB
             double l = GetLength();
             return l < Tolerance ? Zero : Divide(l);
         }
-        public double AngleTo(XYZ o)
-        {
-            double c = Normalize().DotProduct(o.Normalize());
-            return Math.Acos(Math.Max(-1, Math.Min(1, c)));
-        }
         public double AngleOnPlaneTo(XYZ right, XYZ normal)
         {
             double a = Math.Atan2(normal.DotProduct(CrossProduct(right)), DotProduct(right));
@@ -55,9 +48,7 @@ namespace Autodesk.Revit.DB
 
         public static XYZ operator +(XYZ a, XYZ b) => a.Add(b);
         public static XYZ operator -(XYZ a, XYZ b) => a.Subtract(b);
-        public static XYZ operator -(XYZ a) => a.Negate();
         public static XYZ operator *(XYZ a, double f) => a.Multiply(f);
-        public static XYZ operator *(double f, XYZ a) => a.Multiply(f);
         public static XYZ operator /(XYZ a, double f) => a.Divide(f);
 
         public override string ToString() =>
@@ -70,12 +61,8 @@ namespace Autodesk.Revit.DB
         public UV(double u, double v) { U = u; V = v; }
         public double U { get; }
         public double V { get; }
-        public static UV Zero => new UV(0, 0);
         public UV Add(UV o) => new UV(U + o.U, V + o.V);
-        public UV Subtract(UV o) => new UV(U - o.U, V - o.V);
-        public double DistanceTo(UV o) => Math.Sqrt((U - o.U) * (U - o.U) + (V - o.V) * (V - o.V));
         public static UV operator +(UV a, UV b) => a.Add(b);
-        public static UV operator -(UV a, UV b) => a.Subtract(b);
         public static UV operator /(UV a, double f) => new UV(a.U / f, a.V / f);
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "({0:F9}, {1:F9})", U, V);
     }
@@ -92,10 +79,6 @@ namespace Autodesk.Revit.DB
         public XYZ BasisX { get; set; } = XYZ.BasisX;
         public XYZ BasisY { get; set; } = XYZ.BasisY;
         public XYZ BasisZ { get; set; } = XYZ.BasisZ;
-        public bool IsIdentity => Origin.IsZeroLength() && BasisX.IsAlmostEqualTo(XYZ.BasisX)
-                                  && BasisY.IsAlmostEqualTo(XYZ.BasisY) && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
-        public bool IsTranslation => BasisX.IsAlmostEqualTo(XYZ.BasisX) && BasisY.IsAlmostEqualTo(XYZ.BasisY)
-                                     && BasisZ.IsAlmostEqualTo(XYZ.BasisZ);
         public double Determinant => BasisX.TripleProduct(BasisY, BasisZ);
 
         public static Transform Identity => new Transform();
@@ -113,15 +96,6 @@ namespace Autodesk.Revit.DB
             return t;
         }
 
-        public static Transform CreateReflection(Plane plane)
-        {
-            XYZ n = plane.Normal.Normalize();
-            XYZ Ref(XYZ v) => v - n * (2 * n.DotProduct(v));
-            var t = new Transform { BasisX = Ref(XYZ.BasisX), BasisY = Ref(XYZ.BasisY), BasisZ = Ref(XYZ.BasisZ) };
-            t.Origin = plane.Origin - t.OfVector(plane.Origin);
-            return t;
-        }
-
         public XYZ OfVector(XYZ v) => BasisX * v.X + BasisY * v.Y + BasisZ * v.Z;
         public XYZ OfPoint(XYZ p) => Origin + OfVector(p);
 
@@ -132,29 +106,6 @@ namespace Autodesk.Revit.DB
             BasisY = OfVector(right.BasisY),
             BasisZ = OfVector(right.BasisZ)
         };
-
-        public static Transform operator *(Transform a, Transform b) => a.Multiply(b);
-
-        public Transform Inverse
-        {
-            get
-            {
-                double d = Determinant;
-                XYZ c0 = BasisY.CrossProduct(BasisZ) / d, c1 = BasisZ.CrossProduct(BasisX) / d, c2 = BasisX.CrossProduct(BasisY) / d;
-                // Rows of the inverse matrix are c0, c1, c2.
-                var t = new Transform
-                {
-                    BasisX = new XYZ(c0.X, c1.X, c2.X),
-                    BasisY = new XYZ(c0.Y, c1.Y, c2.Y),
-                    BasisZ = new XYZ(c0.Z, c1.Z, c2.Z)
-                };
-                t.Origin = t.OfVector(Origin).Negate();
-                return t;
-            }
-        }
-
-        public bool AlmostEqual(Transform o) => Origin.IsAlmostEqualTo(o.Origin) && BasisX.IsAlmostEqualTo(o.BasisX)
-                                               && BasisY.IsAlmostEqualTo(o.BasisY) && BasisZ.IsAlmostEqualTo(o.BasisZ);
     }
 
     public class Plane : GeometryObject
@@ -183,24 +134,15 @@ namespace Autodesk.Revit.DB
         public static Plane CreateByOriginAndBasis(XYZ origin, XYZ basisX, XYZ basisY) =>
             new Plane(origin, basisX.CrossProduct(basisY), basisX);
 
-        public static Plane CreateByThreePoints(XYZ a, XYZ b, XYZ c) =>
-            new Plane(a, (b - a).CrossProduct(c - a), b - a);
-
         public void Project(XYZ point, out UV uv, out double distance)
         {
             XYZ d = point - Origin;
             uv = new UV(d.DotProduct(XVec), d.DotProduct(YVec));
             distance = d.DotProduct(Normal);
         }
-
-        internal XYZ PointAt(double u, double v) => Origin + XVec * u + YVec * v;
     }
 
-    public abstract class GeometryObject
-    {
-        public ElementId GraphicsStyleId { get; internal set; } = ElementId.InvalidElementId;
-        public bool Visibility => true;
-    }
+    public abstract class GeometryObject { }
 
     public enum SetComparisonResult { Disjoint = 4, Overlap = 8, Subset = 16, Superset = 32, Equal = 64 }
 
@@ -215,7 +157,6 @@ namespace Autodesk.Revit.DB
     public class IntersectionResultArray : List<IntersectionResult>
     {
         public int Size => Count;
-        public IntersectionResult get_Item(int i) => this[i];
     }
 
     public abstract class Curve : GeometryObject
@@ -248,9 +189,6 @@ namespace Autodesk.Revit.DB
 
         public XYZ Evaluate(double parameter, bool normalized) =>
             At(normalized ? start + (end - start) * parameter : parameter);
-
-        public double ComputeNormalizedParameter(double rawParameter) => (rawParameter - start) / (end - start);
-        public double ComputeRawParameter(double normalizedParameter) => start + (end - start) * normalizedParameter;
 
         public IntersectionResult Project(XYZ point)
         {

@@ -9,9 +9,6 @@ namespace Autodesk.Revit.DB
     public class Options
     {
         public bool ComputeReferences { get; set; }
-        public ViewDetailLevel DetailLevel { get; set; } = ViewDetailLevel.Medium;
-        public bool IncludeNonVisibleObjects { get; set; }
-        public View View { get; set; }
     }
 
     public class GeometryElement : GeometryObject, IEnumerable<GeometryObject>

@@ -12,16 +12,12 @@ namespace Autodesk.Revit.DB
         public double ProjectElevation => Elevation;
     }
 
-    public class Material : Element
-    {
-        public string MaterialClass { get; internal set; } = "";
-    }
+    public class Material : Element { }
 
     public enum MaterialFunctionAssignment { None = 0, Structure = 1, Substrate = 2, Insulation = 3, Finish1 = 4, Finish2 = 5, Membrane = 100, StructuralDeck = 200 }
 
     public class CompoundStructureLayer
     {
-        public CompoundStructureLayer() { }
         public CompoundStructureLayer(double width, MaterialFunctionAssignment function, ElementId materialId)
         {
             Width = width; Function = function; MaterialId = materialId;
@@ -31,7 +27,6 @@ namespace Autodesk.Revit.DB
         public MaterialFunctionAssignment Function { get; set; }
         public ElementId MaterialId { get; set; } = ElementId.InvalidElementId;
         public int LayerId { get; internal set; }
-        public bool LayerCapFlag { get; set; }
     }
 
     public class CompoundStructure
@@ -49,18 +44,12 @@ namespace Autodesk.Revit.DB
         private int FirstCore { get; }
         private int LastCore { get; }
 
-        public int LayerCount => _layers.Count;
         /// <summary>Layers from the exterior side to the interior side.</summary>
         public IList<CompoundStructureLayer> GetLayers() => _layers.ToList();
         public double GetWidth() => _layers.Sum(l => l.Width);
         public double GetLayerWidth(int index) => _layers[index].Width;
-        public MaterialFunctionAssignment GetLayerFunction(int index) => _layers[index].Function;
-        public ElementId GetMaterialId(int index) => _layers[index].MaterialId;
         public int GetFirstCoreLayerIndex() => FirstCore;
         public int GetLastCoreLayerIndex() => LastCore;
-        public int StructuralMaterialIndex => _layers.FindIndex(l => l.Function == MaterialFunctionAssignment.Structure);
-        public bool IsVerticallyCompound => false;
-        public bool IsValidObject => true;
 
         /// <summary>Distance from the exterior face to the exterior side of the layer.</summary>
         public double GetOffsetForLayer(int index) => _layers.Take(index).Sum(l => l.Width);
@@ -86,14 +75,11 @@ namespace Autodesk.Revit.DB
             Document.AllElements.OfType<FamilyInstance>().Where(f => f.Host?.Id == Id).Select(f => f.Id).ToList();
     }
 
-    public enum StructuralWallUsage { NonBearing, Bearing, Shear, Combined }
-
     public partial class Wall : HostObject
     {
         public WallType WallType => Document.GetElement(GetTypeId()) as WallType;
         public double Width => WallType?.Width ?? 0;
         public bool Flipped { get; internal set; }
-        public StructuralWallUsage StructuralUsage { get; set; } = StructuralWallUsage.Bearing;
 
         /// <summary>
         /// The exterior side of the wall: right of its location line, seen from above, unless
@@ -113,18 +99,11 @@ namespace Autodesk.Revit.DB
         internal override bool DependsOn(ElementId id) => id == GetTypeId() || id == LevelId;
     }
 
-    public class Family : Element
-    {
-        public Category FamilyCategory => Category;
-        public ISet<ElementId> GetFamilySymbolIds() =>
-            new HashSet<ElementId>(Document.AllElements.OfType<FamilySymbol>().Where(s => s.Family == this).Select(s => s.Id));
-    }
+    public class Family : Element { }
 
     public partial class FamilySymbol : ElementType
     {
         public Family Family { get; internal set; }
-        public bool IsActive { get; private set; } = true;
-        public void Activate() => IsActive = true;
     }
 
     public partial class FamilyInstance : Element
@@ -147,10 +126,7 @@ namespace Autodesk.Revit.DB
     public class SpatialElement : Element
     {
         internal Outline Box { get; set; }
-        public double Area => Box == null ? 0 : (Box.MaximumPoint.X - Box.MinimumPoint.X) * (Box.MaximumPoint.Y - Box.MinimumPoint.Y);
-        public string Number { get; set; } = "";
         internal bool Contains(XYZ point) => Box != null && Box.Contains(point, XYZ.Tolerance);
-        public override BoundingBoxXYZ get_BoundingBox(View view) => Box == null ? null : new BoundingBoxXYZ { Min = Box.MinimumPoint, Max = Box.MaximumPoint };
     }
 }
 

@@ -34,7 +34,7 @@ namespace Autodesk.Revit.DB
             if (to < wall.Width && body != null) body = BooleanOperationsUtils.CutWithHalfSpace(body, Plane.CreateByNormalAndOrigin(o, exterior - o * to));
             if (body == null) yield break;
             foreach (PlanarFace face in body.PlanarFaces)
-                face.Reference = new Reference(Id) { ElementReferenceType = ReferenceType.REFERENCE_TYPE_SURFACE, Point = face.Origin, Geometry = face };
+                face.Reference = new Reference(Id) { Point = face.Origin, Geometry = face };
             yield return body;
         }
 

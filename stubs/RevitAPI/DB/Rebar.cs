@@ -155,7 +155,7 @@ namespace Autodesk.Revit.DB.Structure
         internal void SetLayout(Layout layout)
         {
             Layout old = _layout;
-            Record(() => _layout = old);
+            Document.Modify(() => _layout = old);
             _layout = layout;
         }
 
@@ -166,13 +166,12 @@ namespace Autodesk.Revit.DB.Structure
         public void SetSolidInView(View3D view, bool solid) => _solidIn = InViews(_solidIn, view, solid, old => _solidIn = old);
         public bool IsSolidInView(View3D view) => _solidIn.Contains(view?.Id ?? throw new Exceptions.ArgumentNullException("view"));
         public void SetUnobscuredInView(View view, bool unobscured) => _unobscuredIn = InViews(_unobscuredIn, view, unobscured, old => _unobscuredIn = old);
-        public bool IsUnobscuredInView(View view) => _unobscuredIn.Contains(view?.Id ?? throw new Exceptions.ArgumentNullException("view"));
 
         /// <summary>The set of views with the view added or removed; the undo puts the old set back.</summary>
         private HashSet<ElementId> InViews(HashSet<ElementId> views, View view, bool on, Action<HashSet<ElementId>> restore)
         {
             if (view == null) throw new Exceptions.ArgumentNullException("view");
-            Record(() => restore(views));
+            Document.Modify(() => restore(views));
             var after = new HashSet<ElementId>(views);
             if (on) after.Add(view.Id); else after.Remove(view.Id);
             return after;
@@ -186,8 +185,6 @@ namespace Autodesk.Revit.DB.Structure
 
         /// <summary>Whether the positions after the first lie along the normal, or against it.</summary>
         public bool BarsOnNormalSide => _rebar.BarsOnNormalSide;
-
-        public void SetLayoutAsSingle() => _rebar.SetLayout(Rebar.Layout.Single);
 
         /// <summary>The positions spread evenly over the array length.</summary>
         public void SetLayoutAsFixedNumber(int numberOfBarPositions, double arrayLength, bool barsOnNormalSide, bool includeFirstBar, bool includeLastBar)

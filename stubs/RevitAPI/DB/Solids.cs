@@ -21,23 +21,9 @@ namespace Autodesk.Revit.DB
     public class FaceArray : List<Face>
     {
         public int Size => Count;
-        public bool IsEmpty => Count == 0;
-        public Face get_Item(int index) => this[index];
     }
 
-    public class EdgeArray : List<Edge>
-    {
-        public int Size => Count;
-        public bool IsEmpty => Count == 0;
-        public Edge get_Item(int index) => this[index];
-    }
-
-    public class EdgeArrayArray : List<EdgeArray>
-    {
-        public int Size => Count;
-        public bool IsEmpty => Count == 0;
-        public EdgeArray get_Item(int index) => this[index];
-    }
+    public class EdgeArray : List<Edge> { }
 
     /// <summary>A straight edge of a solid, shared by the two faces it bounds.</summary>
     public class Edge : GeometryObject
@@ -49,19 +35,12 @@ namespace Autodesk.Revit.DB
         /// <summary>The face whose loop runs from Start to End, then the face whose loop runs back.</summary>
         internal Face[] Faces { get; } = new Face[2];
 
-        public double ApproximateLength => Start.DistanceTo(End);
-
         public Curve AsCurve() => Line.CreateBoundUnchecked(Start, End);
-
-        /// <summary>The edge in the direction that the given face's loop runs along it.</summary>
-        public Curve AsCurveFollowingFace(Face face) =>
-            face != null && face == Faces[1] ? Line.CreateBoundUnchecked(End, Start) : AsCurve();
     }
 
     public abstract class Face : GeometryObject
     {
         public abstract double Area { get; }
-        public EdgeArrayArray EdgeLoops { get; internal set; } = new EdgeArrayArray();
         public Reference Reference { get; internal set; }
 
         public abstract IList<CurveLoop> GetEdgesAsCurveLoops();
@@ -224,8 +203,6 @@ namespace Autodesk.Revit.DB
         private readonly List<Curve> _segments;
         internal SolidCurveIntersection(List<Curve> segments) { _segments = segments; }
 
-        public int SegmentCount => _segments.Count;
-        public Curve GetCurveSegment(int index) => _segments[index];
         public IEnumerator<Curve> GetEnumerator() => _segments.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
@@ -269,8 +246,6 @@ namespace Autodesk.Revit.DB
                 return Triangles().Sum(t => (t.a - o).TripleProduct(t.b - o, t.c - o)) / 6;
             }
         }
-
-        public double SurfaceArea => Faces.Sum(f => f.Area);
 
         public XYZ ComputeCentroid()
         {
@@ -344,10 +319,8 @@ namespace Autodesk.Revit.DB
             (long, long, long) Key(XYZ p) => ((long)Math.Round(p.X / Polyhedron.Weld / 10), (long)Math.Round(p.Y / Polyhedron.Weld / 10), (long)Math.Round(p.Z / Polyhedron.Weld / 10));
             foreach (PlanarFace f in faces)
             {
-                var loops = new EdgeArrayArray();
                 foreach (var loop in f.Loops)
                 {
-                    var edges = new EdgeArray();
                     for (int i = 0; i < loop.Count; i++)
                     {
                         XYZ a = loop[i], b = loop[(i + 1) % loop.Count];
@@ -356,18 +329,14 @@ namespace Autodesk.Revit.DB
                         if (byEnds.TryGetValue((kb.Item1, kb.Item2, kb.Item3, ka.Item1, ka.Item2, ka.Item3), out Edge back) && back.Faces[1] == null)
                         {
                             back.Faces[1] = f;
-                            edges.Add(back);
                             continue;
                         }
                         var edge = new Edge(a, b);
                         edge.Faces[0] = f;
                         byEnds[(ka.Item1, ka.Item2, ka.Item3, kb.Item1, kb.Item2, kb.Item3)] = edge;
                         Edges.Add(edge);
-                        edges.Add(edge);
                     }
-                    loops.Add(edges);
                 }
-                f.EdgeLoops = loops;
             }
         }
 

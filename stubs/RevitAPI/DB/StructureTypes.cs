@@ -21,7 +21,6 @@ namespace Autodesk.Revit.DB.Structure
     {
         /// <summary>The diameter the bar is drawn and cut with.</summary>
         public double BarModelDiameter { get; set; }
-        public double BarNominalDiameter { get; set; }
         public double StandardBendDiameter { get; set; }
         public double StirrupTieBendDiameter { get; set; }
     }
@@ -29,8 +28,6 @@ namespace Autodesk.Revit.DB.Structure
     public class RebarHookType : ElementType
     {
         public RebarStyle Style { get; set; }
-        /// <summary>The bend angle, in radians.</summary>
-        public double HookAngle { get; set; }
     }
 
     public class RebarCoverType : ElementType
@@ -49,8 +46,6 @@ namespace Autodesk.Revit.DB.Structure
     {
         public ElementId MajorDirectionWireType { get; set; } = ElementId.InvalidElementId;
         public ElementId MinorDirectionWireType { get; set; } = ElementId.InvalidElementId;
-        public double MajorSpacing { get; set; }
-        public double MinorSpacing { get; set; }
         public double OverallWidth { get; set; }
         public double OverallLength { get; set; }
     }
@@ -69,7 +64,6 @@ namespace Autodesk.Revit.DB.Structure
         public static class StructuralNumberingSchemas
         {
             public const string Rebar = "Rebar";
-            public const string FabricSheet = "FabricSheet";
         }
     }
 
@@ -115,8 +109,6 @@ namespace Autodesk.Revit.DB.Structure
             set.UnionWith(elementIds);
             foreach (ElementId id in elementIds) _document.GetElement(id)?.LookupParameter("Partition")?.SetInternal(partitionName);
         }
-
-        internal string PartitionOf(ElementId id) => _sequences.FirstOrDefault(s => s.Value.Contains(id)).Key;
     }
 }
 

@@ -33,10 +33,10 @@ namespace Autodesk.Revit.DB
     /// <summary>The order in which updaters run at a commit: lower values first.</summary>
     public enum ChangePriority { GridsLevelsReferencePlanes = 0 }
 
-    /// <summary>What a trigger reacts to: added elements, a changed parameter, or any change.</summary>
+    /// <summary>What a trigger reacts to: added elements, or a changed parameter.</summary>
     public class ChangeType
     {
-        private enum Kind { Addition, Parameter, Any }
+        private enum Kind { Addition, Parameter }
 
         private readonly Kind _kind;
         private readonly ElementId _parameterId;
@@ -49,13 +49,11 @@ namespace Autodesk.Revit.DB
 
         internal static ChangeType Addition() => new ChangeType(Kind.Addition);
         internal static ChangeType OfParameter(ElementId id) => new ChangeType(Kind.Parameter, id ?? throw new Exceptions.ArgumentNullException("parameterId"));
-        internal static ChangeType Any() => new ChangeType(Kind.Any);
 
-        internal bool MatchesAddition => _kind != Kind.Parameter;
-        internal bool MatchesDeletion => _kind == Kind.Any;
+        internal bool MatchesAddition => _kind == Kind.Addition;
 
         internal bool MatchesModification(Document document, ElementId id) =>
-            _kind == Kind.Any || _kind == Kind.Parameter
+            _kind == Kind.Parameter
             && document.ChangedParameters.TryGetValue(id, out var changed) && changed.Contains(_parameterId);
     }
 
@@ -63,7 +61,6 @@ namespace Autodesk.Revit.DB
     {
         public static ChangeType GetChangeTypeElementAddition() => ChangeType.Addition();
         public static ChangeType GetChangeTypeParameter(ElementId parameterId) => ChangeType.OfParameter(parameterId);
-        public static ChangeType GetChangeTypeAny() => ChangeType.Any();
     }
 
     public interface IUpdater
@@ -79,20 +76,16 @@ namespace Autodesk.Revit.DB
     public class UpdaterData
     {
         private readonly Document _document;
-        private readonly List<ElementId> _added, _modified, _deleted;
+        private readonly List<ElementId> _added;
 
-        internal UpdaterData(Document document, List<ElementId> added, List<ElementId> modified, List<ElementId> deleted)
+        internal UpdaterData(Document document, List<ElementId> added)
         {
             _document = document;
             _added = added;
-            _modified = modified;
-            _deleted = deleted;
         }
 
         public Document GetDocument() => _document;
         public ICollection<ElementId> GetAddedElementIds() => _added.ToList();
-        public ICollection<ElementId> GetModifiedElementIds() => _modified.ToList();
-        public ICollection<ElementId> GetDeletedElementIds() => _deleted.ToList();
     }
 
     /// <summary>The updaters of the session, each with its triggers (a filter and a change type).</summary>
@@ -129,8 +122,6 @@ namespace Autodesk.Revit.DB
             Get(id).Triggers.Add((filter, change));
         }
 
-        public static void RemoveAllTriggers(UpdaterId id) => Get(id).Triggers.Clear();
-
         /// <summary>
         /// Runs, at a commit, each updater (by priority, then in order of registration) whose
         /// triggers match a change made since the transaction started; changes made by an updater
@@ -143,14 +134,12 @@ namespace Autodesk.Revit.DB
             {
                 var added = document.Added.Where(id => document.GetElement(id) is Element e
                     && entry.Triggers.Any(t => t.Change.MatchesAddition && t.Filter.PassesFilter(e))).OrderBy(id => id).ToList();
-                var modified = document.Modified.Where(id => document.GetElement(id) is Element e
-                    && entry.Triggers.Any(t => t.Change.MatchesModification(document, id) && t.Filter.PassesFilter(e))).OrderBy(id => id).ToList();
-                var deleted = document.DeletedElements.Where(d => document.GetElement(d.Key) == null && !document.Added.Contains(d.Key)
-                    && entry.Triggers.Any(t => t.Change.MatchesDeletion && t.Filter.PassesFilter(d.Value))).Select(d => d.Key).OrderBy(id => id).ToList();
-                if (added.Count + modified.Count + deleted.Count == 0) continue;
+                bool modified = document.ChangedParameters.Keys.Any(id => document.GetElement(id) is Element e
+                    && entry.Triggers.Any(t => t.Change.MatchesModification(document, id) && t.Filter.PassesFilter(e)));
+                if (added.Count == 0 && !modified) continue;
                 try
                 {
-                    entry.Updater.Execute(new UpdaterData(document, added, modified, deleted));
+                    entry.Updater.Execute(new UpdaterData(document, added));
                 }
                 catch (Exception ex)
                 {

@@ -54,7 +54,7 @@ namespace Autodesk.Revit.DB
                 body = Polyhedron.Boolean(body, cutter, BooleanOperationsType.Difference);
             }
             foreach (PlanarFace face in body.PlanarFaces)
-                face.Reference = new Reference(Id) { ElementReferenceType = ReferenceType.REFERENCE_TYPE_SURFACE, Point = face.Origin, Geometry = face };
+                face.Reference = new Reference(Id) { Point = face.Origin, Geometry = face };
             yield return body;
         }
 

@@ -17,30 +17,21 @@ namespace Autodesk.Revit.UI
         Result OnShutdown(UIControlledApplication application);
     }
 
-    /// <summary>What the host hands a command: the application, and the view the command started in.</summary>
+    /// <summary>What the host hands a command: the application.</summary>
     public class ExternalCommandData
     {
         public ExternalCommandData(UIApplication application)
         {
             Application = application;
-            View = application.ActiveUIDocument?.ActiveView;
         }
 
         public UIApplication Application { get; }
-        public View View { get; }
     }
 
     /// <summary>Elements a command names back to the host, for example those a failure is about.</summary>
     public class ElementSet : IEnumerable<Element>
     {
         private readonly List<Element> _elements = new List<Element>();
-        public int Size => _elements.Count;
-        public bool Insert(Element element)
-        {
-            if (_elements.Contains(element)) return false;
-            _elements.Add(element);
-            return true;
-        }
         public IEnumerator<Element> GetEnumerator() => _elements.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }

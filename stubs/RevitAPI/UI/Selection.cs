@@ -6,7 +6,7 @@ using Autodesk.Revit.DB;
 
 namespace Autodesk.Revit.UI.Selection
 {
-    public enum ObjectType { Element, PointOnElement, Edge, Face }
+    public enum ObjectType { Element }
 
     public interface ISelectionFilter
     {
@@ -22,8 +22,8 @@ namespace Autodesk.Revit.UI.Selection
         internal Selection(Document document) { _document = document; }
 
         /// <summary>
-        /// What the user will pick, in order, as the host queues it: a reference to an element (or
-        /// to a face, edge or point of it). A null ends a multiple pick, as the Finish button does.
+        /// What the user will pick, in order, as the host queues it: a reference to an element.
+        /// A null ends a multiple pick, as the Finish button does.
         /// A pick with nothing queued is the user pressing Esc.
         /// </summary>
         public Queue<Reference> QueuedPicks { get; } = new Queue<Reference>();
@@ -38,10 +38,6 @@ namespace Autodesk.Revit.UI.Selection
             _ids = elementIds.Distinct().ToList();
         }
 
-        public Reference PickObject(ObjectType objectType) => PickObject(objectType, null, null);
-        public Reference PickObject(ObjectType objectType, string statusPrompt) => PickObject(objectType, null, statusPrompt);
-        public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter) => PickObject(objectType, selectionFilter, null);
-
         /// <summary>The next queued pick that the filter allows; a refused one is passed over; Esc when none is left.</summary>
         public Reference PickObject(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt)
         {
@@ -54,10 +50,6 @@ namespace Autodesk.Revit.UI.Selection
             throw new Exceptions.OperationCanceledException();
         }
 
-        public IList<Reference> PickObjects(ObjectType objectType) => PickObjects(objectType, null, null);
-        public IList<Reference> PickObjects(ObjectType objectType, string statusPrompt) => PickObjects(objectType, null, statusPrompt);
-        public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter) => PickObjects(objectType, selectionFilter, null);
-
         /// <summary>The queued picks up to the next null (Finish) that the filter allows; Esc when nothing is queued.</summary>
         public IList<Reference> PickObjects(ObjectType objectType, ISelectionFilter selectionFilter, string statusPrompt)
         {
@@ -67,7 +59,7 @@ namespace Autodesk.Revit.UI.Selection
             while (QueuedPicks.Count > 0 && QueuedPicks.Peek() != null)
             {
                 Reference picked = Allowed(QueuedPicks.Dequeue(), objectType, selectionFilter);
-                if (picked != null && !picks.Any(p => p.ElementId == picked.ElementId && p.Point == picked.Point)) picks.Add(picked);
+                if (picked != null && !picks.Any(p => p.ElementId == picked.ElementId)) picks.Add(picked);
             }
             if (QueuedPicks.Count > 0) QueuedPicks.Dequeue();
             return picks;
@@ -80,17 +72,13 @@ namespace Autodesk.Revit.UI.Selection
 
         /// <summary>
         /// The pick as the caller gets it, or null when refused: an element pick answers the whole
-        /// element and asks the filter about the element only; other picks need a reference to
-        /// geometry, and the filter is asked about the element and then the reference.
+        /// element and asks the filter about the element only.
         /// </summary>
         private Reference Allowed(Reference queued, ObjectType objectType, ISelectionFilter filter)
         {
             Element element = queued == null ? null : _document.GetElement(queued.ElementId);
-            Reference picked = element == null ? null
-                : objectType == ObjectType.Element ? new Reference(element)
-                : queued.Point != null || queued.GlobalPoint != null ? queued : null;
-            if (picked != null && filter != null
-                && !(filter.AllowElement(element) && (objectType == ObjectType.Element || filter.AllowReference(picked, picked.GlobalPoint ?? picked.Point))))
+            Reference picked = element == null ? null : new Reference(element);
+            if (picked != null && filter != null && !filter.AllowElement(element))
                 picked = null;
             if (picked == null) Console.WriteLine($"[Pick] refused: {(element == null ? "no element" : $"{element.Id} \"{element.Name}\"")}");
             return picked;

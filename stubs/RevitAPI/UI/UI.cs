@@ -36,7 +36,7 @@ namespace Autodesk.Revit.UI
         public int Idle() => ExternalEvent.RunRaised(this);
     }
 
-    public enum PostableCommand { LoadShapes, Rebar, AreaReinforcement }
+    public enum PostableCommand { LoadShapes }
 
     public class RevitCommandId
     {
