@@ -21,7 +21,8 @@ namespace SybeMex.Tests
     /// The beam jobs, run through their commands on three 6000 mm beams whose tops lie at 3000 mm:
     /// R, 300 x 500 rectangular, along y = 0; L, 500 x 600 with a 250 mm web on its facing (+y)
     /// side and a 200 mm flange, along y = 3000; T, 600 x 600 inverted T with a 300 mm web and a
-    /// 200 mm flange, along y = 6000.
+    /// 200 mm flange, along y = 6000; N, an L 450 x 700 with a 200 mm web on its facing side and a
+    /// 180 mm flange, along y = 9000.
     /// </summary>
     public class BeamReinforcementTests : CommandTestBase
     {
@@ -227,6 +228,26 @@ namespace SybeMex.Tests
             // From 56 mm over the bottom, 100 mm up; the legs 56 mm inside the sides. The second
             // item finds no face 10 mm or more from the start.
             Assert.Equal(new[] { "12M 2@100 5360 94 2556 > 5954 94 2556" }, Bars("Beam R"));
+        }
+
+        [Fact]
+        public void Support_bars_are_placed_at_both_ends_of_an_L_whose_web_is_narrower_than_half_its_width()
+        {
+            var config = Config("N", SectionShape.LRight, RowPosition.None);
+            config.MainBarConfig.Items.Clear();
+            config.StirrupBarConfig.Items.Clear();
+            config.Persist();
+            Link("450x700", config);
+
+            Run<CreateBeamReinforcementCommand>("Beam N");
+
+            // Four places 100 mm apart centred across the 338 mm between the side covers: two over
+            // the flange only (2300 to 2480 mm) and two over the web, 50 + 6 mm inside each.
+            Assert.Equal(new[]
+            {
+                "12M 2@100 640 8850 2424 > 46 8850 2424", "12M 2@100 640 9050 2944 > 46 9050 2944",
+                "12M 2@100 5360 8850 2424 > 5954 8850 2424", "12M 2@100 5360 9050 2944 > 5954 9050 2944"
+            }, Bars("Beam N"));
         }
 
         [Fact]

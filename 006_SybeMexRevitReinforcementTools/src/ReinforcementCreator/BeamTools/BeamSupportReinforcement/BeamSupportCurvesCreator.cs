@@ -99,33 +99,32 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSu
 
         /// <summary>
         /// The end faces searched for: the faces that look out of the start (or end) whose
-        /// distance from that end of the beam is between the search distances. Each is given by
-        /// the middle of the section box in its plane and its outward direction.
+        /// distance from that end of the beam, its farthest such face, is between the search
+        /// distances. Each is given by the middle of the section box in its plane and its outward
+        /// direction.
         /// </summary>
         private List<(XYZ, XYZ)> GetSupportFaces()
         {
-            // The beam's ends on the axis through the middle of the section box.
             var center = _elementData.GetFaceCenterPointByWidthHeight();
-            var length = _elementData.GetLocationCurve().Length;
-            var axis = _solid.IntersectWithCurve(center.OffsetPoint(length, _handleDirect.Negate())
-                .NewLine(center.OffsetPoint(length, _handleDirect)), null).ToList();
-            var ends = new List<(XYZ, XYZ)>();
-            if (axis.Count == 0) return ends;
-
+            var outwards = new List<XYZ>();
             if (_facePosition == PositionName.Start || _facePosition == PositionName.StartAndEnd)
-                ends.Add((axis.First().GetEndPoint(0), _handleDirect.Negate()));
+                outwards.Add(_handleDirect.Negate());
             if (_facePosition == PositionName.End || _facePosition == PositionName.StartAndEnd)
-                ends.Add((axis.Last().GetEndPoint(1), _handleDirect));
+                outwards.Add(_handleDirect);
 
             var faces = new List<(XYZ, XYZ)>();
-            foreach (var (end, outward) in ends)
+            foreach (var outward in outwards)
             {
-                foreach (var face in FaceUtils.FindFacesByDirection(outward, Transform.Identity, _solid.Faces.Cast<Face>().ToList()))
+                // The faces' places along the beam from the middle of the section box, which may
+                // lie outside the concrete (an L or T with a narrow web).
+                var places = FaceUtils.FindFacesByDirection(outward, Transform.Identity, _solid.Faces.Cast<Face>().ToList())
+                    .Select(face => (((PlanarFace)face).Origin - center).DotProduct(outward)).ToList();
+                foreach (var place in places)
                 {
-                    var dist = Math.Round((end - ((PlanarFace)face).Origin).DotProduct(outward), 6);
+                    var dist = Math.Round(places.Max() - place, 6);
                     if (dist >= Math.Round(_minSearchDist, 6) && dist <= Math.Round(_maxSearchDist, 6))
                     {
-                        faces.Add((end.OffsetPoint(dist, outward.Negate()), outward));
+                        faces.Add((center.OffsetPoint(place, outward), outward));
                     }
                 }
             }
