@@ -12,6 +12,7 @@ using SybeMex.Revit.ReinforcementTools.RebarHost.Model;
 using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.ColumnCorbelReinforcement;
 using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.ColumnMainReinforcement;
 using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.ColumnStirrupReinforcement;
+using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors;
 using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.SelectionFilters;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Column;
@@ -60,6 +61,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools
             }
 
             bool warning = false;
+            bool sectionWarning = false;
+            bool executeAnyway = true;
+            string columnType = Localization.GetString("labelColumn", "column");
             var columnConfigRepository = new ColumnReinforcementConfigurationProvider(ColumnReinforcementRepository.GetRepository(_doc));
 
             foreach (Element column in _selectedElements)
@@ -74,13 +78,29 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools
                 {
                     if (!warning)
                     {
-                        TaskDialog warningWindow = MessageGenerator.EmptyConfigWarning(Localization.GetString("labelColumn", "column"),
-                            Localization.GetString("labelColumnLink", "Column Link"));
+                        TaskDialog warningWindow = MessageGenerator.EmptyConfigWarning(columnType, Localization.GetString("labelColumnLink", "Column Link"));
                         warningWindow.Show();
                         warning = warningWindow.WasVerificationChecked();
                     }
 
                     continue;
+                }
+
+                // A section unlike the configuration's asks first, as for beams: Yes places the
+                // bars anyway, No skips the column, Cancel ends the run, and "Apply for all" gives
+                // the same answer for the later columns.
+                if (new ColumnDataCollector(column).SectionType != config.BType)
+                {
+                    if (!sectionWarning)
+                    {
+                        TaskDialog sectionWarningWindow = MessageGenerator.ElementSectionWarning(columnType);
+                        var dialogResult = sectionWarningWindow.Show();
+                        if (dialogResult == TaskDialogResult.Cancel) return Result.Cancelled;
+                        executeAnyway = dialogResult == TaskDialogResult.Yes;
+                        sectionWarning = sectionWarningWindow.WasVerificationChecked();
+                    }
+
+                    if (!executeAnyway) continue;
                 }
 
                 CreateRebarAndInfo(column, config);
