@@ -144,6 +144,28 @@ namespace SybeMex.Tests
         }
 
         [Fact]
+        public void Modify_rebuilds_the_bars_from_the_record_that_the_window_edited()
+        {
+            LinkAll();
+            Run<CreateBeamReinforcementCommand>("Beam R");
+            Element beam = _doc.Named<Element>("Beam R");
+            int picked = RebarHostData.GetRebarHostData(beam).GetRebarsInHost()[3].Id.IntegerValue;
+            var record = new BeamReinforcementSchemaProvider().Provide().GetInfo(beam);
+            var entry = record.BeamReinforcementData.Find(x => x.RebarTypeAndIds.Exists(y => y.Key == picked));
+
+            // What the modify window edits, then what runs after its OK: the record's own
+            // configuration, rebuilt and stored with the beam's new bars.
+            var edited = BeamReinforcementRepositoryModifyInstance.GetRepository(entry.BeamRebarConfiguration).Configurations.Single().Item;
+            edited.StirrupBarConfig.Items[0].StepL2 = Ft(300);
+            _doc.InTransaction(() => new BeamReinforcementSchemaProvider().Provide().SaveInfo(beam, record));
+            Assert.Equal(Result.Succeeded, Run<UpdateBeamReinforcementCommand>("Beam R"));
+
+            Assert.Same(entry.BeamRebarConfiguration, edited);
+            Assert.Contains("8M 10@300 1650 -121 2975 > 1650 -121 2529", Bars("Beam R"));
+            Assert.Equal(Ft(300), Record("Beam R").BeamRebarConfiguration.StirrupBarConfig.Items[0].StepL2, 6);
+        }
+
+        [Fact]
         public void Update_by_link_rebuilds_the_bars_from_the_configuration_now_linked()
         {
             LinkAll();

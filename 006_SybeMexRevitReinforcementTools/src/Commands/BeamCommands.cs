@@ -29,6 +29,18 @@ namespace SybeMex.Revit.ReinforcementTools.Commands
     }
 
     /// <summary>
+    /// Opens the modify window for the configuration of the picked or selected bar, and rebuilds
+    /// its bars on OK.
+    /// </summary>
+    [Transaction(TransactionMode.Manual)]
+    public class ModifyBeamReinforcementCommand : IExternalCommand
+    {
+        public Result Execute(ExternalCommandData commandData, ref string message, ElementSet elements) =>
+            ToolCommand.Run(commandData, ToolType.BeamReinforcement, "Modify Beam Reinforcement",
+                () => new BeamReinforcementCreator(commandData.Application).ModifyBeamReinforcement(), true);
+    }
+
+    /// <summary>
     /// Rebuilds the reinforcement of the selected beams from the records on them.
     /// </summary>
     [Transaction(TransactionMode.Manual)]
