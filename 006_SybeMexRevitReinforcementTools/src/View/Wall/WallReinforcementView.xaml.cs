@@ -25,9 +25,9 @@ namespace SybeMex.Revit.ReinforcementTools.View.Wall
 	{
 		private static TMainWindow2Shower<WallReinforcementTreeWindowVm> _shower;
 		/// <summary>
-		/// Tab index applied by the list-box handler below. It is static and is only written by the
-		/// switch cases that look up a tab. The AdditionalBar, StructuralFabricArea and unmatched
-		/// owners keep whatever value an earlier call stored.
+		/// Tab index of the bar's tab, applied once the node is chosen and again by the list-box
+		/// handler below. The AdditionalBar, StructuralFabricArea and unmatched owners keep the
+		/// first tab.
 		/// </summary>
 		private static int _selectedTabNr;
 
@@ -108,6 +108,7 @@ namespace SybeMex.Revit.ReinforcementTools.View.Wall
 						// Stays 0 only for owners with no case, in which case the list selection
 						// is not touched at all.
 						var rebarIndex = 0;
+						_selectedTabNr = 0;
 
 						// Each case picks the tree node for the owner, selects it in the list,
 						// then finds the tab by its display name. A tab name missing from that
@@ -166,14 +167,14 @@ namespace SybeMex.Revit.ReinforcementTools.View.Wall
 							case OwnerProperty.OpeningBottomEdgeBar:
 								rebarIndex = _shower.Form.Nodes.TreeNodes.IndexOf(opening);
 								_shower.Form.listBox.SelectedIndex = rebarIndex;
-								var tabItem7 = _shower.Form.Nodes.TreeNodes[rebarIndex].TabsProvider.Where(tab => tab.DisplayName == "Opening edge rebar").FirstOrDefault();
+								var tabItem7 = _shower.Form.Nodes.TreeNodes[rebarIndex].TabsProvider.Where(tab => tab.DisplayName == "Edge Rebar").FirstOrDefault();
 								_selectedTabNr = _shower.Form.Nodes.TreeNodes[rebarIndex].TabsProvider.IndexOf(tabItem7);
 								break;
 							case OwnerProperty.OpeningLeftEdgeBar:
 							case OwnerProperty.OpeningRightEdgeBar:
 								rebarIndex = _shower.Form.Nodes.TreeNodes.IndexOf(opening);
 								_shower.Form.listBox.SelectedIndex = rebarIndex;
-								var tabItem8 = _shower.Form.Nodes.TreeNodes[rebarIndex].TabsProvider.Where(tab => tab.DisplayName == "Opening edge rebar").FirstOrDefault();
+								var tabItem8 = _shower.Form.Nodes.TreeNodes[rebarIndex].TabsProvider.Where(tab => tab.DisplayName == "Edge Rebar").FirstOrDefault();
 								_selectedTabNr = _shower.Form.Nodes.TreeNodes[rebarIndex].TabsProvider.IndexOf(tabItem8);
 								break;
 							case OwnerProperty.OpeningDiagonalEdgeBar:
@@ -299,10 +300,12 @@ namespace SybeMex.Revit.ReinforcementTools.View.Wall
 								_shower.Form.listBox.SelectedIndex = rebarIndex;
 								break;
 						}
-						// Subscribed after the switch has already set SelectedIndex, so the
-						// switch's own selection does not run this handler. From then on every
-						// selection change in the list forces the tab control to the stored index,
-						// whichever node was picked. Exceptions from that assignment are ignored.
+						// The node chosen above shows its first tab; the bar's tab is chosen here.
+						// The handler is subscribed after the switch has already set SelectedIndex,
+						// so from then on every selection change in the list forces the tab control
+						// to the stored index, whichever node was picked. Exceptions from that
+						// assignment are ignored.
+						_shower.Form.tc.SelectedIndex = _selectedTabNr;
 						_shower.Form.listBox.SelectionChanged += (sender, args) => { try { _shower.Form.tc.SelectedIndex = _selectedTabNr; } catch { } };
 					}
 					catch (Exception)
