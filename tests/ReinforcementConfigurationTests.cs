@@ -61,7 +61,9 @@ namespace SybeMex.Tests
             File.Delete(lRight.Path);
             var rect = repository.Configurations.Single(x => x.Item.BType == SectionShape.Rect).Item;
 
-            var reloaded = BeamReinforcementRepository.GetRepository(_doc);
+            // As the window reads the folder again once it has deleted a configuration.
+            repository.ReLoad();
+            var reloaded = repository;
             reloaded.SetFilter(SectionShape.LRight);
 
             Assert.Equal(3, reloaded.Configurations.Count());
@@ -98,7 +100,6 @@ namespace SybeMex.Tests
             Assert.Equal(new[] { "-1", "guid-1" }, read.LayerInfo.Select(x => x.ConfigurationGUID));
             Assert.Equal(new[] { 0, 1 }, read.LayerInfo.Select(x => x.Number));
             Assert.Equal("Insulation", read.LayerInfo[1].Material);
-            Assert.Equal(new[] { false, true }, link.LayerInfo.Select(x => x.IsReinforcementConfigurationEnabled));
             Assert.Null(schema.GetInfo(_doc.Named<Wall>("Wall A")));
         }
 

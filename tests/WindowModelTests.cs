@@ -4,6 +4,9 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using SybeMex.Common.Model;
+using SybeMex.Revit.FramingExtensions4D;
+using SybeMex.Revit.FramingExtensions4D.Classes.DataClasses.DefaultConfig.OpeningModel.Configurations.LayeredTypes;
+using SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM;
 using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.RebarHost;
@@ -44,6 +47,7 @@ namespace SybeMex.Tests
             var config = new WallReinforcementConfiguration { ConfigurationName = "Walls", GUID = Guid.NewGuid().ToString() };
             config.Persist();
             var links = new ReinforcementHostTypesConfig(_doc);
+            // Layer 0 is the type's Structure layer.
             var row = Assert.Single(links).LayerInfo[0];
             Assert.Equal(new[] { "-1", config.GUID }, links.Configurations.Select(x => x.Id));
 
@@ -118,6 +122,37 @@ namespace SybeMex.Tests
             openings.NotAsTop = true;
             openings.TopOpeningUStirrupSettings.UStirrupCover.ExternalCover = 0.3;
             Assert.Equal(0.2, openings.BottomOpeningUStirrupSettings.UStirrupCover.ExternalCover);
+        }
+
+        [Fact]
+        public void Column_window_offers_the_models_corbel_types_of_each_category_after_select_from_list()
+        {
+            Document doc = TestModel.Open("columns.xml").ActiveUIDocument.Document;
+            ElementTypesCollector.GetCorbelTypes(doc);
+
+            var offered = OptionProvider.GetCorbelTypes(new DisplayModel { Id = "OST_StructConnections" });
+            Assert.Equal(new[] { "-1", doc.Named<FamilySymbol>("300x400").UniqueId }, offered.Select(x => x.Id));
+            Assert.Equal("Concrete Corbel\n300x400", offered[1].Name);
+            Assert.Equal("-1", Assert.Single(OptionProvider.GetCorbelTypes(new DisplayModel { Id = "OST_GenericModel" })).Id);
+        }
+
+        [Fact]
+        public void Save_as_over_a_name_leaves_one_configuration_of_it_read_back_with_the_models_division_profiles()
+        {
+            GLOBAL_SETTINGS.DocumentStatic = TestModel.Open("framing.xml").ActiveUIDocument.Document;
+            new PartConfigurationVM { ConfigurationName = "Part 1", GUID = "p1" }.Persist();
+            new PartConfigurationVM { ConfigurationName = "Part 2", GUID = "p2" }.Persist();
+            var repository = new PartOrSheathingConfigurationVmRepository<PartConfigurationVM>();
+
+            // What Save As does with Part 1 under the name Part 2, once the user agrees.
+            repository.Configurations.First().Item.Persist("Part 2");
+            PartConfigurationVM copy = repository.GetConfigurationFromDisk("Part 2");
+            copy.ConfigurationName = "Part 2";
+            copy.GUID = "p3";
+            repository.InsertToConfigurationsPartOrSheathing(copy);
+
+            Assert.Equal(new[] { "Groove", "Tongue", "-- None --" }, copy.SheatingLayoutSettings.AvailableDivisionProfiles.Select(x => x.TypeName));
+            Assert.Equal(new[] { "p1", "p3" }, repository.Configurations.Select(x => x.Item.GUID));
         }
     }
 }

@@ -102,6 +102,15 @@ namespace SybeMex.Revit.ReinforcementTools.ConfigUtilities
         }
 
         /// <summary>
+        /// Reads the folder again and makes the defaults anew when a section shape has none left.
+        /// </summary>
+        public override void ReLoad()
+        {
+            Init();
+            CheckIfAnyAvailable();
+        }
+
+        /// <summary>
         /// Init must load the configurations before CheckIfAnyAvailable inspects them.
         /// </summary>
         public static BeamReinforcementRepository GetRepository(Document doc)

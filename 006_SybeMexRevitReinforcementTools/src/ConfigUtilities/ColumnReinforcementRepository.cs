@@ -80,6 +80,15 @@ namespace SybeMex.Revit.ReinforcementTools.ConfigUtilities
         }
  
         /// <summary>
+        /// Reads the folder again and makes the defaults anew when a section shape has none left.
+        /// </summary>
+        public override void ReLoad()
+        {
+            Init();
+            CheckIfAnyAvailable();
+        }
+
+        /// <summary>
         /// Must be called with a document before defaults are constructed, because ConstructDefault
         /// reads the static _doc.
         /// </summary>

@@ -81,7 +81,9 @@ namespace SybeMex.Revit.ReinforcementTools.ConfigUtilities
                         if (val.IsFileNameValid() && !CheckFileExists(val))
                         {
                             // The file is written first and then read back. The copy is given its
-                            // own GUID, so it does not share identity with the source.
+                            // own GUID, so it does not share identity with the source; over a
+                            // configuration of that name it takes that one's GUID, so that the
+                            // links to it hold.
                             curConfig.Persist(val);
 
                             var newConfig = _reinfConfigRepo.GetConfigurationFromDisk(val);
@@ -89,7 +91,7 @@ namespace SybeMex.Revit.ReinforcementTools.ConfigUtilities
                             if (newConfig != null)
                             {
                                 newConfig.ConfigurationName = val;
-                                newConfig.GUID = Guid.NewGuid().ToString();
+                                newConfig.GUID = _reinfConfigRepo.Configurations.FirstOrDefault(x => x.Item.ConfigurationName == val)?.Item.GUID ?? Guid.NewGuid().ToString();
                                 newConfig.IsPedefinedConfig = false;
                                 // A second write keeps the new name, GUID and non-default flag in
                                 // the file.

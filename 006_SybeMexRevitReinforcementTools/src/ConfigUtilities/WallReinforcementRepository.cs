@@ -58,6 +58,15 @@ namespace SybeMex.Revit.ReinforcementTools.ConfigUtilities
             return newConfig;
         }
 
+        /// <summary>
+        /// Reads the folder again and makes the defaults anew when none is left.
+        /// </summary>
+        public override void ReLoad()
+        {
+            Init();
+            CheckIfAnyAvailable();
+        }
+
         public static WallReinforcementRepository GetRepository(Document doc)
         {
             // Must be set before Init and CheckIfAnyAvailable, because creating a default

@@ -47,6 +47,7 @@ namespace SybeMex.Revit.ReinforcementTools.View.Column
                 RebarBarCollector.GetRebarStirrupTieHookTypes(doc);
                 RebarBarCollector.GetRebarPartitions(doc);
                 RebarBarCollector.GetRebarCouplers(doc);
+                ElementTypesCollector.GetCorbelTypes(doc);
 
                 _shower.Form.DocHolder = new DocumentContainer(uiApp);
                 _shower.Form.Width = 1200;

@@ -58,7 +58,11 @@ namespace SybeMex.Repository.Repositories.Implementations
             _configurations = OnAllConfigurationsWasReadFromRepository(read).ToList();
         }
 
-        public void ReLoad()
+        /// <summary>
+        /// Reads the folder again; a repository that makes its defaults when none exists makes them
+        /// here too.
+        /// </summary>
+        public virtual void ReLoad()
         {
             Init();
         }
@@ -83,19 +87,21 @@ namespace SybeMex.Repository.Repositories.Implementations
         }
 
         /// <summary>
-        /// The configuration saved as "&lt;name&gt;.xml"; null when there is none.
+        /// The configuration saved as "&lt;name&gt;.xml", filled in as when the folder is read; null
+        /// when there is none.
         /// </summary>
         public T GetConfigurationFromDisk(string name)
         {
-            return Read(Path.Combine(GetPath(), name + ".xml")) as T;
+            string file = Path.Combine(GetPath(), name + ".xml");
+            return Read(file) is T item ? OnAllConfigurationsWasReadFromRepository(new[] { new DeserializedObjectFromFile<T>(item, file) }).FirstOrDefault()?.Item : null;
         }
 
         /// <summary>
-        /// Adds a configuration, or replaces the one with its GUID.
+        /// Adds a configuration, or replaces the one with its GUID or its name (and so its file).
         /// </summary>
         public virtual bool InsertToConfigurationsPartOrSheathing(T newConfig)
         {
-            _configurations.RemoveAll(x => x.Item.GUID == newConfig.GUID);
+            _configurations.RemoveAll(x => x.Item.GUID == newConfig.GUID || x.Item.ConfigurationName == newConfig.ConfigurationName);
             _configurations.Add(new DeserializedObjectFromFile<T>(newConfig, Path.Combine(GetPath(), newConfig.ConfigurationName + ".xml")));
             return true;
         }

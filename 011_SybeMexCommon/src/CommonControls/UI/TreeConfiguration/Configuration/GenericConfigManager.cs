@@ -108,8 +108,9 @@ namespace SybeMex.CommonControls.UI.TreeConfiguration.Configuration
         }
 
         /// <summary>
-        /// Writes a copy of the configuration shown under a name the user enters, with a GUID of
-        /// its own, and shows the copy.
+        /// Writes a copy of the configuration shown under a name the user enters, and shows the
+        /// copy. The copy has a GUID of its own, or, over a configuration of that name, that one's
+        /// GUID, so that the links to it hold.
         /// </summary>
         public virtual void btSaveAsA_Click(object sender, RoutedEventArgs e)
         {
@@ -125,7 +126,7 @@ namespace SybeMex.CommonControls.UI.TreeConfiguration.Configuration
             if (copy != null)
             {
                 copy.ConfigurationName = name;
-                copy.GUID = Guid.NewGuid().ToString();
+                copy.GUID = _repository.Configurations.FirstOrDefault(x => x.Item.ConfigurationName == name)?.Item.GUID ?? Guid.NewGuid().ToString();
                 copy.Persist();
                 _repository.InsertToConfigurationsPartOrSheathing(copy);
                 _defaultConfigName = name;
