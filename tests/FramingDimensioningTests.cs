@@ -41,7 +41,7 @@ namespace SybeMex.Tests
             Document doc = uiApp.ActiveUIDocument.Document;
             var dimensionType = doc.Named<DimensionType>("Linear 3.5");
             var rule = new ElementMeasureRule { Measure = true };
-            rule.DimensionType.Id = dimensionType.Id.ToString();
+            rule.DimensionType.Id = dimensionType.UniqueId;
             var measurer = new SingleElementMeasurerGeneric(new DocumentContainer(uiApp), rule, new DimensionTypesRepository(doc));
 
             List<Dimension> dimensions = null;

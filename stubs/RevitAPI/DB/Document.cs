@@ -40,12 +40,8 @@ namespace Autodesk.Revit.DB
         public Element GetElement(ElementId id) =>
             id is object && _elements.TryGetValue(id.IntegerValue, out var e) ? e : null;
 
-        public Element GetElement(string uniqueId)
-        {
-            if (string.IsNullOrEmpty(uniqueId) || uniqueId == "-1") return null;
-            if (_byUniqueId.TryGetValue(uniqueId, out var e)) return e;
-            return int.TryParse(uniqueId, out int id) ? GetElement(new ElementId(id)) : null;
-        }
+        public Element GetElement(string uniqueId) =>
+            uniqueId != null && _byUniqueId.TryGetValue(uniqueId, out var e) ? e : null;
 
         public Element GetElement(Reference reference) => reference == null ? null : GetElement(reference.ElementId);
 

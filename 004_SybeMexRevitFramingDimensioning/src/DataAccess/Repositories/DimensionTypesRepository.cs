@@ -15,7 +15,7 @@ namespace SybeMex.Revit.FramingDimensioning.DataAccess.Repositories
         }
 
         /// <summary>
-        /// The id is the element id or the unique id; null when no dimension type has it.
+        /// The id is the unique id; null when no dimension type has it.
         /// </summary>
         public DimensionType GetDimensionType(string id)
         {
