@@ -204,12 +204,16 @@ namespace SybeMex.Tests
             Assert.False(studs.AllowElement(null));
             Assert.False(studs.AllowReference(new Reference(instances[0]), XYZ.Zero));
 
+            // The wall is a box: each corner is the origin of more than one face.
             Element wall = _doc.Named<Wall>("Wall A");
             var faces = wall.get_Geometry(new Options { ComputeReferences = true }).OfType<Solid>().Single().Faces.Cast<PlanarFace>().ToList();
-            var faceFilter = new LocationLineBasedElementFaceByDirection(_doc, XYZ.BasisY);
-            Assert.Equal(faces.Select(x => Math.Abs(x.FaceNormal.Y) > 0.99), faces.Select(x => faceFilter.AllowReference(x.Reference, XYZ.Zero)));
-            Assert.Equal(2, faces.Count(x => faceFilter.AllowReference(x.Reference, XYZ.Zero)));
-            Assert.False(faceFilter.AllowReference(new Reference(wall), XYZ.Zero));
+            foreach (XYZ direction in new[] { XYZ.BasisX, XYZ.BasisY, XYZ.BasisZ })
+            {
+                var faceFilter = new LocationLineBasedElementFaceByDirection(_doc, direction);
+                Assert.Equal(faces.Select(x => Math.Abs(x.FaceNormal.DotProduct(direction)) > 0.99), faces.Select(x => faceFilter.AllowReference(x.Reference, XYZ.Zero)));
+                Assert.Equal(2, faces.Count(x => faceFilter.AllowReference(x.Reference, XYZ.Zero)));
+            }
+            Assert.False(new LocationLineBasedElementFaceByDirection(_doc, XYZ.BasisY).AllowReference(new Reference(wall), XYZ.Zero));
         }
 
         [Fact]

@@ -77,8 +77,12 @@ namespace Autodesk.Revit.DB
         /// <summary>The point that a dimension measures from: an end point or a point of the face.</summary>
         internal XYZ Point { get; set; }
         internal GeometryObject Geometry { get; set; }
+        /// <summary>For a face, its place among the faces of its element's geometry; else -1.</summary>
+        internal int FaceIndex { get; set; } = -1;
 
-        public string ConvertToStableRepresentation(Document document) => $"{document.GetElement(ElementId)?.UniqueId}:{Point}";
+        /// <summary>The element's unique id, and for a face its index and "SURFACE".</summary>
+        public string ConvertToStableRepresentation(Document document) =>
+            document.GetElement(ElementId)?.UniqueId + (FaceIndex < 0 ? "" : $":{FaceIndex}:SURFACE");
     }
 
     public class ReferenceArray : List<Reference>

@@ -33,8 +33,9 @@ namespace Autodesk.Revit.DB
             if (from > 0) body = BooleanOperationsUtils.CutWithHalfSpace(body, Plane.CreateByNormalAndOrigin(o.Negate(), exterior - o * from));
             if (to < wall.Width && body != null) body = BooleanOperationsUtils.CutWithHalfSpace(body, Plane.CreateByNormalAndOrigin(o, exterior - o * to));
             if (body == null) yield break;
+            int index = 0;
             foreach (PlanarFace face in body.PlanarFaces)
-                face.Reference = new Reference(Id) { Point = face.Origin, Geometry = face };
+                face.Reference = new Reference(Id) { Point = face.Origin, Geometry = face, FaceIndex = index++ };
             yield return body;
         }
 

@@ -53,8 +53,9 @@ namespace Autodesk.Revit.DB
                     along * (a1 - a0), across * (thickness + 2 * beyond), up * (z1 - z0));
                 body = Polyhedron.Boolean(body, cutter, BooleanOperationsType.Difference);
             }
+            int index = 0;
             foreach (PlanarFace face in body.PlanarFaces)
-                face.Reference = new Reference(Id) { Point = face.Origin, Geometry = face };
+                face.Reference = new Reference(Id) { Point = face.Origin, Geometry = face, FaceIndex = index++ };
             yield return body;
         }
 
