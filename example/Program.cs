@@ -276,6 +276,12 @@ Steps, run in order:
                                   $"{rebar.NumberOfBarPositions} bar(s){spacing}, {rebar.LayoutRule}{(kinds.TryGetValue(rebar.Id.IntegerValue, out var kind) ? ", " + kind : "")}{Hidden(rebar)}");
                 foreach (Curve curve in rebar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0))
                     Console.WriteLine($"        {Mm(curve.GetEndPoint(0))} -> {Mm(curve.GetEndPoint(1))}");
+                RebarConstraintsManager constraints = rebar.GetRebarConstraintsManager();
+                Console.WriteLine("        preferred: " + string.Join("; ", constraints.GetAllHandles().Select(h =>
+                    $"{(h.GetHandleType() == RebarHandleType.Edge ? $"edge {h.GetEdgeNumber()}" : "plane")} -> " +
+                    (constraints.GetPreferredConstraintOnHandle(h) is RebarConstraint c
+                        ? $"face {Dir(((PlanarFace)host.GetGeometryObjectFromReference(c.GetTargetHostFaceReference())).FaceNormal)} at {Mm(c.GetDistanceToTargetHostFace())} mm"
+                        : "none"))));
             }
 
             foreach (FabricArea area in hostData.GetFabricAreasInHost())

@@ -186,20 +186,52 @@ namespace SybeMex.Tests
         }
 
         [Fact]
-        public void Rebar_watcher_is_registered_at_start_up_and_unregistered_at_shut_down()
+        public void Rebar_watcher_registered_at_start_up_holds_each_new_bar_to_its_nearest_host_faces_until_shut_down()
         {
             var application = new ReinforcementApplication();
             var controlled = new UIControlledApplication(new ControlledApplication(_uiApp.Application), new AddInId(Guid.NewGuid()));
             var updaterId = new UpdaterId(controlled.ActiveAddInId, new Guid("FBF7AAD1-8506-4855-AA5D-25AE4D067290"));
+            // A vertical bar that a user adds, 300 mm from the wall's start and 60 mm inside its exterior face.
+            Rebar AddBar()
+            {
+                Rebar bar = null;
+                _doc.InTransaction(() => bar = Rebar.CreateFromCurves(_doc, RebarStyle.Standard, _doc.Named<RebarBarType>("16M"), null, null,
+                    _doc.Named<Wall>("Wall A"), XYZ.BasisY, new List<Curve> { Line.CreateBound(new XYZ(Ft(300), Ft(-50), Ft(300)), new XYZ(Ft(300), Ft(-50), Ft(1500))) },
+                    RebarHookOrientation.Left, RebarHookOrientation.Left, true, true));
+                return bar;
+            }
 
             application.OnStartup(controlled);
             Assert.True(UpdaterRegistry.IsUpdaterRegistered(updaterId));
             LinkMainBars();
             Assert.Equal(Result.Succeeded, Run<CreateWallReinforcementCommand>("Wall A"));
+            Rebar added = AddBar();
             application.OnShutdown(controlled);
+            Rebar afterShutDown = AddBar();
 
             Assert.False(UpdaterRegistry.IsUpdaterRegistered(updaterId));
-            Assert.NotEmpty(Bars("Wall A"));
+            string Preferred(Rebar bar)
+            {
+                var constraints = bar.GetRebarConstraintsManager();
+                return string.Join("; ", constraints.GetAllHandles().Select(h => constraints.GetPreferredConstraintOnHandle(h) is RebarConstraint c
+                    ? $"{Face(c.GetTargetHostFaceReference())} {Math.Round(c.GetDistanceToTargetHostFace() * 304.8)}" : "none"));
+            }
+            string Face(Reference face)
+            {
+                XYZ n = ((PlanarFace)_doc.Named<Wall>("Wall A").GetGeometryObjectFromReference(face)).FaceNormal;
+                return $"({(int)Math.Round(n.X)}, {(int)Math.Round(n.Y)}, {(int)Math.Round(n.Z)})";
+            }
+            Assert.Equal("(0, -1, 0) 60; (-1, 0, 0) 300", Preferred(added));
+            Assert.Equal("none; none", Preferred(afterShutDown));
+            // The exterior vertical bar 150 mm from the wall's start: its plane to the start face, its edge 48 mm inside the exterior face.
+            Assert.Equal("(-1, 0, 0) 150; (0, -1, 0) 48", Preferred(Bars("Wall A").First(b => Mm(b).X0 == 150 && Mm(b).Y == -62)));
+            foreach (Rebar bar in Bars("Wall A").Where(b => b.Id != afterShutDown.Id))
+            {
+                var constraints = bar.GetRebarConstraintsManager();
+                foreach (var handle in constraints.GetAllHandles())
+                    Assert.Equal(constraints.GetConstraintCandidatesForHandle(handle).Min(c => c.GetDistanceToTargetHostFace()),
+                        constraints.GetPreferredConstraintOnHandle(handle).GetDistanceToTargetHostFace());
+            }
         }
     }
 }

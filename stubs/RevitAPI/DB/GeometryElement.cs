@@ -65,6 +65,9 @@ namespace Autodesk.Revit.DB
             return new GeometryElement(BuildGeometry(options));
         }
 
+        /// <summary>The face that a reference to a face of this element names; null for other references.</summary>
+        public GeometryObject GetGeometryObjectFromReference(Reference reference) => reference?.ElementId == Id ? reference.Geometry : null;
+
         /// <summary>The element's geometry objects, in model coordinates; none unless the element's class gives some.</summary>
         internal virtual IEnumerable<GeometryObject> BuildGeometry(Options options) => Enumerable.Empty<GeometryObject>();
     }

@@ -159,9 +159,34 @@ namespace Autodesk.Revit.DB.Structure
             _layout = layout;
         }
 
-        /// <summary>The stand-in's bars keep the place their curves give them: no handle is constrained.</summary>
-        public bool ConstraintsCanBeEdited() => false;
-        public RebarConstraintsManager GetRebarConstraintsManager() => new RebarConstraintsManager();
+        /// <summary>The bars are shape driven, so their handles' preferred constraints can be chosen.</summary>
+        public bool ConstraintsCanBeEdited() => true;
+        public RebarConstraintsManager GetRebarConstraintsManager() => new RebarConstraintsManager(this);
+
+        /// <summary>The preferred constraint of each handle, by its type and edge number.</summary>
+        private Dictionary<(RebarHandleType, int), RebarConstraint> _preferred = new Dictionary<(RebarHandleType, int), RebarConstraint>();
+
+        internal RebarConstraint GetPreferred(RebarConstrainedHandle handle) => _preferred.TryGetValue(handle.Key, out var c) ? c : null;
+
+        internal void SetPreferred(RebarConstrainedHandle handle, RebarConstraint constraint)
+        {
+            var old = _preferred;
+            Document.Modify(() => _preferred = old);
+            _preferred = new Dictionary<(RebarHandleType, int), RebarConstraint>(old) { [handle.Key] = constraint };
+        }
+
+        /// <summary>
+        /// The plane handle, through the first bar position, and an edge handle on each line at an
+        /// end of the bar, which moves square to its line within the plane: each with a point on it
+        /// and the direction it moves along.
+        /// </summary>
+        internal IEnumerable<(RebarConstrainedHandle Handle, XYZ Point, XYZ Direction)> Handles()
+        {
+            yield return (new RebarConstrainedHandle(this, RebarHandleType.RebarPlane, -1), _curves[0].GetEndPoint(0), _normal);
+            foreach (int edge in new[] { 0, _curves.Count - 1 }.Distinct())
+                if (_curves[edge] is Line line)
+                    yield return (new RebarConstrainedHandle(this, RebarHandleType.Edge, edge), line.GetEndPoint(0), _normal.CrossProduct(line.Direction).Normalize());
+        }
 
         public void SetSolidInView(View3D view, bool solid) => _solidIn = InViews(_solidIn, view, solid, old => _solidIn = old);
         public bool IsSolidInView(View3D view) => _solidIn.Contains(view?.Id ?? throw new Exceptions.ArgumentNullException("view"));
@@ -240,7 +265,7 @@ namespace Autodesk.Revit.DB.Structure
         public IList<FabricArea> GetFabricAreasInHost() => _host.Document.AllElements.OfType<FabricArea>().Where(f => f.HostId == _host.Id).ToList();
     }
 
-    #region Constraints: the stand-in's bars have no constrained handles
+    #region Constraints: a bar's handles held at their distance from host faces
 
     public enum RebarHandleType { RebarPlane, Edge, Custom }
 
@@ -248,26 +273,59 @@ namespace Autodesk.Revit.DB.Structure
 
     public class RebarConstrainedHandle
     {
-        private readonly RebarHandleType _type;
-        internal RebarConstrainedHandle(RebarHandleType type) { _type = type; }
-        public RebarHandleType GetHandleType() => _type;
+        internal RebarConstrainedHandle(Rebar bar, RebarHandleType type, int edge) { Bar = bar; Key = (type, edge); }
+        internal Rebar Bar { get; }
+        internal (RebarHandleType Type, int Edge) Key { get; }
+        public RebarHandleType GetHandleType() => Key.Type;
+        /// <summary>The index of the bar's curve that an edge handle drives; -1 for other handles.</summary>
+        public int GetEdgeNumber() => Key.Edge;
     }
 
     public class RebarConstraint
     {
-        private readonly RebarConstraintType _type;
         private readonly double _distance;
-        internal RebarConstraint(RebarConstraintType type, double distance) { _type = type; _distance = distance; }
-        public RebarConstraintType GetConstraintType() => _type;
+        private readonly Reference _face;
+        internal RebarConstraint(RebarConstrainedHandle handle, Reference face, double distance) { Handle = handle; _face = face; _distance = distance; }
+        internal RebarConstrainedHandle Handle { get; }
+        public RebarConstraintType GetConstraintType() => RebarConstraintType.ToHostFaceOrCover;
+        /// <summary>From the handle to the face, positive when the handle lies inside the face (on the host's side).</summary>
         public double GetDistanceToTargetHostFace() => _distance;
+        public Reference GetTargetHostFaceReference() => _face;
     }
 
     public class RebarConstraintsManager
     {
-        internal RebarConstraintsManager() { }
-        public IList<RebarConstrainedHandle> GetAllHandles() => new List<RebarConstrainedHandle>();
-        public IList<RebarConstraint> GetConstraintCandidatesForHandle(RebarConstrainedHandle handle) => throw NotThisBars();
-        public void SetPreferredConstraintForHandle(RebarConstrainedHandle handle, RebarConstraint constraint) => throw NotThisBars();
+        private readonly Rebar _rebar;
+        private List<PlanarFace> _hostFaces;
+        internal RebarConstraintsManager(Rebar rebar) { _rebar = rebar; }
+
+        public IList<RebarConstrainedHandle> GetAllHandles() => _rebar.Handles().Select(h => h.Handle).ToList();
+
+        /// <summary>
+        /// A constraint at the handle's present distance to each face of the host that is parallel
+        /// to the handle (square to the direction it moves along) and has the handle on its inner side.
+        /// </summary>
+        public IList<RebarConstraint> GetConstraintCandidatesForHandle(RebarConstrainedHandle handle)
+        {
+            if (handle?.Bar != _rebar) throw NotThisBars();
+            var (_, point, direction) = _rebar.Handles().First(h => h.Handle.Key == handle.Key);
+            _hostFaces = _hostFaces ?? _rebar.Document.GetElement(_rebar.GetHostId()).get_Geometry(new Options { ComputeReferences = true })
+                .OfType<Solid>().SelectMany(s => s.PlanarFaces).Where(f => f.Reference != null).ToList();
+            return _hostFaces.Where(f => Math.Abs(f.FaceNormal.DotProduct(direction)) > 1 - 1e-9)
+                .Select(f => new RebarConstraint(handle, f.Reference, (f.Origin - point).DotProduct(f.FaceNormal)))
+                .Where(c => c.GetDistanceToTargetHostFace() > -Rebar.Tolerance).ToList();
+        }
+
+        /// <summary>Null when none has been set.</summary>
+        public RebarConstraint GetPreferredConstraintOnHandle(RebarConstrainedHandle handle) => handle?.Bar == _rebar ? _rebar.GetPreferred(handle) : throw NotThisBars();
+
+        /// <summary>The constraint must be one of the handle's candidates.</summary>
+        public void SetPreferredConstraintForHandle(RebarConstrainedHandle handle, RebarConstraint constraint)
+        {
+            if (handle?.Bar != _rebar || constraint?.Handle.Bar != _rebar || constraint.Handle.Key != handle.Key) throw NotThisBars();
+            _rebar.SetPreferred(handle, constraint);
+        }
+
         private static Exception NotThisBars() => new Exceptions.ArgumentException("The handle is not a handle of this bar.");
     }
 
