@@ -4,7 +4,7 @@
 //   <Level Name Elevation/>   <Material Name/>   <View Name Type Level Active/>   <DimensionType Name/>
 //   <WallType Name Kind> <Layer Function Width Material Core/>... </WallType>   (Kind: Basic or Curtain)
 //   <Wall Name Type Level Start End Height BaseOffset Flipped Mark ExteriorCover InteriorCover OtherCover/>
-//     (the exterior is on the right of the line from Start to End, on the left when Flipped;
+//     (the exterior is on the left of the line from Start to End, on the right when Flipped;
 //      where two walls' ends meet at an angle, the later one runs through the corner and the
 //      earlier one stops at its face)
 //   <FamilySymbol Family Name Category Section StructuralMaterial/>   <FamilyInstance Type="Family:Name" Point Host Level/>

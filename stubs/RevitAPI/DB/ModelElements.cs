@@ -82,16 +82,15 @@ namespace Autodesk.Revit.DB
         public bool Flipped { get; internal set; }
 
         /// <summary>
-        /// The exterior side of the wall: right of its location line, seen from above, unless
-        /// flipped. Looking at the exterior face, the wall then starts on the left, which is how the
-        /// add-in's tools name the ends of a wall's outline.
+        /// The exterior side of the wall: left of its location line, seen from above, unless
+        /// flipped, as in the host (a wall drawn from left to right has its exterior at the top).
         /// </summary>
         public XYZ Orientation
         {
             get
             {
                 XYZ d = ((Location as LocationCurve).Curve as Line).Direction;
-                XYZ o = new XYZ(d.Y, -d.X, 0).Normalize();
+                XYZ o = new XYZ(-d.Y, d.X, 0).Normalize();
                 return Flipped ? o.Negate() : o;
             }
         }
