@@ -13,7 +13,7 @@ namespace SybeMex.Tests
 {
     /// <summary>
     /// Select, hide and isolate, through the window's view model and the external event it
-    /// raises, on the example's Wall A with every kind of bar (82 of them stirrups).
+    /// raises, on the example's Wall A with every kind of bar (86 of them stirrups).
     /// </summary>
     public class SelectHideIsolateTests : IClassFixture<WallBarKindsTests.AllBars>
     {
@@ -69,7 +69,7 @@ namespace SybeMex.Tests
             Wall wallA = _doc.Named<Wall>("Wall A");
 
             Act(RebarAction.Select, SelectRebars.AllInView, RebarSelectBy.Stirrups, new Element[0]);
-            Assert.Equal(82, Selection.Count());
+            Assert.Equal(86, Selection.Count());
             Assert.Equal(Ids(Stirrups), Selection);
 
             Act(RebarAction.Hide, SelectRebars.BySelectedHosts, RebarSelectBy.VerticalBars, new[] { wallA }, temporary: true);
@@ -77,7 +77,7 @@ namespace SybeMex.Tests
             var vertical = _bars.Where(x => x.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0)
                 .OrderByDescending(c => c.Length).Select(c => (c.GetEndPoint(1) - c.GetEndPoint(0)).Normalize()).First() is XYZ d && System.Math.Abs(d.Z) > 0.8);
             Assert.Equal(Ids(vertical), Hidden);
-            Assert.InRange(Hidden.Count(), 76, _bars.Count - 82);
+            Assert.InRange(Hidden.Count(), 76, _bars.Count - 86);
             _view.DisableTemporaryViewMode(TemporaryViewMode.TemporaryHideIsolate);
             Assert.Empty(Hidden);
 

@@ -37,10 +37,10 @@ namespace SybeMex.Tests
             public void Dispose() => _appData.Dispose();
         }
 
-        /// <summary>Opens the example model with both example configurations in place, Wall A's type linked to one of them.</summary>
-        private static UIApplication Open(string configuration)
+        /// <summary>Opens the example model, or the given one, with both example configurations in place, Wall A's type linked to one of them.</summary>
+        private static UIApplication Open(string configuration, string model = "example.xml")
         {
-            var uiApp = TestModel.Open("example.xml");
+            var uiApp = TestModel.Open(model);
             foreach (string file in new[] { "All bars.xml", "Main bars both faces.xml" })
                 File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", file), Path.Combine(WallReinforcementRepository.GetPathToConfigs(), file), true);
             Link(uiApp.ActiveUIDocument.Document, configuration);
@@ -85,13 +85,13 @@ namespace SybeMex.Tests
         [InlineData(OwnerProperty.DoorDiagonal, 4, 2906.8, -44, 1919, 3331, 2343.2)]
         [InlineData(OwnerProperty.WindowDiagonal, 4, 956.8, -44, 2219, 1381, 2643.2)]
         [InlineData(OwnerProperty.PerimeterDiagonal, 4, 106.8, -44, 2356.8, 531, 2781)]
-        [InlineData(OwnerProperty.TopOpeningUStirrup, 3, 4756, -66, 2136, 4756, 2532)]
-        [InlineData(OwnerProperty.BottomOpeningUStirrup, 3, 4756, -66, 1068, 4756, 1464)]
-        [InlineData(OwnerProperty.LeftOpeningUStirrup, 3, 5286, -66, 1550, 5682, 1550)]
-        [InlineData(OwnerProperty.RightOpeningUStirrup, 3, 4318, -66, 1550, 4714, 1550)]
-        [InlineData(OwnerProperty.VerticalPerimeterUStirrup, 30, 42, -66, 36, 42, 432)]
+        [InlineData(OwnerProperty.TopOpeningUStirrup, 3, 4800, -66, 2136, 4800, 2532)]
+        [InlineData(OwnerProperty.BottomOpeningUStirrup, 3, 4800, -66, 1068, 4800, 1464)]
+        [InlineData(OwnerProperty.LeftOpeningUStirrup, 3, 4318, -66, 1550, 4714, 1550)]
+        [InlineData(OwnerProperty.RightOpeningUStirrup, 3, 5286, -66, 1550, 5682, 1550)]
+        [InlineData(OwnerProperty.VerticalPerimeterUStirrup, 29, 50, -66, 36, 50, 432)]
         [InlineData(OwnerProperty.HorizontalPerimeterUStirrup, 18, 36, -66, 50, 432, 50)]
-        [InlineData(OwnerProperty.LInner, 21, 5896, 59, 0, 6090, 0)]
+        [InlineData(OwnerProperty.LInner, 21, 5690, 59, 0, 5884, 0)]
         public void Each_kind_of_bar_is_made_where_the_configuration_says(OwnerProperty kind, int count, double x0, double y, double z0, double x1, double z1)
         {
             var bars = Kinds(_allBars.Doc)[kind].Cast<Rebar>().Select(WallReinforcementTests.Mm).OrderBy(b => b.X0).ThenBy(b => b.Z0).ThenBy(b => b.Y).ToList();
@@ -100,13 +100,44 @@ namespace SybeMex.Tests
             Assert.Equal((x0, y, z0, x1, z1), bars[0]);
         }
 
+        /// <summary>
+        /// The additional U bars go on the edges with concrete below them within 2000 mm of the
+        /// top, two on each, laid back from 50 mm off the edge's right end every 150 mm: the top
+        /// left of the notch (0..350), the notch's bottom (350..850, at 2600) and the top right of
+        /// it (850..5890); their webs 44 mm under the edge.
+        /// </summary>
         [Fact]
-        public void Additional_bars_and_a_fabric_area_are_made_too()
+        public void Additional_bars_lie_on_their_own_edges_from_their_offset_and_a_fabric_area_is_made_too()
         {
             var kinds = Kinds(_allBars.Doc);
+            var bars = kinds[OwnerProperty.AdditionalBar].Cast<Rebar>().Select(WallReinforcementTests.Mm).OrderBy(b => b.X0).ToList();
 
-            Assert.IsType<Rebar>(Assert.Single(kinds[OwnerProperty.AdditionalBar]));
+            Assert.Equal(new[] { 150.0, 300, 650, 800, 5690, 5840 }, bars.Select(b => b.X0));
+            Assert.Equal(new[] { 2956.0, 2956, 2556, 2556, 2956, 2956 }, bars.Select(b => b.Z1));
             Assert.IsType<FabricArea>(Assert.Single(kinds[OwnerProperty.StructuralFabricArea]));
+        }
+
+        /// <summary>
+        /// Wall A drawn from 6000 to 0 and not flipped keeps its exterior side and gets the same
+        /// bars; its L-corner bars lap into it, short of Wall B's face at 5890.
+        /// </summary>
+        [Fact]
+        public void A_wall_drawn_the_other_way_gets_the_same_bars_and_its_corner_bars_lap_into_it()
+        {
+            using (new TempAppData())
+            {
+                string model = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+                File.WriteAllText(model, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Models", "example.xml"))
+                    .Replace("Start=\"0 0\" End=\"6000 0\" Flipped=\"true\"", "Start=\"6000 0\" End=\"0 0\""));
+                var uiApp = Open("All bars", model);
+                File.Delete(model);
+                Document doc = uiApp.ActiveUIDocument.Document;
+
+                uiApp.Run<CreateWallReinforcementCommand>("Wall A");
+
+                Assert.Equal(Layout(_allBars.Doc), Layout(doc));
+                Assert.All(Kinds(doc)[OwnerProperty.LInner].Cast<Rebar>().Select(WallReinforcementTests.Mm), b => Assert.Equal(5884, b.X1));
+            }
         }
 
         [Fact]

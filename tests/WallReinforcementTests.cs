@@ -72,14 +72,14 @@ namespace SybeMex.Tests
             var exteriorVertical = bars.Where(b => b.Y == -62).ToList();
             var interiorHorizontal = bars.Where(b => b.Y == 54).ToList();
             Assert.Equal(new[] { -74.0, -62.0, 42.0, 54.0 }, bars.Select(b => b.Y).Distinct().OrderBy(y => y));
-            // From 150 mm off the start of the exterior face (the corner) every 200 mm, the last 150 mm off its end.
-            Assert.Equal(new[] { 150.0 }.Concat(Enumerable.Range(0, 28).Select(i => 340.0 + 200 * i)),
+            // From 150 mm off the left end of the exterior face, seen from outside, every 200 mm, the last 150 mm off its right end (the corner).
+            Assert.Equal(Enumerable.Range(0, 28).Select(i => 150.0 + 200 * i).Concat(new[] { 5740.0 }),
                 exteriorVertical.Select(b => b.X0).Distinct().OrderBy(x => x));
-            // 29 verticals; the 6 under and over the window in two pieces, the 4 over the door in one.
+            // 29 verticals; the 6 under and over the window in two pieces, the 5 over the door (the first on its edge) in one.
             Assert.Equal(35, exteriorVertical.Count);
-            Assert.Contains((1340.0, -62.0, 15.0, 1340.0, 885.0), exteriorVertical);
-            Assert.Contains((1340.0, -62.0, 2415.0, 1340.0, 2985.0), exteriorVertical);
-            Assert.Contains((3940.0, -62.0, 2115.0, 3940.0, 2985.0), exteriorVertical);
+            Assert.Contains((1350.0, -62.0, 15.0, 1350.0, 885.0), exteriorVertical);
+            Assert.Contains((1350.0, -62.0, 2415.0, 1350.0, 2985.0), exteriorVertical);
+            Assert.Contains((3750.0, -62.0, 2115.0, 3750.0, 2985.0), exteriorVertical);
             // 15 heights; 6 cut by both openings, 4 by the door, 2 by the window.
             Assert.Equal(33, interiorHorizontal.Count);
             Assert.Contains((2415.0, 54.0, 950.0, 3735.0, 950.0), interiorHorizontal);

@@ -5,9 +5,10 @@ namespace SybeMex.GeometryAnalyzer.ValueObjects
 {
     /// <summary>
     /// The frame of a wall: the normal of its exterior face, the level direction along its face
-    /// and the upward direction. LeftToRight is Normal x BottomToTop, so the frame keeps one
-    /// handedness whichever way the wall is flipped; for a wall whose exterior lies left of its
-    /// location line it runs along the location line.
+    /// and the upward direction. LeftToRight is BottomToTop x Normal, left to right for one who
+    /// looks at the exterior face, so the frame keeps one handedness whichever way the wall is
+    /// flipped; for a wall whose exterior lies left of its location line it runs against the
+    /// location line.
     /// </summary>
     public class FrameVectorBase
     {
@@ -24,7 +25,7 @@ namespace SybeMex.GeometryAnalyzer.ValueObjects
 
             Normal = wall.Orientation.Normalize();
             BottomToTop = XYZ.BasisZ;
-            LeftToRight = Normal.CrossProduct(BottomToTop).Normalize();
+            LeftToRight = BottomToTop.CrossProduct(Normal).Normalize();
         }
 
         /// <summary>

@@ -11,7 +11,8 @@ namespace SybeMex.Revit.InsertExtensions.Intersections
 {
     /// <summary>
     /// Finds the walls joined at the ends of a host wall, from the walls' location lines and widths.
-    /// Both directions of search, All and Again, look at every end.
+    /// Both directions of search, All and Again, look at every end. An end is counted as one who
+    /// looks at the host's exterior face sees it: 0 on the left, 1 on the right.
     /// </summary>
     public class WallEndConnectionFinder
     {
@@ -44,7 +45,7 @@ namespace SybeMex.Revit.InsertExtensions.Intersections
                     yield return new ConnectionData
                     {
                         ConnectToElementId = wall.Id.IntegerValue,
-                        ConnectedEndIndex = end,
+                        ConnectedEndIndex = FaceEnd(end),
                         ConnectionDirection = away.DotProduct(_host.Exterior) > 0 ? Location.Left : Location.Right
                     };
                 }
@@ -69,7 +70,7 @@ namespace SybeMex.Revit.InsertExtensions.Intersections
                         Butts(line.GetEndPoint(i), hostLine, _host.Width, wall.Width) && NearerEnd(hostLine, line.GetEndPoint(i)) == end);
                     if (hostEndOnWall || wallEndOnHost)
                     {
-                        yield return new EndConnectionData { ConnectToElementId = wall.Id.IntegerValue, ConnectedEndIndex = end };
+                        yield return new EndConnectionData { ConnectToElementId = wall.Id.IntegerValue, ConnectedEndIndex = FaceEnd(end) };
                     }
                 }
             }
@@ -87,6 +88,13 @@ namespace SybeMex.Revit.InsertExtensions.Intersections
             return across <= wallWidth / 2 + Tolerance
                    && (Math.Abs(along) <= reach || Math.Abs(along - wallLine.Length) <= reach);
         }
+
+        /// <summary>
+        /// The index, seen from the exterior, of the location line's end: the other one where the
+        /// line runs from right to left.
+        /// </summary>
+        private int FaceEnd(int end) =>
+            _host.LocationLine.Direction.DotProduct(XYZ.BasisZ.CrossProduct(_host.Exterior)) > 0 ? end : 1 - end;
 
         private static int NearerEnd(Line line, XYZ point) =>
             point.DistanceTo(line.GetEndPoint(0)) <= point.DistanceTo(line.GetEndPoint(1)) ? 0 : 1;

@@ -2089,11 +2089,12 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors
                 double tlAngl = rebarCurve.CurVector.AngleOnPlaneTo(HorizontalDirection, WallNormal);
                 double trAngl = rebarCurve.CurVector.AngleOnPlaneTo(VerticalDirection, WallNormal);
 
-                // Axis-aligned curves are classified by direction alone. A curve along
-                // HorizontalDirection is Top, a curve against it is Bottom, and vertical curves
-                // are Right or Left. This follows the winding that the caller passes in.
+                // Axis-aligned curves are classified by direction alone. In a counterclockwise
+                // loop a curve along HorizontalDirection is Bottom, a curve against it is Top, and
+                // vertical curves are Right or Left. This follows the winding that the caller
+                // passes in.
                 if (rebarCurve.CurVector.IsHorizontal())
-                    rebarCurve.Side = rebarCurve.CurVector.IsVectorsEqual(HorizontalDirection) ? PositionName.Top : PositionName.Bottom;
+                    rebarCurve.Side = rebarCurve.CurVector.IsVectorsEqual(HorizontalDirection) ? PositionName.Bottom : PositionName.Top;
 
                 else if (rebarCurve.CurVector.IsVertical())
                     rebarCurve.Side = rebarCurve.CurVector.IsVectorsEqual(VerticalDirection) ? PositionName.Right : PositionName.Left;
@@ -2102,9 +2103,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors
                 {
                     // Sloped curves fall into the nearest side within 45° wedges: below π/4 or
                     // above 7π/4 counts as aligned with the reference direction. For example, a
-                    // curve at 30° to HorizontalDirection is Top.
+                    // curve at 30° to HorizontalDirection is Bottom.
                     if (tlAngl < Math.PI / 4 || tlAngl > 7 * Math.PI / 4)
-                        rebarCurve.Side = PositionName.Top;
+                        rebarCurve.Side = PositionName.Bottom;
                     else if (trAngl < Math.PI / 4 || trAngl > 7 * Math.PI / 4)
                         rebarCurve.Side = PositionName.Right;
                     else
@@ -2113,9 +2114,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors
                 else
                 {
                     // For curves pointing away from HorizontalDirection, a curve within 45° of its
-                    // opposite (between 3π/4 and 5π/4) is Bottom.
+                    // opposite (between 3π/4 and 5π/4) is Top.
                     if (tlAngl < 5 * Math.PI / 4 && tlAngl > 3 * Math.PI / 4)
-                        rebarCurve.Side = PositionName.Bottom;
+                        rebarCurve.Side = PositionName.Top;
                     else if (trAngl < Math.PI / 4 || trAngl > 7 * Math.PI / 4)
                         rebarCurve.Side = PositionName.Right;
                     else
