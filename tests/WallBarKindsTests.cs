@@ -10,6 +10,9 @@ using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.RebarHost.ViewModelHybrid;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters;
+using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall;
+using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Common;
+using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.UStirrup;
 using Xunit;
 
 namespace SybeMex.Tests
@@ -137,6 +140,66 @@ namespace SybeMex.Tests
 
                 Assert.Equal(Layout(_allBars.Doc), Layout(doc));
                 Assert.All(Kinds(doc)[OwnerProperty.LInner].Cast<Rebar>().Select(WallReinforcementTests.Mm), b => Assert.Equal(5884, b.X1));
+            }
+        }
+
+        /// <summary>
+        /// A window item (top and bottom, 100 mm off both ends, every 400 mm) puts its stirrups at
+        /// the window (1200..2400, sill 900, head 2400) alone: at 1300, 1700, 2100 and 2300, their
+        /// legs from 38 + 6 mm off the sill and the head.
+        /// </summary>
+        [Fact]
+        public void A_window_item_puts_its_stirrups_at_the_window()
+        {
+            var bars = StirrupItem(x => x.WindowSettings, new UStirrupItemInConfig
+            {
+                WallEdge = PositionName.TopAndBottom, Spacing = 400 / 304.8, StartOffset = 100 / 304.8, EndOffset = 100 / 304.8
+            }, OwnerProperty.WindowUStirrup);
+
+            Assert.Equal(new[] { 1300.0, 1700, 2100, 2300 }, bars.Select(b => b.X0).Distinct());
+            Assert.Equal(new[] { (556.0, 856.0), (2444.0, 2744.0) }, bars.Select(b => (b.Z0, b.Z1)).Distinct().OrderBy(z => z));
+        }
+
+        /// <summary>
+        /// An O-shape opening item on the opening's sides (600 high, from 1500), 150 mm off their
+        /// bottom and 50 mm off their top every 400 mm, closes its stirrups: four legs at 1650 and
+        /// 2050 on each side.
+        /// </summary>
+        [Fact]
+        public void An_opening_item_keeps_both_offsets_and_its_o_shape()
+        {
+            var bars = StirrupItem(x => x.OpeningSettings, new UStirrupItemInConfig
+            {
+                WallEdge = PositionName.LeftAndRight, BarShape = BarShape.OShape, Spacing = 400 / 304.8, StartOffset = 150 / 304.8, EndOffset = 50 / 304.8
+            }, OwnerProperty.OpeningUStirrup, 4);
+
+            Assert.Equal(new[] { 1650.0, 1650, 2050, 2050 }, bars.Select(b => b.Z0).OrderBy(z => z));
+        }
+
+        /// <summary>
+        /// Wall A reinforced by a configuration with the one U-stirrup item (12M, 300 mm legs), and
+        /// the first curves of the bars of the given kind, each of them with the given number of
+        /// legs.
+        /// </summary>
+        private static List<(double X0, double Y, double Z0, double X1, double Z1)> StirrupItem(
+            Func<WallUStirrupReinforcementConfiguration, SingleSideSettings<UStirrupItemInConfig>> list, UStirrupItemInConfig item,
+            OwnerProperty kind, int legs = 3)
+        {
+            using (new TempAppData())
+            {
+                var uiApp = Open("All bars");
+                var config = new WallReinforcementConfiguration { ConfigurationName = "Item", GUID = Guid.NewGuid().ToString() };
+                item.RebarBarType = new PersistModel { Id = "-1", Name = "12M" };
+                item.BarLength = 300 / 304.8;
+                list(config.WallUStirrups).SideSettings.Items.Add(item);
+                config.Persist();
+                Link(uiApp.ActiveUIDocument.Document, "Item");
+
+                uiApp.Run<CreateWallReinforcementCommand>("Wall A");
+
+                var bars = Kinds(uiApp.ActiveUIDocument.Document)[kind].Cast<Rebar>().ToList();
+                Assert.All(bars, b => Assert.Equal(legs, b.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0).Count));
+                return bars.Select(WallReinforcementTests.Mm).OrderBy(b => b.X0).ToList();
             }
         }
 

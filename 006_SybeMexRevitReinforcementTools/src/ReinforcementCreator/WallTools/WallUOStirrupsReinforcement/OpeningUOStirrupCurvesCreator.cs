@@ -27,7 +27,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
         private readonly double _edgeCover;
         private readonly double _edgeCover2;
         private readonly double _exteriorCover;
-        private readonly bool _excludeOpeningDoorCurves = true;
+        private readonly bool _excludeOpeningDoorCurves;
         private readonly double _interiorCover;
         private readonly double _maxSearchDist;
         private readonly double _minBarLength;
@@ -44,8 +44,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
 
         public OpeningUOStirrupCurvesCreator(WallDataCollector elementData, OneSideUStirrupSettings config,
             PositionName openingSide, RebarBarType rebarBarType, CommonSettings commonSettings, double minOpeningWidth,
-            double maxOpeningWidth)
+            double maxOpeningWidth, bool excludeOpeningDoorCurves = true)
         {
+            _excludeOpeningDoorCurves = excludeOpeningDoorCurves;
             _openingSide = openingSide;
             _rebarBarType = rebarBarType;
 

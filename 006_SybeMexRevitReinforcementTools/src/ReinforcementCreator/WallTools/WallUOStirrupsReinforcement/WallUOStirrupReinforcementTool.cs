@@ -5,6 +5,7 @@ using Ac.Mui;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
+using SybeMex.ElementUtils;
 using SybeMex.Geometry;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.CommonTools;
@@ -185,7 +186,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
                 foreach (var side in GetOpeningSides(item.WallEdge))
                 {
                     CreateOpeningStirrups(settings, side, createU, createO, item.MinSearchDist, item.MaxSearchDist,
-                        commonSettings, useSet, owner, rebarIds);
+                        commonSettings, useSet, owner, rebarIds, item);
                 }
 
                 AssignPartition(_rebarNrSchema, _partitionName, rebarIds);
@@ -282,17 +283,31 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
 
         /// <summary>
         /// Reads the U and O stirrup curves of one opening side on a temporary part and creates
-        /// the asked kinds with _rebarBarType, one by one or as sets.
+        /// the asked kinds with _rebarBarType, one by one or as sets. A door or window item works
+        /// on its own kind of opening alone, its stirrups run from its start offset to its end
+        /// offset, and an O-shape item closes its U stirrups.
         /// </summary>
         private static void CreateOpeningStirrups(OneSideUStirrupSettings settings, PositionName side,
             bool createU, bool createO, double minOpeningWidth, double maxOpeningWidth,
-            CommonSettings commonSettings, bool useSet, OwnerProperty owner, ISet<ElementId> rebarIds)
+            CommonSettings commonSettings, bool useSet, OwnerProperty owner, ISet<ElementId> rebarIds,
+            UStirrupItemInConfig item = null)
         {
             Tuple<List<List<List<Curve>>>, List<List<List<Curve>>>> curves;
+            var kind = owner == OwnerProperty.DoorUStirrup ? BuiltInCategory.OST_Doors
+                : owner == OwnerProperty.WindowUStirrup ? BuiltInCategory.OST_Windows : BuiltInCategory.INVALID;
 
             using (SubTransaction t = new SubTransaction(_doc))
             {
                 t.Start();
+
+                // The other inserts leave the wall until the roll-back, and the creator keeps the
+                // doors and windows.
+                if (kind != BuiltInCategory.INVALID)
+                {
+                    _doc.Delete(((HostObject)_wall).FindInserts(true, false, true, true)
+                        .Where(x => !_doc.GetElement(x).IsElementOfCategory(kind)).ToList());
+                    _doc.Regenerate();
+                }
 
                 Element part = CurveShapeGenerator.GetPartByElement(_doc, _wall, _layerInfo);
                 WallDataCollector wallData = new WallDataCollector(part, _layerInfo, LayerSideName.External,
@@ -300,14 +315,26 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
                 _wallNormal = wallData.WallNormal;
 
                 OpeningUOStirrupCurvesCreator openingData = new OpeningUOStirrupCurvesCreator(wallData, settings, side,
-                    _rebarBarType, commonSettings, minOpeningWidth, maxOpeningWidth);
+                    _rebarBarType, commonSettings, minOpeningWidth, maxOpeningWidth, kind == BuiltInCategory.INVALID);
 
                 // The grouped curves hold one list per set of equally spaced stirrups, the others
                 // one list per opening.
                 curves = useSet ? openingData.GetOpenUOCurvesGroup() : openingData.GetOpenMultipleUOCurves();
 
+                // The creator keeps the mean of the offsets at both ends (see GetSideSettings); the
+                // stirrups move along the side by half their difference.
+                if (item != null && !item.EqualOffsets)
+                {
+                    var along = side == PositionName.Top || side == PositionName.Bottom ? wallData.HorizontalDirection : wallData.VerticalDirection;
+                    double shift = (item.StartOffset - item.EndOffset) / 2;
+                    curves = Tuple.Create(curves.Item1.GetCurvesOffsetByDirection(shift, along), curves.Item2.GetCurvesOffsetByDirection(shift, along));
+                }
+
                 t.RollBack();
             }
+
+            if (item?.BarShape == BarShape.OShape)
+                curves = Tuple.Create(curves.Item1, Closed(curves.Item1));
 
             if (createU)
             {
@@ -475,9 +502,17 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
         }
 
         /// <summary>
+        /// The U stirrups closed into O stirrups: each gets a fourth leg from the end of its last
+        /// leg back to the start of its first.
+        /// </summary>
+        private static List<List<List<Curve>>> Closed(List<List<List<Curve>>> curves) =>
+            curves.Select(x => x.Select(bar => bar.Count == 0 ? bar
+                : bar.Concat(new[] { Line.CreateBound(bar.Last().GetEndPoint(1), bar[0].GetEndPoint(0)) }).ToList()).ToList()).ToList();
+
+        /// <summary>
         /// An item as opening side settings: its bar length is the stirrup leg, its spacing the
-        /// step, and its start offset the distance from the opening corner, kept at both ends or,
-        /// with equal offsets, evened out.
+        /// step, and the mean of its start and end offsets the distance from the opening corners,
+        /// kept at both ends or, with equal offsets, the start offset evened out.
         /// </summary>
         private static OneSideUStirrupSettings GetSideSettings(UStirrupItemInConfig item)
         {
@@ -491,7 +526,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
 
             settings.UStirrupLength.ASegmentLength = item.BarLength;
             settings.UStirrupLength.Step = item.Spacing;
-            settings.UStirrupLength.DistanceFromEdge = item.StartOffset;
+            settings.UStirrupLength.DistanceFromEdge = item.EqualOffsets ? item.StartOffset : (item.StartOffset + item.EndOffset) / 2;
             settings.UStirrupLength.DistOption = item.EqualOffsets ? DistanceOption.DistanceEqual : DistanceOption.DistanceBoth;
 
             settings.UStirrupCover.EdgeCover = item.EdgeCover;
