@@ -161,6 +161,24 @@ namespace SybeMex.Tests
         }
 
         /// <summary>
+        /// A door item (left and right, 100 mm off both ends, every 400 mm) puts its stirrups at the
+        /// jambs of the door (3150..4050, 2100 high), a notch in the wall's base: at 100, 500, 900,
+        /// 1300, 1700 and 2000 on each side, their webs 38 + 6 mm off the jambs.
+        /// </summary>
+        [Fact]
+        public void A_door_item_puts_its_stirrups_at_the_jambs_of_a_door_on_the_base()
+        {
+            var bars = StirrupItem(x => x.DoorSettings, new UStirrupItemInConfig
+            {
+                WallEdge = PositionName.LeftAndRight, Spacing = 400 / 304.8, StartOffset = 100 / 304.8, EndOffset = 100 / 304.8
+            }, OwnerProperty.DoorUStirrup);
+
+            var legs = bars.GroupBy(b => (Math.Min(b.X0, b.X1), Math.Max(b.X0, b.X1))).ToList();
+            Assert.Equal(new[] { (2806.0, 3106.0), (4094.0, 4394.0) }, legs.Select(g => g.Key).OrderBy(x => x));
+            Assert.All(legs, g => Assert.Equal(new[] { 100.0, 500, 900, 1300, 1700, 2000 }, g.Select(b => b.Z0).OrderBy(z => z)));
+        }
+
+        /// <summary>
         /// An O-shape opening item on the opening's sides (600 high, from 1500), 150 mm off their
         /// bottom and 50 mm off their top every 400 mm, closes its stirrups: four legs at 1650 and
         /// 2050 on each side.

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using SybeMex.Geometry;
 using SybeMex.Geometry.DataClasses;
+using SybeMex.GeometryAnalyzer.Analyzers;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.CommonTools;
 using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors;
@@ -122,6 +123,21 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
                         // unchanged.
                         openingProfiles.Remove(toRemove);
                     }
+                }
+            }
+            else
+            {
+                // A door or window in the wall's outline (a door on its base) is a notch, not an
+                // inner loop: its edges, closed across its mouth, are an opening too, but for the
+                // side of the mouth, which has no concrete.
+                foreach (List<Curve> notch in _elementData.GetPerimeterDoorOrWindowCurves(_planeDist)
+                             .Select(x => x.Select(y => y.Curve).ToList()))
+                {
+                    Curve mouth = Line.CreateBound(notch.Last().GetEndPoint(1), notch[0].GetEndPoint(0));
+                    ProfileCurveModel profile = BaseProfileManager.GetProfileCurveModel(
+                        notch.Append(mouth).GetCurveArray(), _wallHorDirection, _wallVerDirection);
+                    if (!GetSideCurves(profile).Any(x => x.GetMiddlePointOfCurve().IsTwoPointsEqual(mouth.GetMiddlePointOfCurve())))
+                        openingProfiles.Add(profile);
                 }
             }
 
@@ -255,9 +271,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
 
             // The side curves come from the openings that GetOpenUOriginCurves kept, in its order,
             // so that each opening's copy range is read by its own index.
-            List<List<Curve>> openingCurves = _openingProfiles.Select(x => _openingSide == PositionName.Top ? x.TopCurves
-                : _openingSide == PositionName.Bottom ? x.BottomCurves
-                : _openingSide == PositionName.Left ? x.LeftSideCurves : x.RightSideCurves).ToList();
+            List<List<Curve>> openingCurves = _openingProfiles.Select(GetSideCurves).ToList();
             List<IEnumerable<double>> uRange = GetUOStirrupCopyRange(openingCurves, _step, _minDistance);
 
             // Bars on the top or bottom sides are spaced along the wall horizontal; bars on the
@@ -275,6 +289,13 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
 
             return openMultipleUOriginalCurves;
         }
+
+        /// <summary>
+        /// The curves of the profile on the opening side.
+        /// </summary>
+        private List<Curve> GetSideCurves(ProfileCurveModel profile) => _openingSide == PositionName.Top ? profile.TopCurves
+            : _openingSide == PositionName.Bottom ? profile.BottomCurves
+            : _openingSide == PositionName.Left ? profile.LeftSideCurves : profile.RightSideCurves;
 
         /// <summary>
         ///     鑾峰彇寮鍙ULO鍨嬬瓔鎷夊墠鍓垏绠嬮槦鍒楋紙澧欌墺鐢級
