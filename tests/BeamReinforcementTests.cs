@@ -116,6 +116,20 @@ namespace SybeMex.Tests
         }
 
         [Fact]
+        public void Create_holds_each_bar_handle_to_the_nearest_beam_face_beside_it()
+        {
+            Link("300x500", Config("R", SectionShape.Rect, RowPosition.Top1));
+
+            Assert.Equal(Result.Succeeded, Run<CreateBeamReinforcementCommand>("Beam R"));
+
+            // The bottom bars: their plane to the side, their edge to the bottom, 25 + 8 + 8 in; the
+            // first stirrups: their plane to the beam's start, their sides and top 25 + 4 in.
+            var bars = RebarHostData.GetRebarHostData(_doc.Named<Element>("Beam R")).GetRebarsInHost();
+            Assert.Equal("(0, 1, 0) 49; (0, 0, -1) 41", Preferred(bars[0]));
+            Assert.Equal("(-1, 0, 0) 50; (0, -1, 0) 29; (0, 0, 1) 29", Preferred(bars[2]));
+        }
+
+        [Fact]
         public void Delete_removes_every_bar_and_the_record()
         {
             LinkAll();

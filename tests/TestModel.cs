@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
+using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
 using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.RebarHost;
@@ -101,6 +102,19 @@ namespace SybeMex.Tests
             item.ConfigInfo.Configuration.Id = guid;
             item.ConfigInfo.Configuration.Name = name;
             links.Persist();
+        }
+
+        /// <summary>Each handle's preferred constraint: "(normal of its host face) distance in mm", or "none".</summary>
+        protected static string Preferred(Rebar bar)
+        {
+            var constraints = bar.GetRebarConstraintsManager();
+            string Face(Reference face)
+            {
+                XYZ n = ((PlanarFace)bar.Document.GetElement(face).GetGeometryObjectFromReference(face)).FaceNormal;
+                return $"({(int)Math.Round(n.X)}, {(int)Math.Round(n.Y)}, {(int)Math.Round(n.Z)})";
+            }
+            return string.Join("; ", constraints.GetAllHandles().Select(h => constraints.GetPreferredConstraintOnHandle(h) is RebarConstraint c
+                ? $"{Face(c.GetTargetHostFaceReference())} {Math.Round(c.GetDistanceToTargetHostFace() * 304.8)}" : "none"));
         }
 
         /// <summary>What the action printed: the host's dialogs.</summary>

@@ -210,17 +210,6 @@ namespace SybeMex.Tests
             Rebar afterShutDown = AddBar();
 
             Assert.False(UpdaterRegistry.IsUpdaterRegistered(updaterId));
-            string Preferred(Rebar bar)
-            {
-                var constraints = bar.GetRebarConstraintsManager();
-                return string.Join("; ", constraints.GetAllHandles().Select(h => constraints.GetPreferredConstraintOnHandle(h) is RebarConstraint c
-                    ? $"{Face(c.GetTargetHostFaceReference())} {Math.Round(c.GetDistanceToTargetHostFace() * 304.8)}" : "none"));
-            }
-            string Face(Reference face)
-            {
-                XYZ n = ((PlanarFace)_doc.Named<Wall>("Wall A").GetGeometryObjectFromReference(face)).FaceNormal;
-                return $"({(int)Math.Round(n.X)}, {(int)Math.Round(n.Y)}, {(int)Math.Round(n.Z)})";
-            }
             Assert.Equal("(0, -1, 0) 60; (-1, 0, 0) 300", Preferred(added));
             Assert.Equal("none; none", Preferred(afterShutDown));
             // The exterior vertical bar 150 mm from the wall's start: its plane to the start face, its edge 48 mm inside the exterior face.
@@ -232,6 +221,17 @@ namespace SybeMex.Tests
                     Assert.Equal(constraints.GetConstraintCandidatesForHandle(handle).Min(c => c.GetDistanceToTargetHostFace()),
                         constraints.GetPreferredConstraintOnHandle(handle).GetDistanceToTargetHostFace());
             }
+        }
+
+        [Fact]
+        public void Create_holds_bar_handles_only_to_host_faces_beside_the_bar()
+        {
+            LinkMainBars();
+            Assert.Equal(Result.Succeeded, Run<CreateWallReinforcementCommand>("Wall A"));
+
+            // Exterior horizontal bars 550 mm up: the one under the window to the window's sill, the one right of the door to the wall's base.
+            Assert.Equal("(0, 0, 1) 350; (0, -1, 0) 36", Preferred(Bars("Wall A").Single(b => Mm(b).X0 == 15 && Mm(b).Y == -74 && Mm(b).Z0 == 550)));
+            Assert.Equal("(0, 0, -1) 550; (0, -1, 0) 36", Preferred(Bars("Wall A").Single(b => Mm(b).X0 > 4650 && Mm(b).Y == -74 && Mm(b).Z0 == 550)));
         }
     }
 }

@@ -177,15 +177,15 @@ namespace Autodesk.Revit.DB.Structure
 
         /// <summary>
         /// The plane handle, through the first bar position, and an edge handle on each line at an
-        /// end of the bar, which moves square to its line within the plane: each with a point on it
-        /// and the direction it moves along.
+        /// end of the bar, which moves square to its line within the plane: each with a point on it,
+        /// the direction it moves along and the curves it carries (the bar's, or the edge's line).
         /// </summary>
-        internal IEnumerable<(RebarConstrainedHandle Handle, XYZ Point, XYZ Direction)> Handles()
+        internal IEnumerable<(RebarConstrainedHandle Handle, XYZ Point, XYZ Direction, IList<Curve> Curves)> Handles()
         {
-            yield return (new RebarConstrainedHandle(this, RebarHandleType.RebarPlane, -1), _curves[0].GetEndPoint(0), _normal);
+            yield return (new RebarConstrainedHandle(this, RebarHandleType.RebarPlane, -1), _curves[0].GetEndPoint(0), _normal, _curves);
             foreach (int edge in new[] { 0, _curves.Count - 1 }.Distinct())
                 if (_curves[edge] is Line line)
-                    yield return (new RebarConstrainedHandle(this, RebarHandleType.Edge, edge), line.GetEndPoint(0), _normal.CrossProduct(line.Direction).Normalize());
+                    yield return (new RebarConstrainedHandle(this, RebarHandleType.Edge, edge), line.GetEndPoint(0), _normal.CrossProduct(line.Direction).Normalize(), new[] { line });
         }
 
         public void SetSolidInView(View3D view, bool solid) => _solidIn = InViews(_solidIn, view, solid, old => _solidIn = old);
@@ -302,18 +302,33 @@ namespace Autodesk.Revit.DB.Structure
         public IList<RebarConstrainedHandle> GetAllHandles() => _rebar.Handles().Select(h => h.Handle).ToList();
 
         /// <summary>
-        /// A constraint at the handle's present distance to each face of the host that is parallel
-        /// to the handle (square to the direction it moves along) and has the handle on its inner side.
+        /// A constraint at the handle's present distance to each face of the host (its own solids'
+        /// and its geometry instances') that is parallel to the handle (square to the direction it
+        /// moves along), has the handle on its inner side and lies beside the handle's curves.
         /// </summary>
         public IList<RebarConstraint> GetConstraintCandidatesForHandle(RebarConstrainedHandle handle)
         {
             if (handle?.Bar != _rebar) throw NotThisBars();
-            var (_, point, direction) = _rebar.Handles().First(h => h.Handle.Key == handle.Key);
+            var (_, point, direction, curves) = _rebar.Handles().First(h => h.Handle.Key == handle.Key);
             _hostFaces = _hostFaces ?? _rebar.Document.GetElement(_rebar.GetHostId()).get_Geometry(new Options { ComputeReferences = true })
+                .SelectMany(o => o is GeometryInstance g ? g.GetInstanceGeometry() : (IEnumerable<GeometryObject>)new[] { o })
                 .OfType<Solid>().SelectMany(s => s.PlanarFaces).Where(f => f.Reference != null).ToList();
-            return _hostFaces.Where(f => Math.Abs(f.FaceNormal.DotProduct(direction)) > 1 - 1e-9)
+            return _hostFaces.Where(f => Math.Abs(f.FaceNormal.DotProduct(direction)) > 1 - 1e-9 && Beside(f, curves))
                 .Select(f => new RebarConstraint(handle, f.Reference, (f.Origin - point).DotProduct(f.FaceNormal)))
                 .Where(c => c.GetDistanceToTargetHostFace() > -Rebar.Tolerance).ToList();
+        }
+
+        /// <summary>
+        /// Whether the curves, seen along the face's normal, fall on the face: a point of their
+        /// tessellation projects onto it, or a piece between two such points crosses its edges.
+        /// </summary>
+        private static bool Beside(PlanarFace face, IEnumerable<Curve> curves)
+        {
+            var edges = face.Loops.SelectMany(l => l.Select((p, i) => (a: face.ToUV(p), b: face.ToUV(l[(i + 1) % l.Count])))).ToList();
+            double Side(UV p, UV q, UV r) => (q.U - p.U) * (r.V - p.V) - (q.V - p.V) * (r.U - p.U);
+            bool Crosses(UV a, UV b) => edges.Any(e => Side(a, b, e.a) * Side(a, b, e.b) < 0 && Side(e.a, e.b, a) * Side(e.a, e.b, b) < 0);
+            return curves.Select(c => c.Tessellate()).Any(points => points.Any(p => face.Project(p) != null)
+                || Enumerable.Range(1, points.Count - 1).Any(i => Crosses(face.ToUV(points[i - 1]), face.ToUV(points[i]))));
         }
 
         /// <summary>Null when none has been set.</summary>
