@@ -41,7 +41,7 @@ namespace SybeMex.Tests
         }
 
         /// <summary>Opens the example model, or the given one, with both example configurations in place, Wall A's type linked to one of them.</summary>
-        private static UIApplication Open(string configuration, string model = "example.xml")
+        internal static UIApplication Open(string configuration, string model = "example.xml")
         {
             var uiApp = TestModel.Open(model);
             foreach (string file in new[] { "All bars.xml", "Main bars both faces.xml" })
@@ -50,7 +50,7 @@ namespace SybeMex.Tests
             return uiApp;
         }
 
-        private static void Link(Document doc, string configuration)
+        internal static void Link(Document doc, string configuration)
         {
             var links = new ReinforcementHostTypesConfig(doc);
             var layer = links.First(x => x.ReinforcementHostTypeInfo.Name == "Concrete 200 + plaster").LayerInfo[0];
@@ -59,7 +59,7 @@ namespace SybeMex.Tests
         }
 
         /// <summary>Wall A's bars by the kind that its record gives them.</summary>
-        private static ILookup<OwnerProperty, Element> Kinds(Document doc)
+        internal static ILookup<OwnerProperty, Element> Kinds(Document doc)
         {
             var record = new ReinforcementPersistanceSchemaProvider().Provide().GetInfo(doc.Named<Wall>("Wall A"));
             return record.WallReinforcementData.SelectMany(x => x.RebarTypeAndIds)

@@ -45,7 +45,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
 
         public OpeningUOStirrupCurvesCreator(WallDataCollector elementData, OneSideUStirrupSettings config,
             PositionName openingSide, RebarBarType rebarBarType, CommonSettings commonSettings, double minOpeningWidth,
-            double maxOpeningWidth, bool excludeOpeningDoorCurves = true)
+            double maxOpeningWidth, bool excludeOpeningDoorCurves = true, double? minBarLength = null)
         {
             _excludeOpeningDoorCurves = excludeOpeningDoorCurves;
             _openingSide = openingSide;
@@ -83,7 +83,8 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
             _distOption = config.UStirrupLength.DistOption;
             _minSearchDist = minOpeningWidth;
             _maxSearchDist = maxOpeningWidth;
-            _minBarLength = commonSettings.MinimalRebarLength;
+            // An opening, door or window item gives its own minimum stirrup length.
+            _minBarLength = minBarLength ?? commonSettings.MinimalRebarLength;
             _minDistance = commonSettings.MinimalDistanceBetweenBars;
             _elementData = elementData;
             _wallHorDirection = _elementData.HorizontalDirection;

@@ -315,7 +315,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
                 _wallNormal = wallData.WallNormal;
 
                 OpeningUOStirrupCurvesCreator openingData = new OpeningUOStirrupCurvesCreator(wallData, settings, side,
-                    _rebarBarType, commonSettings, minOpeningWidth, maxOpeningWidth, kind == BuiltInCategory.INVALID);
+                    _rebarBarType, commonSettings, minOpeningWidth, maxOpeningWidth, kind == BuiltInCategory.INVALID, item?.MinLength);
 
                 // The grouped curves hold one list per set of equally spaced stirrups, the others
                 // one list per opening.
@@ -381,12 +381,13 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
         }
 
         /// <summary>
-        /// One bar per set of stirrups; each stirrup's plane is square to its first leg and the
-        /// wall normal.
+        /// One bar per set of stirrups; each stirrup's plane is square to its first leg that does
+        /// not run along the wall normal, and to the wall normal.
         /// </summary>
         private static void GetRebarGroup(List<List<List<Curve>>> curveGroups, ISet<ElementId> rebarIds, OwnerProperty owner)
         {
-            var rebars = CreateRebarSets(_doc, _wall, curveGroups, x => x[0].GetVectorOfCurve().CrossProduct(_wallNormal),
+            var rebars = CreateRebarSets(_doc, _wall, curveGroups,
+                x => x.Select(c => c.GetVectorOfCurve().CrossProduct(_wallNormal)).First(n => !n.IsZeroLength()),
                 x => new RebarCreatorData(_wall, x, _rebarStyle, _rebarBarType,
                     _rebarStartHookType, _rebarEndHookType, _rebarStartHookOrient, _rebarEndHookOrient,
                     _hookRotationAtStart, _hookRotationAtEnd));

@@ -1,3 +1,4 @@
+using System.Windows;
 using System.Windows.Input;
 using Ac.Mui;
 using SybeMex.Revit.ReinforcementTools.Enums;
@@ -40,6 +41,20 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Wal
         {
             _config = config;
         }
+
+        // The columns of the list's tab: those of what its items hold are shown...
+        public Visibility WallEdgeVisibility { get; } = Visibility.Visible;
+        public Visibility ExtensionVisibility { get; } = Visibility.Visible;
+        public Visibility SearchDistVisibility { get; } = Visibility.Visible;
+        public Visibility AnchorageVisibility { get; } = Visibility.Visible;
+        public Visibility BendBarsVisibility { get; } = Visibility.Visible;
+
+        // ...the shape, bar length and start cover they lack are hidden, and the L leg, read for
+        // perimeter edges alone.
+        public Visibility BarShapeVisibility { get; } = Visibility.Hidden;
+        public Visibility BarLengthVisibility { get; } = Visibility.Hidden;
+        public Visibility LShapeLegVisibility { get; } = Visibility.Hidden;
+        public Visibility StartCoverVisibility { get; } = Visibility.Hidden;
 
         public ICommand CopyFromOpenOrDoorCommand => _copyFromOpenOrDoorCommand ?? (_copyFromOpenOrDoorCommand = new RelayCommandWithRS(param => CopyOpenOrDoorItems()));
 
