@@ -1,5 +1,6 @@
 using System;
 using System.Drawing.Imaging;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media.Imaging;
@@ -18,6 +19,9 @@ namespace Ac.Revit.Framing4D.UI.ViewModels
         private BitmapSource _previewImage;
         private bool _curtainWallCenterlineIsInCoreLayer;
         private HostObjAttributes _frameHostType;
+
+        [DllImport("gdi32.dll")]
+        private static extern bool DeleteObject(IntPtr hObject);
         #endregion
         #region Properties
         [XmlIgnore]
@@ -77,9 +81,18 @@ namespace Ac.Revit.Framing4D.UI.ViewModels
 
             if (gdiBitmap != null)
             {
-                // GetHbitmap creates a GDI handle that is never released here, and each
-                // construction leaks one.
-                _previewImage = Imaging.CreateBitmapSourceFromHBitmap(gdiBitmap.GetHbitmap(), IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight(32, 32));
+                // GetHbitmap creates a GDI handle that is released once the BitmapSource has
+                // been created.
+                IntPtr hBitmap = gdiBitmap.GetHbitmap();
+                try
+                {
+                    _previewImage = Imaging.CreateBitmapSourceFromHBitmap(hBitmap, IntPtr.Zero, Int32Rect.Empty, BitmapSizeOptions.FromWidthAndHeight(32, 32));
+                }
+                finally
+                {
+                    DeleteObject(hBitmap);
+                    gdiBitmap.Dispose();
+                }
             }
         }
 
