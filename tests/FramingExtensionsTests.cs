@@ -217,7 +217,7 @@ namespace SybeMex.Tests
         }
 
         [Fact]
-        public void Gaps_combine_across_their_outer_edges_with_the_sum_of_their_widths()
+        public void Gaps_combine_into_the_span_between_their_outer_edges()
         {
             var gaps = new List<LayerGap>
             {
@@ -227,7 +227,7 @@ namespace SybeMex.Tests
             LayerGap combined = LayerGapUtils.CombineGaps(gaps, XYZ.BasisX);
 
             Assert.True(combined.MidPoint.IsAlmostEqualTo(new XYZ(6.5, 0, 0)));
-            Assert.Equal(6, combined.Width);
+            Assert.Equal(11, combined.Width);
             Assert.Null(LayerGapUtils.CombineGaps(new List<LayerGap>(), XYZ.BasisX));
         }
 

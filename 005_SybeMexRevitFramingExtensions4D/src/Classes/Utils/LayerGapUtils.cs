@@ -40,9 +40,8 @@ namespace SybeMex.Revit.FramingExtensions4D.Classes.Utils
 
                     resultGap = new LayerGap();
                     resultGap.MidPoint = midPoint;
-                    // Width is the sum of the widths, not the span between outer edges, so
-                    // overlapping gaps are counted twice.
-                    resultGap.Width = gaps.Sum(x => x.Width);
+                    // Width is the span between the outer edges.
+                    resultGap.Width = pointList.First().DistanceTo(pointList.Last());
                 }
             }
             catch
