@@ -119,7 +119,7 @@ namespace SybeMex.Tests
             var entry = Assert.Single(AssemblyErrorLoger.Items);
             Assert.Equal((ReportItemType.SettingAssemblyViewNameFailed, plan.Id, "The view could not be named \"Assembly A\"."), (entry.Type, entry.ViewId, entry.Message));
 
-            Assert.True(new ViewConfigItem().SetViewName(plan, "Assembly A", "", false, false));
+            Assert.False(new ViewConfigItem().SetViewName(plan, "Assembly A", "", false, false));
             Assert.Equal("Assembly A1", plan.Name);
             Assert.True(new ViewConfigItem().SetViewName(plan, "B", "Assembly "));
             Assert.Equal("Assembly B", plan.Name);

@@ -67,7 +67,13 @@ namespace SybeMex.Revit.FramingExtensions4D.Classes.WorkShop
             }
             catch
             {
-                // ignored
+                if (addErrorsToLog)
+                    AssemblyErrorLoger.Log(
+                        ReportItemType.SettingAssemblyViewNameFailed,
+                        view,
+                        string.Format(SmartAssembliesML.GetString(SmartAssemblies
+                            .warnSettingAssemblyViewNameFailed), viewNamePrefix + name));
+                return false;
             }
 
             return true;
