@@ -35,14 +35,14 @@ namespace SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM
         /// </summary>
         public T SAS
         {
-            // This can be null when the constructor received no argument, because the constructor
-            // overwrites the new T() from the field initializer with that argument.
+            // When the constructor received no argument, this keeps the new T() from the field
+            // initializer.
             get { return _sas; }
             set { _sas = value; }
         }
         /// <summary>
-        /// The constructor always replaces this initial instance with its sas argument, including
-        /// when that argument is null.
+        /// The constructor replaces this initial instance with its sas argument, unless that
+        /// argument is null.
         /// </summary>
         private T _sas = new T();
         #endregion
@@ -55,7 +55,7 @@ namespace SybeMex.Revit.FramingExtensions4D.Forms.PartConfiguration.VM
         public PartOrSheathingConfigurationTreeWindowVM(T sas = null)
         {
             //setup the configuration class
-            _sas = sas;
+            _sas = sas ?? _sas;
 
 			//register the settings changed event
 			INotifyPropertyChanged notify = _sas as INotifyPropertyChanged;
