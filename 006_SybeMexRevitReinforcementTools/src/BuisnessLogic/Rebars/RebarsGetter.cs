@@ -363,7 +363,7 @@ namespace SybeMex.Revit.ReinforcementTools.BuisnessLogic.Rebars
         {
             if (uiApp.ActiveUIDocument.Selection.GetElementIds().Count() == 0)
             {
-                return null;
+                return new List<Element>();
             }
             return elements.Where(w =>
             {
