@@ -154,8 +154,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
             {
                 // The line is clipped to the solid from the first segment's start to the last
                 // segment's end, so any gaps between segments are bridged. If the intersection
-                // throws, the exception is swallowed and that probe keeps its full, unclipped
-                // length.
+                // throws, both levels fall back to the span of the location curve.
                 var intersTop = solid.IntersectWithCurve(topLine, null);
                 var curvespossTop = new List<Curve>();
                 foreach (Curve curve in intersTop)
@@ -179,7 +178,15 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
                         curves.Last().GetEndPoint(1));
                 } 
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                var ends = new[] { crv.GetEndPoint(0), crv.GetEndPoint(1) }
+                    .Select(p => lineCrv.Project(p).XYZPoint)
+                    .OrderBy(p => (p - ptCenter).DotProduct(_handleDirect)).ToList();
+                var spanLine = LineUtils.NewLineBound(ends[0], ends[1]);
+                topLine = CurveShapeGenerator.OffsetCurveByDirection(spanLine, _normal, topDist);
+                botLine = CurveShapeGenerator.OffsetCurveByDirection(spanLine, _normal.Negate(), botDist);
+            }
             
             // The shorter clipped level wins. That keeps the stirrups inside the beam when one
             // face is cut back, for example by a joined element. The returned point is moved back
@@ -647,6 +654,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
                 // 29.5, so 30.
                 var rebarCount = !DoubleUtilities.IsZero(_step2) ? Math.Ceiling(distByL / _step2) : 1;
                 barCntListAtPos.Add(ConvertDoubleToInt32(rebarCount));
+                distBetweenAtPosList.Add(_step2);
             }
             else if (_layoutType == BarLayoutType.ThreeSteps)
             {
@@ -949,7 +957,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
                         var newOffset1 = distL1;
                         var newOffset2 = curves.Count == 1 ? 
                             _beamLengthShort - distL3 : 
-                            _beamLengthShort - _endOffset - (curves.Count) * _barDiam;
+                            _beamLengthShort - distL3 - (curves.Count) * _barDiam;
 
                         barCntListAtPos.Add(dist1Bar);
                         barCntListAtPos.Add(dist2Bar);
