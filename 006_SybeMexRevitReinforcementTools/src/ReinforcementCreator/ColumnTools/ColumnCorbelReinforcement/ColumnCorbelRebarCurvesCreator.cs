@@ -543,11 +543,12 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
             if ((_barType == RowPosition.Bar1) || (_barType == RowPosition.Bar2) || (_barType == RowPosition.Bar3) || (_barType == RowPosition.Bar4)){
                 //check is enough condition to bar 4 (front face contain multi-bar)
                 if (_barType == RowPosition.Bar4 && _sectionType == SectionShape.RectCutBot && _parallel){
-                    // On sloped parallel corbels a Bar4 is split into its two bent ends, legs 0
-                    // and 1 and legs 3 and 4, each spaced on its own; the straight top leg is left
-                    // out.
-                    List<Curve> originCurves1 = new List<Curve>{originCurves[0],originCurves[1]};
-                    List<Curve> originCurves2 = new List<Curve> { originCurves[3], originCurves[4] };
+                    // On sloped parallel corbels a Bar4 is split into its two ends, legs 0 and 1
+                    // and legs 3 and 4, or legs 0 and 2 on a corbel too shallow for the vertical
+                    // leg, each spaced on its own; the leg joining the two ends is left out.
+                    int half = originCurves.Count / 2;
+                    List<Curve> originCurves1 = originCurves.Take(half).ToList();
+                    List<Curve> originCurves2 = originCurves.Skip(half + 1).ToList();
 
                     List<List<Curve>> curveByNumberList1 = GetOffsetCurves(originCurves1);
                     List<List<Curve>> curveByNumberList2 = GetOffsetCurves(originCurves2);
