@@ -272,7 +272,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
                 // One flag is added per outer pass, so after the loop the flag list has exactly as
                 // many entries as the pruned corbel list.
                 parallelEqualCorbs.Add(false);
-                for (int j = 1; j < corbelsCount; j++)
+                for (int j = i + 1; j < corbelsCount; j++)
                 {
                     XYZ corbelsDirect = (corbelPntdeFaceList[j] - corbelPntdeFaceList[i]).Normalize();
 
