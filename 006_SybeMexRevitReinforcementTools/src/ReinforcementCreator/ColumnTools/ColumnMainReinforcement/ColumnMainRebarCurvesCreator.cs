@@ -653,12 +653,14 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
             // ------------ Вычислить координаты и создать кривые для кранка -----------
             if (!_crankTopHorDist.IsZero() || !_crankBotHorDist.IsZero())
             {
-                // Declared outside the loop, so crank points from an earlier bar remain set for
-                // later bars whose segment is outside the top or bottom band.
+                // Declared outside the loop and cleared for each bar, so a bar whose segment is
+                // outside the top or bottom band gets no crank points.
                 XYZ startPtTop = null, midPtTop = null, endPtTop = null;
                 XYZ startPtBot = null, midPtBot = null, endPtBot = null;
                 for (int i = 0; i < originallyCutCurves.Count; i++)
                 {
+                    startPtTop = midPtTop = endPtTop = null;
+                    startPtBot = midPtBot = endPtBot = null;
                     XYZ startPtOrig, endPtOrig;
                     double locCurveLenth, locCurveMinZ, curveTopPercOfTotalLength;
                     bool isFirst, isLast;
@@ -1506,8 +1508,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
             double checkZ = 0;
             foreach (var keyValuePair in keyValuePairs)
             {
-                if (checkLength != keyValuePair.Value ||
-                    checkZ != keyValuePair.Key.First().Curve.GetEndPoint(0).Z)
+                if ((checkLength != keyValuePair.Value ||
+                    checkZ != keyValuePair.Key.First().Curve.GetEndPoint(0).Z) &&
+                    !groupedByValue.Exists(g => g.Contains(keyValuePair.Key)))
                 {
                     checkLength = keyValuePair.Value;
                     checkZ = keyValuePair.Key.First().Curve.GetEndPoint(0).Z;
