@@ -117,10 +117,16 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
 
                             // Couplers are optional; when either is absent the ids stay "-1", the
                             // element lookup returns null and no coupler is created at that end.
-                            // If the start coupler read throws, the end coupler is skipped too.
+                            // Each coupler is read on its own, so a missing one does not skip the other.
                             try
                             {
                                 idStartCoupler = mainBarItem.StartCoupler.Id;
+                            }
+                            catch (Exception)
+                            {
+                            }
+                            try
+                            {
                                 idEndCoupler = mainBarItem.EndCoupler.Id;
                             }
                             catch (Exception)
