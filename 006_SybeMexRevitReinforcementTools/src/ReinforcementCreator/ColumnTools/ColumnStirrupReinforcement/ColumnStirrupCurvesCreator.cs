@@ -1116,7 +1116,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
                     var layoutCount0 = ConvertDoubleToInt32(layoutQnt);
                     var layoutCount1 = 1;
                     var first0 = firstPt;
-                    var first1 = allStirrups.Count == 1 ? _columnLengthLong - endPt : _columnLengthLong - _endOffset - allStirrups.Count * _barDiam;
+                    var first1 = allStirrups.Count == 1 ? _columnLengthLong - endPt : _columnLengthLong - endPt - allStirrups.Count * _barDiam;
                     layoutQuantityList.Add(layoutCount0);
                     layoutQuantityList.Add(layoutCount1);
                     offsetList.Add(first0);
@@ -1142,6 +1142,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
             var rotateList = new List<List<List<Curve>>>();
             foreach (var itemlist in allStirrups)
             {
+                transform = _normal;
                 var stirrupListByItemlist = new List<List<Curve>>();
                 for (var i = 0; i < offsetList.Count; i++)
                 {
@@ -1399,7 +1400,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
                 var l8 = Math.Round(_webWidth / 2 - _rightCover - barDiam - bendRad, 4); //right tail
                 var zeroPt = _sectionType == SectionShape.LRight ? _facingDirect.Negate() : _facingDirect;
                 var dir = _handleDirect;
-                if (_mainBarSection != SectionShape.LLeft || _mainBarSection != SectionShape.LLeft180 || _mainBarSection != SectionShape.LRight || _mainBarSection != SectionShape.LRight180)
+                if (_mainBarSection != SectionShape.LLeft && _mainBarSection != SectionShape.LLeft180 && _mainBarSection != SectionShape.LRight && _mainBarSection != SectionShape.LRight180)
                 {
                     distByFirstBar += l7;
                     distBySecondBar += l7;
@@ -1423,7 +1424,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
                 var l8 = Math.Round(_webWidth / 2 - _leftCover - barDiam - bendRad, 4); //left tail
                 var zeroPt = _sectionType == SectionShape.LLeft ? _facingDirect.Negate() : _facingDirect;
                 var dir = _handleDirect;
-                if (_mainBarSection != SectionShape.LLeft || _mainBarSection != SectionShape.LLeft180 || _mainBarSection != SectionShape.LRight || _mainBarSection != SectionShape.LRight180)
+                if (_mainBarSection != SectionShape.LLeft && _mainBarSection != SectionShape.LLeft180 && _mainBarSection != SectionShape.LRight && _mainBarSection != SectionShape.LRight180)
                 {
                     distByFirstBar -= l7;
                     // For left-hand shapes the first bar's distance is reduced and the second
