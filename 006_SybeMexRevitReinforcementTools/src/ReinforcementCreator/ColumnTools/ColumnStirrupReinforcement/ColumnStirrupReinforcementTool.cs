@@ -142,10 +142,14 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
                             bottomBarProtLayer,
                             mainBarSectionType) = ColumnMainReinforcementTool.GetMainBarDataByRowPos(configItem.RowPos, columnDataCollector, rebarConfig);
 
-                        // With no main bars found for the chosen row, the item is treated as not
-                        // tied to a row, and the curves creator receives it that way.
-                        if (!mainBarPosY.Any())
-                            configItem.RowPos = RowPosition.None;
+                        // A row item with no main bars found for its row is skipped before its
+                        // curves are built, and the shared configuration item keeps its row.
+                        if (configItem.RowPos != RowPosition.None
+                            && mainBarPosY.Count == 0)
+                        {
+                            subTrans.RollBack();
+                            continue;
+                        }
 
                         //get grouped stirrup curves
                         ColumnStirrupCurvesCreator stirrupCreator = new ColumnStirrupCurvesCreator(
@@ -164,14 +168,6 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
                         rebarCurveList = stirrupCreator.GetStirrupMultipleCurvesGrouped();
 
                         subTrans.RollBack();
-                    }
-
-                    // After the reset above, a row item with an empty list cannot reach this
-                    // point, so the skip only covers a list that was empty yet kept its row.
-                    if (configItem.RowPos != RowPosition.None
-                        && mainBarPosY.Count == 0)
-                    {
-                        continue;
                     }
 
                     if (configItem.BarShape == BarShape.IShape90 && configItem.RowPos == RowPosition.Bot1
