@@ -914,8 +914,8 @@ public static class CurveShapeGenerator
         }
 
         // After the loop, i has already passed max, so i - step is the last value yielded. The
-        // check i != max guards only against adding max a second time.
-        if (i != max && max - (i - step) >= minDistance)
+        // check i - step == max, within the tolerance, keeps max from being added a second time.
+        if (!(i - step).IsDoublesEqual(max) && max - (i - step) >= minDistance)
             yield return max;
     }
 
@@ -928,9 +928,9 @@ public static class CurveShapeGenerator
     {
         max = Math.Abs(max);
         // For count 0 or below, the step falls back to max, so this yields 0 and max. If max is 0
-        // the step is 0, and the loop below never ends.
+        // the step is 0, so only 0 is yielded.
         var step = count > 2 ? max / (count - 1) : max;
-        if (count == 1)
+        if (count == 1 || step == 0)
             yield return 0;
         else
             for (var i = 0.0; Math.Round(i, 8) <= Math.Round(max, 8); i += step)
