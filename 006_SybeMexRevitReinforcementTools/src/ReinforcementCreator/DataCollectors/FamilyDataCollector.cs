@@ -192,8 +192,8 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors
                 endCenterPts[i] = line.GetPointProjected(endCenterPts[i]);
             }
 
-            startCenterPts.OrderByDescending(x => x.DistanceTo(centerPt));
-            endCenterPts.OrderByDescending(x => x.DistanceTo(centerPt));
+            startCenterPts = startCenterPts.OrderByDescending(x => x.DistanceTo(centerPt)).ToList();
+            endCenterPts = endCenterPts.OrderByDescending(x => x.DistanceTo(centerPt)).ToList();
 
             // Index 0 throws if no face points to a side, which leaves the length curve undefined.
             Autodesk.Revit.DB.XYZ startPt = startCenterPts[0];
@@ -703,10 +703,10 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors
                 ptsAndFaces.Add(facePts[i], targetFaces[i]);
             }
 
-            ptsAndFaces.OrderByDescending(x => x.Key.DistanceTo(midPt));
+            var orderedPtsAndFaces = ptsAndFaces.OrderByDescending(x => x.Key.DistanceTo(midPt)).ToList();
 
             // Throws when no face faces the requested direction.
-            return ptsAndFaces.First().Value;
+            return orderedPtsAndFaces.First().Value;
         }
 
         public Autodesk.Revit.DB.XYZ GetFaceCenterPointByWidthHeight()
