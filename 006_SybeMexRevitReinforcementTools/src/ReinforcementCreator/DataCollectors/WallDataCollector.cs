@@ -930,7 +930,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors
             for (int i = 0; i < profiles.Count; i++)
             {
                 // Openings containing arcs are separated out. They are never returned by side, and
-                // the Arc case returns an empty list.
+                // only the Arc case returns them.
                 if (profiles[i].AllCurves.Any(x => x is Arc))
                     arcProfiles.Add(profiles[i]);
                 else
@@ -1014,6 +1014,8 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors
                     }
                     break;
                 case PositionName.Arc:
+                    foreach (var profile in arcProfiles)
+                        returnCurves.Add(profile.AllCurves.ToList());
                     break;
                 // Returns null for unknown position values.
                 default:
@@ -1501,7 +1503,8 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors
                             y => y.GetMiddlePointOfCurve()
                             .IsTwoPointsEqual(doorsCurve.OriginMidPoint)));
 
-                    doorOpenings.Add(findedCurve);
+                    if (findedCurve != null)
+                        doorOpenings.Add(findedCurve);
 
                     openings.Remove(findedCurve);
                 }
