@@ -205,11 +205,11 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Additi
 				var barPoint = filteredWallCurveGroups[0].OriginMidPoint;
 				var projectedPoint = ProjectionUtils.GetPointProjected(coverReferenceCurve, barPoint);
 				// The first bar's distance to the reference line, minus the cover, is how far
-				// every bar moves along the face normal. For example, 0.5 minus 0.12 shifts all
+				// every bar moves toward the reference line. For example, 0.5 minus 0.12 shifts all
 				// bars by 0.38. All bars share one shift, so they stay on a common plane.
 				var offsetDist = PointUtils.Get2DDistance(barPoint, projectedPoint) - offsetCover;
 				for(int i = 0; i < filteredWallCurveGroups.Count; i++) {
-					filteredWallCurveGroups[i].Curve = CurveShapeGenerator.OffsetCurveByDirection(filteredWallCurveGroups[i].Curve, _faceNormal, offsetDist);
+					filteredWallCurveGroups[i].Curve = CurveShapeGenerator.OffsetCurveByDirection(filteredWallCurveGroups[i].Curve, DoubleUtilities.IsZero(_exteriorCover - _barDiam / 2) ? _wallNormal.Negate() : _wallNormal, offsetDist);
 				}
 			}
 			return filteredWallCurveGroups;
