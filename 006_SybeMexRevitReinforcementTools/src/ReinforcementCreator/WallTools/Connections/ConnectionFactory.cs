@@ -49,7 +49,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Connec
             var connectionFinder = new ConnectionFinderFactory(hostData, rule).Create(WorkShop.ConnectionDirection.All);
             // Corner joints and end-butt joints come from separate queries on the same finder, and
             // both feed ConnectionsInfo.
-            var connectedElements = connectionFinder.GetConnectedElements(WorkShop.ConnectionDirection.Again).ToList();
+            var connectedElements = connectionFinder.GetConnectedElements(WorkShop.ConnectionDirection.All).ToList();
             var lButtConnections = connectionFinder.GetConnectionEnds(WorkShop.ConnectionDirection.All).ToList();
 
             // Order matters for readers of ConnectionsInfo: corner entries always come before
