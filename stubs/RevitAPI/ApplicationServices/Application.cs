@@ -11,6 +11,8 @@ namespace Autodesk.Revit.ApplicationServices
 
         public string VersionNumber => "2021";
 
+        public double ShortCurveTolerance => Line.ShortCurveTolerance;
+
         /// <summary>Opens a model file of the stand-in's XML format (see ModelFile).</summary>
         public Document OpenDocumentFile(string path) => ModelFile.Read(this, path);
     }

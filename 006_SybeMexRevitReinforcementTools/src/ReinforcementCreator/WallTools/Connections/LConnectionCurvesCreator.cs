@@ -241,7 +241,8 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Connec
                     // Example: a length of 3000 with start offset 100 and spacing 200 gives an
                     // axis of 2800, which divides exactly. With offset 150 the axis is 2700,
                     // rounded down to 2600, so each end gets an offset of (3000-2600)/2 = 200.
-                    if ((axisLength % _spacing) != 0)
+                    var tolerance = _elementData.Doc.Application.ShortCurveTolerance;
+                    if (Math.Abs(axisLength - Math.Round(axisLength / _spacing) * _spacing) > tolerance)
                     {
                         var axisDistance = Math.Floor(axisLength / _spacing) * _spacing;
                         var offset = (rebar.Curve.Length - axisDistance) / 2;
