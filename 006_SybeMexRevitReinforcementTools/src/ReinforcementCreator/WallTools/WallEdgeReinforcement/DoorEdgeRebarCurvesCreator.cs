@@ -80,8 +80,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
             _extension = config.Extension;
             _itemPosition = config.LayerSide;
             _coverSide = config.CoverSide;
-            // With no bar type the diameter counts as zero, but GetBentCutCurves still reads
-            // StandardBendDiameter from the bar type.
+            // With no bar type the diameter and the standard bend diameter count as zero.
             _barDiam = _rebarBarType?.BarModelDiameter ?? 0;
             _ancLength = config.AnchorageLength;
             _edgeCover = config.EdgeCover + _barDiam / 2;
@@ -530,6 +529,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
                         // visited. Only the first piece can keep the original start, and only the
                         // last piece can keep the original end. Every other end is a cut end at a
                         // gap and gets only the wallMin trim.
+                        int lastIndex = cutCurves.Count - 1;
                         for (int i = cutCurves.Count - 1; i >= 0; i--)
                         {
                             if (i == 0)
@@ -575,12 +575,12 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
                                         }
                                     }
                                     else if (cutCurves[i].Length >= _minBarLength)
-                                        result.Add(cutCurves);
+                                        result.Add(new List<Curve> { cutCurves[i] });
                                 }
                                 else
                                     cutCurves.RemoveAt(i);
                             }
-                            else if (i == cutCurves.Count - 1)
+                            else if (i == lastIndex)
                             {
                                 bool isEndPointEqual = PointUtils.IsTwoPointsEqual(rebCurve.Curve.GetEndPoint(1),
                                     cutCurves[i].GetEndPoint(1));
@@ -611,18 +611,18 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
                                     if (_bendBarsAtEdge)
                                     {
                                         // The last piece is bent only at its end.
-                                        cutCurves = GetBentCutCurves(cutSolid, rebCurve, cutCurves[i], false, true);
+                                        List<Curve> bentCurves = GetBentCutCurves(cutSolid, rebCurve, cutCurves[i], false, true);
 
                                         double bentBarLength = 0;
-                                        cutCurves.ForEach(x => bentBarLength += x.Length);
+                                        bentCurves.ForEach(x => bentBarLength += x.Length);
 
                                         if (bentBarLength >= _minBarLength)
                                         {
-                                            result.Add(cutCurves);
+                                            result.Add(bentCurves);
                                         }
                                     }
                                     else if (cutCurves[i].Length >= _minBarLength)
-                                        result.Add(cutCurves);
+                                        result.Add(new List<Curve> { cutCurves[i] });
                                 }
                                 else
                                     cutCurves.RemoveAt(i);
@@ -639,7 +639,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
                                             CurveUtils.LenthenCurve(cutCurves[i], -wallMin, -wallMin);
 
                                         if (cutCurves[i].Length >= _minBarLength)
-                                            result.Add(cutCurves);
+                                            result.Add(new List<Curve> { cutCurves[i] });
                                     }
                                     else
                                     {
@@ -800,7 +800,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
                 // A leg no longer than the standard bend diameter is left off, and the bar stays
                 // straight at that end.
                 if (startCutCurve != null &&
-                    startCutCurve.Length > _rebarBarType.StandardBendDiameter)
+                    startCutCurve.Length > (_rebarBarType?.StandardBendDiameter ?? 0))
                     result.Add(startCutCurve);
             }
 
@@ -855,7 +855,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
                 }
 
                 if (endCutCurve != null &&
-                    endCutCurve.Length > _rebarBarType.StandardBendDiameter)
+                    endCutCurve.Length > (_rebarBarType?.StandardBendDiameter ?? 0))
                     result.Add(endCutCurve);
             }
 
