@@ -127,7 +127,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
                     }
                     else
                     {
-                        _planeDist = _layerWidth - _planeDist;
+                        _planeDist = _layerWidth - _originPlaneDist;
                     }
                 }
             }
@@ -141,7 +141,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
                     }         
                     else
                     {
-                        _planeDist = _layerWidth - _planeDist;
+                        _planeDist = _layerWidth - _originPlaneDist;
                     }
                 }
             }
@@ -250,7 +250,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
 
             // No corner bars are built unless the leg is longer than the standard bend diameter,
             // because a shorter leg cannot take the bend. Both result lists then stay empty.
-            if (_lShapeBarLength > _rebarBarType.StandardBendDiameter)
+            if (_lShapeBarLength > (_rebarBarType?.StandardBendDiameter ?? 0))
             {
                 for (var i = 0; i < lShapeStartEdgeCurves.Count; i++)
                 {
@@ -502,12 +502,12 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
 
         private Tuple<List<List<Curve>>, List<List<Curve>>, List<List<Curve>>, List<List<Curve>>> GetPerimeterEdgeCurves()
         {
+            var (tEdgeLongStraightCurves, tEdgeLongLShapeStartCurves, 
+                tEdgeLongLShapeEndCurves, tEdgeLongLShapeLCurves) = GetEdgeExtendedCurves();
             var edgeOuterPerimeterCutCurves =
                 _elementData.GetOffsetWallPerimeterAndOpeningsCuttingCurvesOnPlane(_edgeCover, _endCover, _planeDist);
             var edgeInnerPerimeterCutCurves =
                 _elementData.GetOffsetWallPerimeterAndOpeningsCuttingCurvesOnPlane(_edgeCover, 0, _planeDist);
-            var (tEdgeLongStraightCurves, tEdgeLongLShapeStartCurves, 
-                tEdgeLongLShapeEndCurves, tEdgeLongLShapeLCurves) = GetEdgeExtendedCurves();
 
             var tempStartEdgeCurves = new List<List<Curve>>();
             var tempEndEdgeCurves = new List<List<Curve>>();
