@@ -550,12 +550,11 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallMa
 		{
 			var result = new List<List<List<Curve>>>();
 
-			// Starting from zero means a first bar whose key is exactly zero is skipped by the
-			// change test. It is still grouped once a later bar with a different key triggers a
-			// new search, or it is left out otherwise.
-			var xValue = 0.0;
-			var yValue = 0.0;
-			var zValue = 0.0;
+			// Starting from NaN means the first bar always passes the change test, whatever its
+			// key, so its group is always searched for.
+			var xValue = double.NaN;
+			var yValue = double.NaN;
+			var zValue = double.NaN;
 
 			foreach (var lCurves in curves)
 			{
