@@ -233,6 +233,11 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Bea
             set
             {
                 SetProperty(ref ((MainItemInConfig) Model).VerPos, value);
+                _barShapes = BarShapes;
+                OnPropertyChanged(nameof(BarShapes));
+                OnPropertyChanged(nameof(BarShape));
+                OnPropertyChanged(nameof(IsEndVisible));
+                OnPropertyChanged(nameof(IsC2Visible));
                 RaiseUpdateSettingsEvent(true, new UpdateSettingsPayload() {RowPosUpdate = true});
             }
         }
