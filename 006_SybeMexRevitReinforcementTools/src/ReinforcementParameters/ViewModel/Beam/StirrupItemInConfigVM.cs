@@ -168,12 +168,23 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Bea
             }
         }
         /// <summary>
-        /// Assumes RefBars has been read since the last change to the main-bar setup, so _refBars
-        /// and _verDists are parallel lists. The bar list always holds None at index 0 with
-        /// distance 0, so a None selection reports the extension as enabled. A negative distance of
-        /// the chosen row turns it off.
+        /// Reads RefBars first when it has not been read yet, so _refBars and _verDists are parallel
+        /// lists. The bar list always holds None at index 0 with distance 0, so a None selection, or
+        /// a row that is no longer in the list, reports the extension as enabled. A negative
+        /// distance of the chosen row turns it off.
         /// </summary>
-        public bool IsTopExtensionEnabled => _verDists[_refBars.IndexOf(Model.RowPos)] >= 0 ? true : false;
+        public bool IsTopExtensionEnabled
+        {
+            get
+            {
+                if (_refBars == null || _verDists == null)
+                {
+                    _refBars = RefBars;
+                }
+                int index = _refBars.IndexOf(Model.RowPos);
+                return index < 0 || _verDists[index] >= 0;
+            }
+        }
         public RowPosition RowPos
         {
             get
