@@ -187,9 +187,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Wal
         {
             get
             {
-                // The width is only visible for a non-U shape with CreateOShape set. For a U shape
-                // it is always hidden, even when CreateOShape is true.
-                if(BarShape != BarShape.UShape)
+                // The width is only visible for a U shape with CreateOShape set. For any other
+                // shape it is always hidden.
+                if(BarShape == BarShape.UShape)
                 {
                     if(CreateOShape == false)
                     {
