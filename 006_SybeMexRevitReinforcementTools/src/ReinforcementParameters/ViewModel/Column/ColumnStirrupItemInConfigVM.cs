@@ -314,11 +314,23 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Col
         }
 
         /// <summary>
-        /// _verDists runs in step with _refBars, one distance per row, and index 0 is the None row
-        /// with distance 0. A None row therefore counts as enabled, and a negative vertical
-        /// distance turns the extension off.
+        /// _verDists runs in step with _refBars, one distance per row, built by RefBars when it has
+        /// not been read yet, and index 0 is the None row with distance 0. A None row, or a row that
+        /// is no longer in the list, therefore counts as enabled, and a negative vertical distance
+        /// turns the extension off.
         /// </summary>
-        public bool IsTopExtensionEnabled => _verDists[_refBars.IndexOf(Model.RowPos)] >= 0;
+        public bool IsTopExtensionEnabled
+        {
+            get
+            {
+                if (_refBars == null || _verDists == null)
+                {
+                    _refBars = RefBars;
+                }
+                int index = _refBars.IndexOf(Model.RowPos);
+                return index < 0 || _verDists[index] >= 0;
+            }
+        }
 
         public RowPosition RowPos
         {
