@@ -104,10 +104,13 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamMa
                     _rebarBarType = RebarCreator.GetRebarBarType(_doc, mainItem.RebarBarType);
                     try
                     {
-                        // Both coupler ids stay "-1" if either coupler is missing; if only the end
-                        // one is missing, the start id is kept, and a lookup that finds no element
-                        // leaves that coupler null.
+                        // Each coupler is read on its own: a missing one keeps its id "-1", and a
+                        // lookup that finds no element leaves that coupler null.
                         startCouplerId = mainItem.StartCoupler.Id;
+                    }
+                    catch(Exception) { }
+                    try
+                    {
                         endCouplerId = mainItem.EndCoupler.Id;
                     }
                     catch(Exception) { }
