@@ -276,12 +276,12 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Additi
 								// The span is capped to the edge length minus a start offset at
 								// both ends, so the bars cannot run past the edge.
 								length = distBetween <= (_baseRebCurves[i].Curve.Length - 2 * _startOffset) ? distBetween : _baseRebCurves[i].Curve.Length - 2 * _startOffset;
-								// Double remainder. When the usable length is not a whole number
-								// of spacings, it is rounded down and the row is centred. For
-								// example, with length 1.0, spacing 0.3 and curve 1.4, the rounded
-								// length is 0.9 and the offset at each end is (1.4 - 0.9) / 2 =
-								// 0.25.
-								if(length % _spacing != 0) {
+								// When the usable length is not a whole number of spacings, within
+								// the host's short curve tolerance, it is rounded down and the row
+								// is centred. For example, with length 1.0, spacing 0.3 and curve
+								// 1.4, the rounded length is 0.9 and the offset at each end is
+								// (1.4 - 0.9) / 2 = 0.25.
+								if(Math.Abs(length - Math.Round(length / _spacing) * _spacing) > _elementData.Doc.Application.ShortCurveTolerance) {
 									var roundLength = Math.Floor(length / _spacing) * _spacing;
 									var offsetValue = (_baseRebCurves[i].Curve.Length - roundLength) / 2;
 									range = CurveShapeGenerator.Range(_baseRebCurves[i].Curve.Length - 2 * offsetValue, _spacing, _spacing);
@@ -292,7 +292,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Additi
 								}
 							} else {
 								length = _baseRebCurves[i].Curve.Length - 2 * _startOffset;
-								if(length % _spacing != 0) {
+								if(Math.Abs(length - Math.Round(length / _spacing) * _spacing) > _elementData.Doc.Application.ShortCurveTolerance) {
 									var roundLength = Math.Floor(length / _spacing) * _spacing;
 									var offsetValue = (_baseRebCurves[i].Curve.Length - roundLength) / 2;
 									range = CurveShapeGenerator.Range(_baseRebCurves[i].Curve.Length - 2 * offsetValue, _spacing, _minDistance);
