@@ -486,10 +486,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
                     // For DistanceEqual, leftover length is split evenly between both ends so the
                     // bars sit centred on the edge. Example: edge 2000, distance from edge 50,
                     // step 150 gives cutLength 1900; Math.Floor(1900 / 150) * 150 = 1800, so the
-                    // offset is (2000 - 1800) / 2 = 100 at each end. The modulo is on doubles, so
-                    // an exact multiple only skips this branch when the division is exact in
-                    // floating point.
-                    if (_distOption == DistanceOption.DistanceEqual && cutLength % _step != 0)
+                    // offset is (2000 - 1800) / 2 = 100 at each end. A multiple within the host's
+                    // short curve tolerance counts as exact.
+                    if (_distOption == DistanceOption.DistanceEqual && Math.Abs(cutLength - Math.Round(cutLength / _step) * _step) > _elementData.Doc.Application.ShortCurveTolerance)
                     {
                         double adjustedStep = Math.Floor(cutLength / _step) * _step;
                         offsetDistance = (openingCurves[i][0].Length - adjustedStep) / 2;
@@ -548,7 +547,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
                         // exactly. If the two differ, the first copy and the copy range no longer
                         // line up with the edge.
                         double cutLength = curve.Length - 2 * _distanceFromEdge;
-                        if (cutLength % spacing != 0)
+                        if (Math.Abs(cutLength - Math.Round(cutLength / spacing) * spacing) > _elementData.Doc.Application.ShortCurveTolerance)
                         {
                             double adjustedStep = Math.Floor(cutLength / spacing) * spacing;
                             double offsetDistance = (curve.Length - adjustedStep) / 2;
