@@ -1353,9 +1353,9 @@ public static class CurveShapeGenerator
         else if (verDistOption == DistanceOption.DistanceEqual)
         {
             var verDistBoth = startCurveOffset.Length - 2 * verDistFromEdge;
-            // Floating modulo is rarely exactly 0, so this branch runs for almost every length
-            // that is not a clean multiple of the step.
-            if (verDistBoth % verStep != 0)
+            // A length within the host's short curve tolerance of a whole number of steps counts
+            // as one and skips this branch.
+            if (Math.Abs(verDistBoth - Math.Round(verDistBoth / verStep) * verStep) > elementData.Doc.Application.ShortCurveTolerance)
             {
                 // This recenters the bar run so that both edge gaps are equal. Example: a length
                 // of 10 with a step of 3 and an edge distance of 1 leaves 8 between the edges. 8
@@ -1409,7 +1409,7 @@ public static class CurveShapeGenerator
             // This is the same equal-gap recentering as the vertical case, applied along the
             // vertical direction to the horizontal bars.
             var horDistBoth = endCurveOffset.Length - 2 * horDistFromEdge;
-            if (horDistBoth % horStep != 0)
+            if (Math.Abs(horDistBoth - Math.Round(horDistBoth / horStep) * horStep) > elementData.Doc.Application.ShortCurveTolerance)
             {
                 var roundUpDistBoth = Math.Floor(horDistBoth / horStep) * horStep;
                 var distForEqual = (endCurveOffset.Length - roundUpDistBoth) / 2;
