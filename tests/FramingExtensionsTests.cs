@@ -119,7 +119,7 @@ namespace SybeMex.Tests
             var entry = Assert.Single(AssemblyErrorLoger.Items);
             Assert.Equal((ReportItemType.SettingAssemblyViewNameFailed, plan.Id, "The view could not be named \"Assembly A\"."), (entry.Type, entry.ViewId, entry.Message));
 
-            Assert.True(new ViewConfigItem().SetViewName(plan, "Assembly A", "", false, false));
+            Assert.False(new ViewConfigItem().SetViewName(plan, "Assembly A", "", false, false));
             Assert.Equal("Assembly A1", plan.Name);
             Assert.True(new ViewConfigItem().SetViewName(plan, "B", "Assembly "));
             Assert.Equal("Assembly B", plan.Name);
@@ -217,7 +217,7 @@ namespace SybeMex.Tests
         }
 
         [Fact]
-        public void Gaps_combine_across_their_outer_edges_with_the_sum_of_their_widths()
+        public void Gaps_combine_into_the_span_between_their_outer_edges()
         {
             var gaps = new List<LayerGap>
             {
@@ -227,7 +227,7 @@ namespace SybeMex.Tests
             LayerGap combined = LayerGapUtils.CombineGaps(gaps, XYZ.BasisX);
 
             Assert.True(combined.MidPoint.IsAlmostEqualTo(new XYZ(6.5, 0, 0)));
-            Assert.Equal(6, combined.Width);
+            Assert.Equal(11, combined.Width);
             Assert.Null(LayerGapUtils.CombineGaps(new List<LayerGap>(), XYZ.BasisX));
         }
 

@@ -914,8 +914,8 @@ public static class CurveShapeGenerator
         }
 
         // After the loop, i has already passed max, so i - step is the last value yielded. The
-        // check i != max guards only against adding max a second time.
-        if (i != max && max - (i - step) >= minDistance)
+        // check i - step == max, within the tolerance, keeps max from being added a second time.
+        if (!(i - step).IsDoublesEqual(max) && max - (i - step) >= minDistance)
             yield return max;
     }
 
@@ -928,9 +928,9 @@ public static class CurveShapeGenerator
     {
         max = Math.Abs(max);
         // For count 0 or below, the step falls back to max, so this yields 0 and max. If max is 0
-        // the step is 0, and the loop below never ends.
+        // the step is 0, so only 0 is yielded.
         var step = count > 2 ? max / (count - 1) : max;
-        if (count == 1)
+        if (count == 1 || step == 0)
             yield return 0;
         else
             for (var i = 0.0; Math.Round(i, 8) <= Math.Round(max, 8); i += step)
@@ -1353,9 +1353,9 @@ public static class CurveShapeGenerator
         else if (verDistOption == DistanceOption.DistanceEqual)
         {
             var verDistBoth = startCurveOffset.Length - 2 * verDistFromEdge;
-            // Floating modulo is rarely exactly 0, so this branch runs for almost every length
-            // that is not a clean multiple of the step.
-            if (verDistBoth % verStep != 0)
+            // A length within the host's short curve tolerance of a whole number of steps counts
+            // as one and skips this branch.
+            if (Math.Abs(verDistBoth - Math.Round(verDistBoth / verStep) * verStep) > elementData.Doc.Application.ShortCurveTolerance)
             {
                 // This recenters the bar run so that both edge gaps are equal. Example: a length
                 // of 10 with a step of 3 and an edge distance of 1 leaves 8 between the edges. 8
@@ -1409,7 +1409,7 @@ public static class CurveShapeGenerator
             // This is the same equal-gap recentering as the vertical case, applied along the
             // vertical direction to the horizontal bars.
             var horDistBoth = endCurveOffset.Length - 2 * horDistFromEdge;
-            if (horDistBoth % horStep != 0)
+            if (Math.Abs(horDistBoth - Math.Round(horDistBoth / horStep) * horStep) > elementData.Doc.Application.ShortCurveTolerance)
             {
                 var roundUpDistBoth = Math.Floor(horDistBoth / horStep) * horStep;
                 var distForEqual = (endCurveOffset.Length - roundUpDistBoth) / 2;
