@@ -116,7 +116,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
                             var lapSplice = stirrupCurvesData.Item3;
                             var useSpacing = stirrupCurvesData.Item4;
 
-                            foreach (var stirrupCurveXXX in stirrupCurves)
+                            foreach (var stirrupCurve in stirrupCurves)
                             {
                                 var layoutNumber = new List<int>();
                                 var lapSplicingData = new List<double>();
@@ -141,11 +141,11 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
                                 useSpacingData.AddRange(useSpacing);
 
                                 RebarCreator.CheckForExistingRebarInElement(
-                                    beam, stirrupCurveXXX, layoutNumber, lapSplicingData, useSpacingData);
+                                    beam, stirrupCurve, layoutNumber, lapSplicingData, useSpacingData);
 
                                 // Both hooks use Left orientation and StirrupTie style for every
                                 // stirrup of every item.
-                                var rebarCreatorData = new RebarCreatorData(beam, stirrupCurveXXX, barStyle,
+                                var rebarCreatorData = new RebarCreatorData(beam, stirrupCurve, barStyle,
                                     rebarBarType, startHookType, endHookType, hookOrientStart, hookOrientEnd, 0, 0);
 
                                 var createdRebars = RebarCreator.CreateRebar(doc, rebarCreatorData, rebarHostDirection);
@@ -167,10 +167,10 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.BeamTools.BeamSt
                                             // Pairs the created bars with the layout lists by
                                             // index, so CreateRebar is expected to return at least
                                             // as many bars as there are layout entries.
-                                            for (int xxx = 0; xxx < layoutNumber.Count; xxx++)
+                                            for (int i = 0; i < layoutNumber.Count; i++)
                                             {
-                                                RebarCreator.SetLayoutNumberWithSpacing(createdRebars[xxx],
-                                                    layoutNumber[xxx], lapSplicingData[xxx], useSpacingData[xxx]);
+                                                RebarCreator.SetLayoutNumberWithSpacing(createdRebars[i],
+                                                    layoutNumber[i], lapSplicingData[i], useSpacingData[i]);
                                             }
                                         }
 
