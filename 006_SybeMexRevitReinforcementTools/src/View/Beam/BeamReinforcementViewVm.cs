@@ -231,7 +231,7 @@ namespace SybeMex.Revit.ReinforcementTools.View.Beam
         private static List<ObjectProperty> GetChild(List<ObjectProperty> result, int level)
         {
             var parentLevel = level - 1;
-            List<ObjectProperty> benn = new List<ObjectProperty>();
+            List<ObjectProperty> child = new List<ObjectProperty>();
             List<ObjectProperty> parentList = new List<ObjectProperty>();
             parentList.AddRange(result.Where(x => x.Level == parentLevel));
 
@@ -253,18 +253,18 @@ namespace SybeMex.Revit.ReinforcementTools.View.Beam
                             // the item type.
                             if (propType.Name.Contains(typeof(ObservableCollectionEx<MainItemInConfigVM>).Name) && propertyInfos.Any(x => x.PropertyType.Name.Contains("MainItemInConfigVM")))
                             {
-                                var tmpoItems = obj.Value as ObservableCollectionEx<MainItemInConfigVM>;
+                                var items = obj.Value as ObservableCollectionEx<MainItemInConfigVM>;
 
                                 // Null or empty collections add nothing and move to the next
                                 // property.
-                                if (!(tmpoItems?.Count > 0))
+                                if (!(items?.Count > 0))
                                 {
                                     continue;
                                 }
 
-                                foreach (var item in tmpoItems)
+                                foreach (var item in items)
                                 {
-                                    benn.Add(new ObjectProperty() { Level = level, Name = item.GetType().Name, Value = item });
+                                    child.Add(new ObjectProperty() { Level = level, Name = item.GetType().Name, Value = item });
                                 }
 
                                 // The items are added once for each property of the collection,
@@ -274,16 +274,16 @@ namespace SybeMex.Revit.ReinforcementTools.View.Beam
 
                             if (propType.Name.Contains(typeof(ObservableCollectionEx<StirrupItemInConfigVM>).Name) && propertyInfos.Any(x => x.PropertyType.Name.Contains("StirrupItemInConfigVM")))
                             {
-                                var tmpoItems = obj.Value as ObservableCollectionEx<StirrupItemInConfigVM>;
+                                var items = obj.Value as ObservableCollectionEx<StirrupItemInConfigVM>;
 
-                                if (!(tmpoItems?.Count > 0))
+                                if (!(items?.Count > 0))
                                 {
                                     continue;
                                 }
 
-                                foreach (var item in tmpoItems)
+                                foreach (var item in items)
                                 {
-                                    benn.Add(new ObjectProperty() { Level = level, Name = item.GetType().Name, Value = item });
+                                    child.Add(new ObjectProperty() { Level = level, Name = item.GetType().Name, Value = item });
                                 }
 
                                 continue;
@@ -291,16 +291,16 @@ namespace SybeMex.Revit.ReinforcementTools.View.Beam
 
                             if (propType.Name.Contains(typeof(ObservableCollectionEx<SupportItemInConfigVM>).Name) && propertyInfos.Any(x => x.PropertyType.Name.Contains("SupportItemInConfigVM")))
                             {
-                                var tmpoItems = obj.Value as ObservableCollectionEx<SupportItemInConfigVM>;
+                                var items = obj.Value as ObservableCollectionEx<SupportItemInConfigVM>;
 
-                                if (!(tmpoItems?.Count > 0))
+                                if (!(items?.Count > 0))
                                 {
                                     continue;
                                 }
 
-                                foreach (var item in tmpoItems)
+                                foreach (var item in items)
                                 {
-                                    benn.Add(new ObjectProperty() { Level = level, Name = item.GetType().Name, Value = item });
+                                    child.Add(new ObjectProperty() { Level = level, Name = item.GetType().Name, Value = item });
                                 }
 
                                 continue;
@@ -310,14 +310,14 @@ namespace SybeMex.Revit.ReinforcementTools.View.Beam
                             // Properties whose names contain "Title" are left out of the walk.
                             if (!prop.Name.Contains("Title"))
                             {
-                                benn.Add(new ObjectProperty() { Level = level, Name = prop.Name, Value = value });
+                                child.Add(new ObjectProperty() { Level = level, Name = prop.Name, Value = value });
                             }
                         }
                     }
                 }
             }
 
-            return benn;
+            return child;
         }
     }
 }
