@@ -422,8 +422,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementParameters.ViewModel.Col
             {
                 // Gives the raw stored type for display, with no lookup in the options and no
                 // warning.
-                var ss = new DisplayModel { Id = Model.RebarBarType.Id, Name = Model.RebarBarType.Name };
-                return ss;
+                return new DisplayModel { Id = Model.RebarBarType.Id, Name = Model.RebarBarType.Name };
 
             }
         }
