@@ -281,8 +281,8 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Connec
           LayerSideName layerSide = (owner == OwnerProperty.LOuter || owner == OwnerProperty.BOuter) ?
             LayerSideName.External : LayerSideName.Internal;
 
-          Element parte = CurveShapeGenerator.GetPartByElement(_doc, _wall, _layerInfo);
-          WallDataCollector wallDC = new WallDataCollector(parte,
+          Element part = CurveShapeGenerator.GetPartByElement(_doc, _wall, _layerInfo);
+          WallDataCollector wallDC = new WallDataCollector(part,
             _layerInfo, layerSide, commonSettings.RemoveInserts);
 
           _verDirection = wallDC.VerticalDirection;
@@ -292,7 +292,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Connec
           _layoutDirection = configItem.LayoutDirection == LayoutDirection.Up ?
             _verDirection.Negate() : _verDirection;
 
-          ConnectionFactory connectionFactory = new ConnectionFactory(parte,
+          ConnectionFactory connectionFactory = new ConnectionFactory(part,
             _layerInfo, wallDC);
 
           LConnectionCurvesCreator rcCreator = new LConnectionCurvesCreator(wallDC,
