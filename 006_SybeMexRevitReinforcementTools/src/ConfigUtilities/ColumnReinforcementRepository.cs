@@ -155,8 +155,8 @@ namespace SybeMex.Revit.ReinforcementTools.ConfigUtilities
         {
             try
             {
-                var tmp = Configurations.FirstOrDefault(x => x.Item.ConfigurationName == DefaultConfigInfo.ConfigurationName);
-                if (tmp?.Item != null) return tmp;
+                var conf = Configurations.FirstOrDefault(x => x.Item.ConfigurationName == DefaultConfigInfo.ConfigurationName);
+                if (conf?.Item != null) return conf;
             }
             catch
             {
