@@ -210,11 +210,11 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallDi
       // start-lengthened edge, is already covered, so it is dropped to avoid a duplicate bar.
       for (var i = curvesLengthenEnd.Count - 1; i >= 0; i--)
       {
-        var doSmthPrev = bedRebarCurves.Exists(x => curvesLengthenEnd[i].Curve.GetEndPoint(1)
+        var meetsBedCurveStart = bedRebarCurves.Exists(x => curvesLengthenEnd[i].Curve.GetEndPoint(1)
           .IsTwoPointsEqual(x.Curve.GetEndPoint(0)));
-        var doSmthNext = curvesLengthenStart.Exists(x => curvesLengthenEnd[i].Curve.GetEndPoint(1)
+        var meetsLengthenedCurveStart = curvesLengthenStart.Exists(x => curvesLengthenEnd[i].Curve.GetEndPoint(1)
           .IsTwoPointsEqual(x.Curve.GetEndPoint(0)));
-        if (doSmthPrev || doSmthNext)
+        if (meetsBedCurveStart || meetsLengthenedCurveStart)
         {
           curvesLengthenEnd.RemoveAt(i);
           continue;
