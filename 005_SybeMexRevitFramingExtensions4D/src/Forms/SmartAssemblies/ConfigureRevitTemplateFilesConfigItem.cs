@@ -70,7 +70,7 @@ namespace SybeMex.Revit.FramingExtensions4D.Forms.SmartAssemblies
 			{
 				string f;
 				// A null result leaves the stored path unchanged.
-				f = xxUtils.BrowseForFile(FullPath);
+				f = FileDialogUtils.BrowseForFile(FullPath);
 				if (f != null)
 				{
 					// A file the validator rejects is dropped, so FullPath keeps its old value.

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace SybeMex.Revit.WPFStyles
 {
-    public static class xxUtils
+    public static class FileDialogUtils
     {
         /// <summary>
         /// Lets the user choose a file, starting in the folder of the current one; null when the
