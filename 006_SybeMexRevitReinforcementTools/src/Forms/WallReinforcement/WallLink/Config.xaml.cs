@@ -69,7 +69,7 @@ namespace SybeMex.Revit.ReinforcementTools.Forms.WallReinforcement.WallLink {
       } catch { }
     }
 
-    private void button1_Click(object sender, System.Windows.RoutedEventArgs e) {
+    private void okButton_Click(object sender, System.Windows.RoutedEventArgs e) {
       if(ConfigVm != null) {
         ConfigVm.Persist();
       }
@@ -77,7 +77,7 @@ namespace SybeMex.Revit.ReinforcementTools.Forms.WallReinforcement.WallLink {
       this.Close();
     }
 
-    private void button2_Click(object sender, System.Windows.RoutedEventArgs e) {
+    private void cancelButton_Click(object sender, System.Windows.RoutedEventArgs e) {
       DialogResult = false;
       this.Close();
     }
