@@ -118,14 +118,14 @@ namespace SybeMex.Revit.ReinforcementTools.View.Beam
 
 					// IsChecked is set before the handlers are attached, so the initial state does
 					// not call SetFilter a second time.
-					defSection.button1.IsChecked = config.BType == SectionShape.Rect;
-					defSection.button1.Checked += Button1Checked;
+					defSection.rectButton.IsChecked = config.BType == SectionShape.Rect;
+					defSection.rectButton.Checked += RectButtonChecked;
 
-					defSection.button2.IsChecked = config.BType == SectionShape.LRight;
-					defSection.button2.Checked += Button2Checked;
+					defSection.lRightButton.IsChecked = config.BType == SectionShape.LRight;
+					defSection.lRightButton.Checked += LRightButtonChecked;
 
-					defSection.button3.IsChecked = config.BType == SectionShape.TInvertSym;
-					defSection.button3.Checked += Button3Checked;
+					defSection.tInvertSymButton.IsChecked = config.BType == SectionShape.TInvertSym;
+					defSection.tInvertSymButton.Checked += TInvertSymButtonChecked;
 				}
 
 				ConfigurabelWindowSettingsAutomatic.BindWindowSettingsToFile(_shower.Form, "BeamReinforcementParametersTree.xml");
@@ -146,17 +146,17 @@ namespace SybeMex.Revit.ReinforcementTools.View.Beam
 		/// The shape buttons are radio-style; each Checked handler swaps the manager's filter to
 		/// its shape.
 		/// </summary>
-		private static void Button1Checked(object sender, RoutedEventArgs e)
+		private static void RectButtonChecked(object sender, RoutedEventArgs e)
 		{
 			(_shower.ConfigManager as BeamReinforcementConfigurationManager).SetFilter(SectionShape.Rect);
 		}
 
-		private static void Button2Checked(object sender, RoutedEventArgs e)
+		private static void LRightButtonChecked(object sender, RoutedEventArgs e)
 		{
 			(_shower.ConfigManager as BeamReinforcementConfigurationManager).SetFilter(SectionShape.LRight);
 		}
 
-		private static void Button3Checked(object sender, RoutedEventArgs e)
+		private static void TInvertSymButtonChecked(object sender, RoutedEventArgs e)
 		{
 			(_shower.ConfigManager as BeamReinforcementConfigurationManager).SetFilter(SectionShape.TInvertSym);
 		}
