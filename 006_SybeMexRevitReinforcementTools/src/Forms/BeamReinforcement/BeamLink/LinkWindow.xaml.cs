@@ -67,9 +67,9 @@ namespace SybeMex.Revit.ReinforcementTools.Forms.BeamReinforcement.BeamLink
 
                     if (item != null)
                     {
-                        wallTypeInfo1.DataContext = item.RebartHostTypeInfo;
+                        hostTypeInfo.DataContext = item.RebartHostTypeInfo;
 
-                        dataGrid1.DataContext = item.ConfigInfo;
+                        configView.DataContext = item.ConfigInfo;
                     }
                 }
             }
