@@ -3,6 +3,7 @@ using Autodesk.Revit.DB;
 using Autodesk.Revit.UI;
 using SybeMex.Revit.FramingDimensioning.BusinessLogic.Model.Enumerations;
 using SybeMex.Revit.FramingDimensioning.BusinessLogic.Model.Rule;
+using SybeMex.Revit.UnitUtilities.Converters.Model;
 
 namespace SybeMex.Revit.FramingDimensioning.BusinessLogic.Measure.ElementMeasurers
 {
@@ -15,7 +16,7 @@ namespace SybeMex.Revit.FramingDimensioning.BusinessLogic.Measure.ElementMeasure
         /// <summary>
         /// Distance on paper between the element and its dimension line, in feet.
         /// </summary>
-        private const double PaperOffset = 10 / 304.8;
+        private const double PaperOffset = 10 / ModelUnitsConverter.MillimetresPerFoot;
 
         private readonly UIDocument _uiDoc;
 
