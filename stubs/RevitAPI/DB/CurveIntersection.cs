@@ -37,7 +37,7 @@ namespace Autodesk.Revit.DB
             double ta = w.CrossProduct(b.Direction).DotProduct(cross) / denominator;
             double tb = w.CrossProduct(a.Direction).DotProduct(cross) / denominator;
             XYZ pa = a.Origin + a.Direction * ta, pb = b.Origin + b.Direction * tb;
-            if (!pa.IsAlmostEqualTo(pb, 1e-6) || !a.IsInside(ta) || !b.IsInside(tb)) return SetComparisonResult.Disjoint;
+            if (!pa.IsAlmostEqualTo(pb, PointTolerance) || !a.IsInside(ta) || !b.IsInside(tb)) return SetComparisonResult.Disjoint;
             results.Add(new IntersectionResult { XYZPoint = pa, Parameter = ta, UVPoint = new UV(ta, tb) });
             return SetComparisonResult.Overlap;
         }
@@ -54,14 +54,13 @@ namespace Autodesk.Revit.DB
             double b0 = Along(b.GetEndPoint(0)), b1 = Along(b.GetEndPoint(1));
             if (b0 > b1) (b0, b1) = (b1, b0);
             double lo = Math.Max(a0, b0), hi = Math.Min(a1, b1);
-            const double tol = 1e-6;
-            if (lo > hi + tol) return SetComparisonResult.Disjoint;
-            if (Math.Abs(lo - hi) <= tol)
+            if (lo > hi + PointTolerance) return SetComparisonResult.Disjoint;
+            if (Math.Abs(lo - hi) <= PointTolerance)
             {
                 results.Add(new IntersectionResult { XYZPoint = a.Origin + a.Direction * lo, Parameter = lo });
                 return SetComparisonResult.Overlap;
             }
-            bool aInB = a0 >= b0 - tol && a1 <= b1 + tol, bInA = b0 >= a0 - tol && b1 <= a1 + tol;
+            bool aInB = a0 >= b0 - PointTolerance && a1 <= b1 + PointTolerance, bInA = b0 >= a0 - PointTolerance && b1 <= a1 + PointTolerance;
             if (aInB && bInA) return SetComparisonResult.Equal;
             if (aInB) return SetComparisonResult.Subset;
             if (bInA) return SetComparisonResult.Superset;
@@ -115,7 +114,7 @@ namespace Autodesk.Revit.DB
         {
             var candidates = new List<XYZ>();
             XYZ axis = a.Normal.CrossProduct(b.Normal);
-            if (axis.GetLength() < 1e-9)
+            if (axis.GetLength() < XYZ.Tolerance)
             {
                 // Parallel planes: apart, or one plane.
                 if (Math.Abs((b.Center - a.Center).DotProduct(a.Normal)) > PointTolerance) return SetComparisonResult.Disjoint;
