@@ -106,8 +106,7 @@ namespace SybeMex.Utilities.AppDomainUtils
         /// </summary>
         public static string GetApplicationDataAndToolFolder(string t4rName, string toolWithVersionName)
         {
-            var result =System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), t4rName, toolWithVersionName);
-            return result;
+            return System.IO.Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), t4rName, toolWithVersionName);
         }
 
 
@@ -364,8 +363,7 @@ namespace SybeMex.Utilities.AppDomainUtils
         public static string GetToolNameFolderName()
         {
             string applicationDataProduct = Resources.ApplicationData_ProductD21;
-            var settingsProduct = ConfigAppDomain.GetValue("ApplicationData_ProductD21", applicationDataProduct);
-            return settingsProduct;
+            return ConfigAppDomain.GetValue("ApplicationData_ProductD21", applicationDataProduct);
         }
         /// <summary>
         /// Get full path to folder in specified folder 
@@ -584,8 +582,7 @@ namespace SybeMex.Utilities.AppDomainUtils
         {
             var pathtodevelopement = Path.Combine(productFolder, subProductFolder);
             var pth = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), pathtodevelopement);
-            var file = GetFullPath(pth, sFileName, FileExistsAction.None);
-            return file;
+            return GetFullPath(pth, sFileName, FileExistsAction.None);
         }
         #endregion
 

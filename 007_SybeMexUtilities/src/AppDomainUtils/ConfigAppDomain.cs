@@ -22,8 +22,7 @@ namespace SybeMex.Utilities.AppDomainUtils
         public static string GetComponentLibaryPathToMetricOrImperial()
         {
             // Reads a different key from the one SetComponentLibaryPath writes.
-            var path = ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.LibraryPathFull", "").ToString();
-            return path;
+            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.LibraryPathFull", "").ToString();
         }
 
         public static void SetComponentLibaryPath(string path)

@@ -892,10 +892,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.CommonTools
         {
             var areaTypes = new OptionProvider().FabricAreaTypes;
             var item = areaTypes.FirstOrDefault();
-            var areaType = doc.GetElement(item?.Id)
-                           as FabricAreaType;
-
-            return areaType;
+            return doc.GetElement(item?.Id) as FabricAreaType;
         }
 
         /// <summary>
