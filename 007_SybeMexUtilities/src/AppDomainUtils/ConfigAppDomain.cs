@@ -22,7 +22,7 @@ namespace SybeMex.Utilities.AppDomainUtils
         public static string GetComponentLibaryPathToMetricOrImperial()
         {
             // Reads a different key from the one SetComponentLibaryPath writes.
-            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.LibraryPathFull", "").ToString();
+            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.LibraryPathFull", "");
         }
 
         public static void SetComponentLibaryPath(string path)
@@ -37,7 +37,7 @@ namespace SybeMex.Utilities.AppDomainUtils
 
         public static string GetComponentLibaryPath()
         {
-            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.LibraryPath", "").ToString();
+            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.LibraryPath", "");
         }
 
         public static void SetComponentLibaryPathDomain(string path)
@@ -52,7 +52,7 @@ namespace SybeMex.Utilities.AppDomainUtils
         {
             try
             {
-                return ConfigAppDomain.GetValue("SybeMex.Domain.LibraryPath", "").ToString();
+                return ConfigAppDomain.GetValue("SybeMex.Domain.LibraryPath", "");
             }
             catch { }
             return "";
@@ -61,7 +61,7 @@ namespace SybeMex.Utilities.AppDomainUtils
         {
             try
             {
-                return ConfigAppDomain.GetValue("Ac.Domain.DataFolderPath", "").ToString();
+                return ConfigAppDomain.GetValue("Ac.Domain.DataFolderPath", "");
             }
             catch { }
             return "";
@@ -147,7 +147,7 @@ namespace SybeMex.Utilities.AppDomainUtils
 
         public static String GetComponentDisplayName()
         {
-            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.ComponentDisplayName", "").ToString();
+            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.ComponentDisplayName", "");
         }
 
         public static void SetActiveFunction(String value)
@@ -157,12 +157,12 @@ namespace SybeMex.Utilities.AppDomainUtils
 
         public static String GetActiveFunction()
         {
-            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.ActiveFunction", "").ToString();
+            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.ActiveFunction", "");
         }
 
         public static String GetComponentName()
         {
-            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.ComponentName", "tools4revit").ToString();
+            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.ComponentName", "tools4revit");
         }
 
         public static void SetDisplayVersion(String displayVersion)
@@ -172,7 +172,7 @@ namespace SybeMex.Utilities.AppDomainUtils
 
         public static String GetDisplayVersion()
         {
-            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.DisplayVersion", "").ToString();
+            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.DisplayVersion", "");
         }
 
         public static void SetComponentProgramDataForlder(String programDataForlder)
@@ -182,7 +182,7 @@ namespace SybeMex.Utilities.AppDomainUtils
 
         public static String GetComponentProgramDataForlder()
         {
-            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.ProgramDataForlder", "").ToString();
+            return ConfigAppDomain.GetValue("PelreLiaRevitBidExtentionsD21.ProgramDataForlder", "");
         }
 
 
