@@ -772,9 +772,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors
 
             Autodesk.Revit.DB.Face face = GetSectionFaceAtParameter(InstanceSolid, param, normal);
 
-            Autodesk.Revit.DB.XYZ facePt = CurveShapeGenerator.GetMidPointOfFaceBoundBox(face);
-
-            return facePt;
+            return CurveShapeGenerator.GetMidPointOfFaceBoundBox(face);
         }
 
         public double GetElementInstanceHeightAtParameter(double parameter)

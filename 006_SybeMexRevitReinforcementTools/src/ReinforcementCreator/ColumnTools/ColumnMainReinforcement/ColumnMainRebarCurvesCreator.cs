@@ -926,9 +926,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
 
             var groupedByLengthCurvesList = GetColumnCurvesGroupByLength(groupedByCoordCurvesList);
             var groupedByCurvesPlaneCurvesList = GetCurvesGroupByCurvesPlane(groupedByLengthCurvesList);
-            var groupedByDistanceCurvesList = GetCurvesGroupByDistance(groupedByCurvesPlaneCurvesList);
-
-            return groupedByDistanceCurvesList;
+            return GetCurvesGroupByDistance(groupedByCurvesPlaneCurvesList);
         }
 
         #region Curves grouping

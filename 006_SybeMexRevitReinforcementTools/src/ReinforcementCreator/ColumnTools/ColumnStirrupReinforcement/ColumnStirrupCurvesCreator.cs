@@ -675,8 +675,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
             catch (Exception) { return null; }
             item1 = CurveUtils.LenthenCurve(item1, _barDiam / 2, 0);
             item4 = CurveUtils.LenthenCurve(item4, 0, _barDiam / 2);
-            var curveList = new List<Curve> { item1, item2, item3, item4 };
-            return curveList;
+            return new List<Curve> { item1, item2, item3, item4 };
         }
 
         /// <summary>
@@ -706,8 +705,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
             // A hook id of "-1" means no hook. Only hooked ends get the half-bar extension.
             if (_rebarStartHook != "-1") item1 = CurveUtils.LenthenCurve(item1, _barDiam / 2, 0);
             if (_rebarEndHook != "-1") item3 = CurveUtils.LenthenCurve(item3, 0, _barDiam / 2);
-            var curveList = new List<Curve> { item1, item2, item3 };
-            return curveList;
+            return new List<Curve> { item1, item2, item3 };
         }
 
         /// <summary>
@@ -733,8 +731,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
             catch (Exception) { return null; }
             if (_rebarStartHook != "-1") item1 = CurveUtils.LenthenCurve(item1, _barDiam / 2, 0);
             if (_rebarEndHook != "-1") item3 = CurveUtils.LenthenCurve(item3, 0, _barDiam / 2);
-            var curveList = new List<Curve> { item1, item2, item3 };
-            return curveList;
+            return new List<Curve> { item1, item2, item3 };
         }
 
         /// <summary>

@@ -298,9 +298,7 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.Connec
             if (_useGroup)
             {
                 var groupedCurveGroups = CurveShapeGenerator.GetCurvesGroupByLength(cutCurveGroups);
-                var groupedRebarByDist = CurveShapeGenerator.GetCurvesGroupByDistance(groupedCurveGroups);
-
-                return groupedRebarByDist;
+                return CurveShapeGenerator.GetCurvesGroupByDistance(groupedCurveGroups);
             }
             else
             {
