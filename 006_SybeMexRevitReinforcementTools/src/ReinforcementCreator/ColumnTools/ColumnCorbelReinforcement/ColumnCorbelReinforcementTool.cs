@@ -193,15 +193,15 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.ColumnTools.Colu
                     .Where(x => x is FamilyInstance && ((x as FamilyInstance).StructuralMaterialType == StructuralMaterialType.Concrete || (x as FamilyInstance).StructuralMaterialType == StructuralMaterialType.PrecastConcrete))
                     .ToList();
 
-                var ris = element.GetHostedElements(false)
+                var genericModelCorbels = element.GetHostedElements(false)
                     .Where(x => x.IsElementOfCategory(BuiltInCategory.OST_GenericModel))
                     .ToList();
 
                 // A generic model counts as a corbel only when its family's structural usage
                 // parameter reads 1.
-                ris = ris.Where(x => x is FamilyInstance && (x as FamilyInstance).Symbol.Family.get_Parameter(BuiltInParameter.FAMILY_STRUCTURAL_USAGE_PARAM).AsInteger() == 1).ToList();
+                genericModelCorbels = genericModelCorbels.Where(x => x is FamilyInstance && (x as FamilyInstance).Symbol.Family.get_Parameter(BuiltInParameter.FAMILY_STRUCTURAL_USAGE_PARAM).AsInteger() == 1).ToList();
 
-                corbels.AddRange(ris);
+                corbels.AddRange(genericModelCorbels);
                 
                 return corbels;
             }
