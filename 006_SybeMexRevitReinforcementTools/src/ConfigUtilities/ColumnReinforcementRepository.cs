@@ -163,12 +163,12 @@ namespace SybeMex.Revit.ReinforcementTools.ConfigUtilities
                 // ignored
             }
 
-            var default1 = Configurations.FirstOrDefault(x => x.Item.BType == SectionShape.Rect);
-            if (default1 == null)
+            var result = Configurations.FirstOrDefault(x => x.Item.BType == SectionShape.Rect);
+            if (result == null)
             {
-                default1 = Configurations.FirstOrDefault(x => x.Item.ConfigurationName != "-1");
+                result = Configurations.FirstOrDefault(x => x.Item.ConfigurationName != "-1");
             }
-            return default1;
+            return result;
         }
     }
 }
