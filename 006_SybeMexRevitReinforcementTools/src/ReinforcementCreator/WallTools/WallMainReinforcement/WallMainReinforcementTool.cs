@@ -263,16 +263,16 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallMa
                 {
                     st.Start();
 
-                    var partEr = CurveShapeGenerator.GetPartByElement(_doc, wall, layerInfo);
+                    var part = CurveShapeGenerator.GetPartByElement(_doc, wall, layerInfo);
 
                     if (_createVerExteBars || _createHorExteBars)
                     {
-                        var wallData = new WallDataCollector(partEr, layerInfo, LayerSideName.External,
+                        var wallData = new WallDataCollector(part, layerInfo, LayerSideName.External,
                             (bool) commonSettings.RemoveInserts);
 
-                        var connectionInfos = GetConnectionData(partEr, layerInfo, wallData, connectionConfig);
+                        var connectionInfos = GetConnectionData(part, layerInfo, wallData, connectionConfig);
 
-                        var curveCollectorExte = new MainRebarCurvesCreatorBySide(partEr, wallData,
+                        var curveCollectorExte = new MainRebarCurvesCreatorBySide(part, wallData,
                             mainConfig.ExternalLayerMainBarSettings,
                             rebarTypeVerExte, rebarTypeHorExte, LayerSideName.External, commonSettings,
                             connectionInfos);
@@ -297,12 +297,12 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallMa
 
                     if (_createVerInteBars || _createHorInteBars)
                     {
-                        var wallData = new WallDataCollector(partEr, layerInfo, LayerSideName.Internal,
+                        var wallData = new WallDataCollector(part, layerInfo, LayerSideName.Internal,
                             (bool) commonSettings.RemoveInserts);
 
-                        var connectionInfos = GetConnectionData(partEr, layerInfo, wallData, connectionConfig);
+                        var connectionInfos = GetConnectionData(part, layerInfo, wallData, connectionConfig);
 
-                        var curveCollectorInte = new MainRebarCurvesCreatorBySide(partEr, wallData,
+                        var curveCollectorInte = new MainRebarCurvesCreatorBySide(part, wallData,
                             mainConfig.InternalLayerMainBarSettings, rebarTypeVerInte,
                             rebarTypeHorInte, LayerSideName.Internal, commonSettings,
                             connectionInfos);
