@@ -8,6 +8,7 @@ using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.CommonTools;
 using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Common;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Edge;
+using SybeMex.Revit.UnitUtilities.Converters.Model;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEdgeReinforcement
 {
@@ -59,9 +60,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
             _edgeCover = config.EdgeCover + _barDiam / 2;
             // As for the perimeter edges, an edge cover at or below 0.1 mm is raised to 0.11 mm so
             // that the bar never lies on the wall edge itself.
-            if (_edgeCover < 0.1 / 304.8)
+            if (_edgeCover < 0.1 / ModelUnitsConverter.MillimetresPerFoot)
             {
-                _edgeCover = 0.11 / 304.8;
+                _edgeCover = 0.11 / ModelUnitsConverter.MillimetresPerFoot;
             }
 
             _startCover = config.StartCover + _barDiam / 2;

@@ -10,6 +10,7 @@ using SybeMex.Revit.ReinforcementTools.Enums;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Common;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Edge;
 using SybeMex.Utilities;
+using SybeMex.Revit.UnitUtilities.Converters.Model;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEdgeReinforcement
 {
@@ -87,8 +88,8 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
 
             // 0.1 / 304.8 is 0.1 mm in feet. A smaller edge cover is raised to 0.11 mm, so the
             // edge offset is never zero or negative.
-            if (_edgeCover < 0.1 / 304.8)
-                _edgeCover = 0.11 / 304.8;
+            if (_edgeCover < 0.1 / ModelUnitsConverter.MillimetresPerFoot)
+                _edgeCover = 0.11 / ModelUnitsConverter.MillimetresPerFoot;
 
             _exteriorCover = config.ExteriorCover + _barDiam / 2;
             _interiorCover = config.InteriorCover + _barDiam / 2;

@@ -10,6 +10,7 @@ using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.DataCollectors;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Common;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.Edge;
 using XYZ = Autodesk.Revit.DB.XYZ;
+using SybeMex.Revit.UnitUtilities.Converters.Model;
 
 namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEdgeReinforcement
 {
@@ -46,9 +47,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallEd
             // Values are in Revit internal feet, so 0.1 / 304.8 is 0.1 mm. An edge cover below
             // that is raised to 0.11 mm, which keeps the inward perimeter offset from being zero
             // or negative.
-            if (_edgeCover < 0.1/ 304.8)
+            if (_edgeCover < 0.1 / ModelUnitsConverter.MillimetresPerFoot)
             {
-                _edgeCover = 0.11 / 304.8;
+                _edgeCover = 0.11 / ModelUnitsConverter.MillimetresPerFoot;
             }
             
             _endCover = config.EndCover + _barDiam / 2;

@@ -13,6 +13,7 @@ using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Common;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall.UStirrup;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
+using SybeMex.Revit.UnitUtilities.Converters.Model;
 
 #endregion
 
@@ -62,9 +63,9 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.WallTools.WallUO
             _edgeCover = config.UStirrupCover.EdgeCover + _barDiam / 2.0;
             // The edge cover is kept above 0.1 mm, expressed in feet (304.8 mm per foot) as
             // Revit's internal length unit. If it is at or below this, it is raised to 0.11 mm.
-            if (_edgeCover < 0.1 / 304.8)
+            if (_edgeCover < 0.1 / ModelUnitsConverter.MillimetresPerFoot)
             {
-                _edgeCover = 0.11 / 304.8;
+                _edgeCover = 0.11 / ModelUnitsConverter.MillimetresPerFoot;
             }
 
             _edgeCover2 = config.UStirrupCover.EdgeCover2 + _barDiam / 2.0;
