@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
@@ -72,8 +73,8 @@ namespace SybeMex.Tests
             RebarHostData.GetRebarHostData(_doc.Named<Element>(beam)).GetRebarsInHost().Select(bar =>
             {
                 Curve c = bar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0)[0];
-                string P(XYZ p) => string.Join(" ", new[] { p.X, p.Y, p.Z }.Select(v => Math.Round(v * 304.8)));
-                return $"{_doc.GetElement(bar.GetTypeId()).Name} {bar.NumberOfBarPositions}@{Math.Round(bar.MaxSpacing * 304.8)} {P(c.GetEndPoint(0))} > {P(c.GetEndPoint(1))}";
+                string P(XYZ p) => string.Join(" ", new[] { p.X, p.Y, p.Z }.Select(v => Math.Round(v * ModelFile.MillimetresPerFoot)));
+                return $"{_doc.GetElement(bar.GetTypeId()).Name} {bar.NumberOfBarPositions}@{Math.Round(bar.MaxSpacing * ModelFile.MillimetresPerFoot)} {P(c.GetEndPoint(0))} > {P(c.GetEndPoint(1))}";
             }).ToList();
 
         private BeamReinforcementInfo Record(string beam) =>
@@ -201,7 +202,7 @@ namespace SybeMex.Tests
             var r = new BeamDataCollector(_doc.Named<Element>("Beam R"));
             var l = new BeamDataCollector(_doc.Named<Element>("Beam L"));
             var t = new BeamDataCollector(_doc.Named<Element>("Beam T"));
-            double Mm(double feet) => Math.Round(feet * 304.8);
+            double Mm(double feet) => Math.Round(feet * ModelFile.MillimetresPerFoot);
 
             Assert.Equal((SectionShape.Rect, 300.0, 500.0), (r.BeamType, Mm(r.Width), Mm(r.Height)));
             Assert.Equal((SectionShape.LRight, 500.0, 600.0, 250.0, 200.0, 250.0, 400.0),
@@ -221,7 +222,7 @@ namespace SybeMex.Tests
 
             var bar = RebarHostData.GetRebarHostData(_doc.Named<Element>("Beam R")).GetRebarsInHost()[0];
             Assert.Equal(new[] { -101.0, 0, 101 }, Enumerable.Range(0, 3).Select(i =>
-                Math.Round(bar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, i)[0].GetEndPoint(0).Y * 304.8)));
+                Math.Round(bar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, i)[0].GetEndPoint(0).Y * ModelFile.MillimetresPerFoot)));
             Assert.Equal(RebarLayoutRule.FixedNumber, bar.LayoutRule);
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using SybeMex.Revit.ReinforcementTools.Commands;
@@ -36,14 +37,14 @@ namespace SybeMex.Tests
             // 3000 mm between the 1500 mm end zones at 280 does not divide: 11 bars from 1500 mm and
             // a closing bar at the middle zone's end, 4500 mm less two bars; the flange loop 16 mm on.
             var stirrups = RebarHostData.GetRebarHostData(_doc.Named<Element>("Beam L")).GetRebarsInHost().Select(bar =>
-                $"{bar.NumberOfBarPositions} {Math.Round(bar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0)[0].GetEndPoint(0).X * 304.8)}");
+                $"{bar.NumberOfBarPositions} {Math.Round(bar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0)[0].GetEndPoint(0).X * ModelFile.MillimetresPerFoot)}");
             Assert.Equal(new[] { "11 1500", "1 4484", "11 1516", "1 4500" }, stirrups);
         }
 
         [Fact]
         public void A_span_that_the_step_divides_ends_with_its_end_once()
         {
-            Assert.Equal(new[] { 0, 300, 600, 900.0 }, CurveShapeGenerator.Range(Ft(900), Ft(300)).Select(x => Math.Round(x * 304.8)));
+            Assert.Equal(new[] { 0, 300, 600, 900.0 }, CurveShapeGenerator.Range(Ft(900), Ft(300)).Select(x => Math.Round(x * ModelFile.MillimetresPerFoot)));
         }
 
         [Fact]

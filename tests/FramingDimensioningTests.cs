@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.ExtensibleStorage;
 using Autodesk.Revit.UI;
@@ -48,7 +49,7 @@ namespace SybeMex.Tests
             doc.InTransaction(() => dimensions = measurer.Measure(doc.Named<Wall>("Wall A")).ToList());
 
             Dimension dimension = Assert.Single(dimensions);
-            Assert.Equal(6000, dimension.Value.Value * 304.8, 6);
+            Assert.Equal(6000, dimension.Value.Value * ModelFile.MillimetresPerFoot, 6);
             Assert.Equal(dimensionType.Id, dimension.GetTypeId());
             Assert.True(dimension.Curve.GetEndPoint(0).Y > 0, "left of the wall, seen along it");
         }

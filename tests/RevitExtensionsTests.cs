@@ -1,4 +1,5 @@
 using System.Linq;
+using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Mechanical;
 using SybeMex.Revit.Extentions.Forms;
@@ -47,7 +48,7 @@ namespace SybeMex.Tests
 
             var groupA = manager.GetGroupElementsVG(space, "A");
 
-            Assert.Equal(new[] { 1000.0, 3000.0 }, groupA.Select(x => System.Math.Round(((LocationPoint)x.Location).Point.X * 304.8)));
+            Assert.Equal(new[] { 1000.0, 3000.0 }, groupA.Select(x => System.Math.Round(((LocationPoint)x.Location).Point.X * ModelFile.MillimetresPerFoot)));
             Assert.Single(manager.GetGroupElementsVG(space, "B"));
             Assert.Empty(manager.GetGroupElementsVG(space, ""));
             Assert.Empty(manager.GetGroupElementsVG(null, "A"));

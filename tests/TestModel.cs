@@ -88,7 +88,7 @@ namespace SybeMex.Tests
             _appData.Dispose();
         }
 
-        protected static double Ft(double mm) => mm / 304.8;
+        protected static double Ft(double mm) => mm / ModelFile.MillimetresPerFoot;
 
         protected static PersistModel Type(string name) => new PersistModel { Id = "-1", Name = name };
 
@@ -114,7 +114,7 @@ namespace SybeMex.Tests
                 return $"({(int)Math.Round(n.X)}, {(int)Math.Round(n.Y)}, {(int)Math.Round(n.Z)})";
             }
             return string.Join("; ", constraints.GetAllHandles().Select(h => constraints.GetPreferredConstraintOnHandle(h) is RebarConstraint c
-                ? $"{Face(c.GetTargetHostFaceReference())} {Math.Round(c.GetDistanceToTargetHostFace() * 304.8)}" : "none"));
+                ? $"{Face(c.GetTargetHostFaceReference())} {Math.Round(c.GetDistanceToTargetHostFace() * ModelFile.MillimetresPerFoot)}" : "none"));
         }
 
         /// <summary>What the action printed: the host's dialogs.</summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using Autodesk.Revit.UI;
@@ -153,7 +154,7 @@ namespace SybeMex.Tests
         {
             var bars = StirrupItem(x => x.WindowSettings, new UStirrupItemInConfig
             {
-                WallEdge = PositionName.TopAndBottom, Spacing = 400 / 304.8, StartOffset = 100 / 304.8, EndOffset = 100 / 304.8
+                WallEdge = PositionName.TopAndBottom, Spacing = 400 / ModelFile.MillimetresPerFoot, StartOffset = 100 / ModelFile.MillimetresPerFoot, EndOffset = 100 / ModelFile.MillimetresPerFoot
             }, OwnerProperty.WindowUStirrup);
 
             Assert.Equal(new[] { 1300.0, 1700, 2100, 2300 }, bars.Select(b => b.X0).Distinct());
@@ -170,7 +171,7 @@ namespace SybeMex.Tests
         {
             var bars = StirrupItem(x => x.DoorSettings, new UStirrupItemInConfig
             {
-                WallEdge = PositionName.LeftAndRight, Spacing = 400 / 304.8, StartOffset = 100 / 304.8, EndOffset = 100 / 304.8
+                WallEdge = PositionName.LeftAndRight, Spacing = 400 / ModelFile.MillimetresPerFoot, StartOffset = 100 / ModelFile.MillimetresPerFoot, EndOffset = 100 / ModelFile.MillimetresPerFoot
             }, OwnerProperty.DoorUStirrup);
 
             var legs = bars.GroupBy(b => (Math.Min(b.X0, b.X1), Math.Max(b.X0, b.X1))).ToList();
@@ -188,7 +189,7 @@ namespace SybeMex.Tests
         {
             var bars = StirrupItem(x => x.OpeningSettings, new UStirrupItemInConfig
             {
-                WallEdge = PositionName.LeftAndRight, BarShape = BarShape.OShape, Spacing = 400 / 304.8, StartOffset = 150 / 304.8, EndOffset = 50 / 304.8
+                WallEdge = PositionName.LeftAndRight, BarShape = BarShape.OShape, Spacing = 400 / ModelFile.MillimetresPerFoot, StartOffset = 150 / ModelFile.MillimetresPerFoot, EndOffset = 50 / ModelFile.MillimetresPerFoot
             }, OwnerProperty.OpeningUStirrup, 4);
 
             Assert.Equal(new[] { 1650.0, 1650, 2050, 2050 }, bars.Select(b => b.Z0).OrderBy(z => z));
@@ -208,7 +209,7 @@ namespace SybeMex.Tests
                 var uiApp = Open("All bars");
                 var config = new WallReinforcementConfiguration { ConfigurationName = "Item", GUID = Guid.NewGuid().ToString() };
                 item.RebarBarType = new PersistModel { Id = "-1", Name = "12M" };
-                item.BarLength = 300 / 304.8;
+                item.BarLength = 300 / ModelFile.MillimetresPerFoot;
                 list(config.WallUStirrups).SideSettings.Items.Add(item);
                 config.Persist();
                 Link(uiApp.ActiveUIDocument.Document, "Item");

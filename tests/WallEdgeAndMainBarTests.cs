@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using SybeMex.Revit.ReinforcementTools.Commands;
@@ -36,7 +37,7 @@ namespace SybeMex.Tests
 
                 uiApp.Run<CreateWallReinforcementCommand>(wall);
 
-                string Mm(XYZ p) => $"{Math.Round(p.X * 304.8)} {Math.Round(p.Z * 304.8)}";
+                string Mm(XYZ p) => $"{Math.Round(p.X * ModelFile.MillimetresPerFoot)} {Math.Round(p.Z * ModelFile.MillimetresPerFoot)}";
                 return RebarHostData.GetRebarHostData(doc.Named<Wall>(wall)).GetRebarsInHost().Select(b => b.NumberOfBarPositions + ": " + string.Join(" | ",
                     b.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0).Select(c => Mm(c.GetEndPoint(0)) + " " + Mm(c.GetEndPoint(1)))))
                     .OrderBy(x => x).ToList();
@@ -55,7 +56,7 @@ namespace SybeMex.Tests
         {
             var bars = Bars(c => c.WallEdgeBars.OpeningsSettings.SideSettings.Items.Add(new ExtendEdgeItemInConfig
             {
-                Count = 1, BendBarsAtEdge = bend, Extension = ExtensionName.Extension, AnchorageLength = 2000 / 304.8,
+                Count = 1, BendBarsAtEdge = bend, Extension = ExtensionName.Extension, AnchorageLength = 2000 / ModelFile.MillimetresPerFoot,
                 RebarBarType = new PersistModel { Id = "-1", Name = "16M" }
             }));
 
@@ -89,7 +90,7 @@ namespace SybeMex.Tests
                 var vertical = c.WallMainBars.ExternalLayerMainBarSettings.VerticalBarSettings;
                 vertical.CreateRebar = true;
                 vertical.RebarBar.RebarBarType = new PersistModel { Id = "-1", Name = "12M" };
-                vertical.MainBarLength.Step = 200 / 304.8;
+                vertical.MainBarLength.Step = 200 / ModelFile.MillimetresPerFoot;
                 vertical.MainBarCover.EndOffset1 = 0;
             }, "Wall B");
 

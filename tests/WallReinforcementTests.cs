@@ -35,7 +35,7 @@ namespace SybeMex.Tests
             {
                 bars.CreateRebar = true;
                 bars.RebarBar.RebarBarType = Type("12M");
-                bars.MainBarLength.Step = 200 / 304.8;
+                bars.MainBarLength.Step = 200 / ModelFile.MillimetresPerFoot;
             }
 
             config.Persist();
@@ -53,7 +53,7 @@ namespace SybeMex.Tests
         internal static (double X0, double Y, double Z0, double X1, double Z1) Mm(Rebar bar)
         {
             Curve c = bar.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, 0)[0];
-            double R(double feet) => Math.Round(feet * 304.8, 1);
+            double R(double feet) => Math.Round(feet * ModelFile.MillimetresPerFoot, 1);
             XYZ a = c.GetEndPoint(0), b = c.GetEndPoint(1);
             return (R(Math.Min(a.X, b.X)), R(a.Y), R(Math.Min(a.Z, b.Z)), R(Math.Max(a.X, b.X)), R(Math.Max(a.Z, b.Z)));
         }

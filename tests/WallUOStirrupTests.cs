@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Autodesk.Revit.ApplicationServices;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.DB.Structure;
 using SybeMex.Revit.ReinforcementTools.Commands;
@@ -40,7 +41,7 @@ namespace SybeMex.Tests
             {
                 Document doc = Reinforce("example.xml", config => config.WallUStirrups.WindowSettings.SideSettings.Items.Add(new UStirrupItemInConfig
                 {
-                    WallEdge = PositionName.TopAndBottom, RebarBarType = Bar12M(), BarLength = 300 / 304.8, MinLength = 2000 / 304.8
+                    WallEdge = PositionName.TopAndBottom, RebarBarType = Bar12M(), BarLength = 300 / ModelFile.MillimetresPerFoot, MinLength = 2000 / ModelFile.MillimetresPerFoot
                 }));
 
                 Assert.Empty(new FilteredElementCollector(doc).OfClass(typeof(Rebar)));
@@ -70,7 +71,7 @@ namespace SybeMex.Tests
                         .Select(i => b.GetCenterlineCurves(false, false, false, MultiplanarOption.IncludeOnlyPlanarCurves, i)))
                     .Where(legs => legs.Count == 4)
                     .Select(legs => string.Join(" ", legs.SelectMany(c => new[] { c.GetEndPoint(0), c.GetEndPoint(1) })
-                        .Select(p => $"({Math.Round(p.X * 304.8)}, {Math.Round(p.Y * 304.8)}, {Math.Round(p.Z * 304.8)})").Distinct().OrderBy(p => p)))
+                        .Select(p => $"({Math.Round(p.X * ModelFile.MillimetresPerFoot)}, {Math.Round(p.Y * ModelFile.MillimetresPerFoot)}, {Math.Round(p.Z * ModelFile.MillimetresPerFoot)})").Distinct().OrderBy(p => p)))
                     .OrderBy(x => x).ToList();
             }
         }
