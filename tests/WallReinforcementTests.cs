@@ -9,6 +9,7 @@ using Autodesk.Revit.UI;
 using SybeMex.Revit.ReinforcementTools.Commands;
 using SybeMex.Revit.ReinforcementTools.ConfigUtilities;
 using SybeMex.Revit.ReinforcementTools.RebarHost.ViewModelHybrid;
+using SybeMex.Revit.ReinforcementTools.ReinforcementCreator.CommonTools;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters;
 using SybeMex.Revit.ReinforcementTools.ReinforcementParameters.Model.Wall;
 using Xunit;
@@ -232,6 +233,24 @@ namespace SybeMex.Tests
             // Exterior horizontal bars 550 mm up: the one under the window to the window's sill, the one right of the door to the wall's base.
             Assert.Equal("(0, 0, 1) 350; (0, -1, 0) 36", Preferred(Bars("Wall A").Single(b => Mm(b).X0 == 15 && Mm(b).Y == -74 && Mm(b).Z0 == 550)));
             Assert.Equal("(0, 0, -1) 550; (0, -1, 0) 36", Preferred(Bars("Wall A").Single(b => Mm(b).X0 > 4650 && Mm(b).Y == -74 && Mm(b).Z0 == 550)));
+        }
+
+        [Fact]
+        public void A_diagonal_bar_that_clashes_is_moved_once_by_the_two_radii()
+        {
+            var wall = _doc.Named<Wall>("Wall A");
+            Rebar Bar(double x) => Rebar.CreateFromCurves(_doc, RebarStyle.Standard, _doc.Named<RebarBarType>("12M"), null, null, wall, XYZ.BasisY,
+                new List<Curve> { Line.CreateBound(new XYZ(x, Ft(-74), 1), new XYZ(x + 2, Ft(-74), 3)) }, RebarHookOrientation.Left, RebarHookOrientation.Left, true, true);
+            List<List<Rebar>> bars = null;
+            _doc.InTransaction(() =>
+            {
+                // The first bar clashes with the second group's bar and with the last bar of the larger third group.
+                bars = new List<List<Rebar>> { new List<Rebar> { Bar(1) }, new List<Rebar> { Bar(1) }, new List<Rebar> { Bar(10), Bar(1) } };
+                RebarCreator.MoveDiagonalRebarByDiameterIfIntersects(_doc, bars, new XYZ(1, 0, 1).Normalize(), XYZ.BasisY,
+                    ((LocationCurve)wall.Location).Curve, wall, NumberingSchema.GetNumberingSchema(_doc, NumberingSchemaTypes.StructuralNumberingSchemas.Rebar));
+            });
+
+            Assert.Equal(12, Math.Abs(Mm(bars[0][0]).Y + 74));
         }
     }
 }

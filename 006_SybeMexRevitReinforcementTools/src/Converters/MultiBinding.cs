@@ -10,8 +10,7 @@ using System.Windows.Markup;
 namespace SybeMex.Revit.ReinforcementTools.Converters;
 
 /// <summary>
-/// Takes a rebar style and a list of display models; both branches give only the "No Hook" entry
-/// with Id "-1", whatever the style.
+/// Takes a rebar style and the list of hook display models offered for it, and gives that list.
 /// </summary>
 public class MultiBinding : MarkupExtension, IMultiValueConverter
 {
@@ -29,11 +28,11 @@ public class MultiBinding : MarkupExtension, IMultiValueConverter
                 var valueList = ((List<DisplayModel>)values[1]).ToList();
                 if (value == RebarStyle.Standard)
                 {
-                    return new List<DisplayModel>() { new DisplayModel() { Id = "-1", Name = "No Hook" } }.ToArray();
+                    return valueList.ToArray();
                 }
                 else
                 {
-                    return new List<DisplayModel>() { new DisplayModel() { Id = "-1", Name = "No Hook" } }.ToArray();
+                    return valueList.ToArray();
                 }
             }
         }

@@ -682,9 +682,10 @@ namespace SybeMex.Revit.ReinforcementTools.ReinforcementCreator.CommonTools
                                         // Setting the outer indices to their last values, then
                                         // breaking, ends the l, n and m loops. Scanning then moves
                                         // on to the next bar in the j loop with the replaced
-                                        // curves.
-                                        n = rebarCurvesList[l].Count - 1;
+                                        // curves. n is set from the last group, the one l now
+                                        // names.
                                         l = rebarCurvesList.Count - 1;
+                                        n = rebarCurvesList[l].Count - 1;
                                         k = rebarCurvesList[i][j].Count - 1;
                                         break;
                                     }

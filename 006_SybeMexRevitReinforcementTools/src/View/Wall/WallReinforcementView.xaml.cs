@@ -302,11 +302,10 @@ namespace SybeMex.Revit.ReinforcementTools.View.Wall
 						}
 						// The node chosen above shows its first tab; the bar's tab is chosen here.
 						// The handler is subscribed after the switch has already set SelectedIndex,
-						// so from then on every selection change in the list forces the tab control
-						// to the stored index, whichever node was picked. Exceptions from that
-						// assignment are ignored.
+						// so from then on the bar's tab is chosen again whenever its node is picked;
+						// other nodes are left alone. Exceptions from that assignment are ignored.
 						_shower.Form.tc.SelectedIndex = _selectedTabNr;
-						_shower.Form.listBox.SelectionChanged += (sender, args) => { try { _shower.Form.tc.SelectedIndex = _selectedTabNr; } catch { } };
+						_shower.Form.listBox.SelectionChanged += (sender, args) => { try { if (_shower.Form.listBox.SelectedIndex == rebarIndex) _shower.Form.tc.SelectedIndex = _selectedTabNr; } catch { } };
 					}
 					catch (Exception)
 					{
